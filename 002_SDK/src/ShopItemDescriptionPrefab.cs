@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Mimenia.SDK.Craft;
+using UnityEngine.EventSystems;
+using Mimenia.SDK.Items;
+
+public class ShopItemDescriptionPrefab : ItemPrefab {
+
+	[SerializeField]
+	protected Text maxText;
+
+	public void Init(Sprite sprite, int count, bool up) {
+		image.enabled = true;
+		
+		image.sprite = sprite;
+		countText.text = up ? "+" + count : "-" + count;
+		maxText.enabled = false;
+		
+	}
+
+	public void Init(Sprite sprite, int count) {
+		image.enabled = true;
+
+		image.sprite = sprite;
+		countText.text = count.ToString();
+		maxText.enabled = false;
+
+	}
+
+	public void Init(Sprite sprite, string text) {
+		image.enabled = true;
+
+		image.sprite = sprite;
+		countText.text = text;
+		maxText.enabled = false;
+
+	}
+
+	/// <summary>
+	/// The max label keeps whatever state it had before.
+	/// </summary>
+	public void Init(string text) {
+		image.enabled = false;
+		countText.text = text;
+	}
+
+	/// <summary>
+	/// Passing plus as true shows the bare number, and false adds a leading "+".
+	/// </summary>
+	public void Init(int count, bool plus = false) {
+		image.enabled = true;
+		image.sprite = ShopWindow.GetPriceSprite(SpritesEnum.People);
+		maxText.enabled = true;
+		countText.text = plus ? count.ToString() : "+" + count;
+	}
+
+	internal void Init(Icons icon, int showBonus) {
+		image.enabled = true;
+		image.sprite = icon.GetSprite();
+		countText.text = "+" + showBonus + "%";
+		maxText.enabled = false;
+	}
+}

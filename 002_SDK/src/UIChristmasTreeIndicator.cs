@@ -1,0 +1,104 @@
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using UnityEngine;
+using UnityEngine.UI;
+using WaitForSeconds = UnityEngine.WaitForSeconds;
+
+public class UIChristmasTreeIndicator : WindowBase
+{
+    public Button MainButton;
+    public ResourceIndicator Indicator;
+    public UIValueSlider Slider;
+
+    [Id(typeof (ItemDatabase))] public int JoyItemId;
+
+    private EntityChristmasTree tree;
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        Player.Current.Items.ItemsUpdatedEvent += ItemsChanged;
+
+        tree = Player.Current.Entities.GetEntity<EntityChristmasTree>();
+
+        // With no tree yet, the indicator waits for the first visible tree.
+        if (tree == null)
+        {
+            EntityBase.OnEntityVisibility += FindTree;
+        }
+        else
+        {
+            FindTree(tree.ViewObject, true);
+        }
+
+        MainButton.onClick.AddListener(OnClick);
+    }
+
+    private void OnClick()
+    {
+        if (tree != null)
+        {
+            GameCamera.instance.ShowObject(tree.ViewObjectTransform);
+        }
+    }
+
+    private void FindTree(EntityView _entityView, bool _b)
+    {
+        if (!_b) return;
+        if (_entityView == null || _entityView.Entity == null)
+        {
+            Debug.LogError("wtf?");
+        }
+        tree = _entityView.Entity as EntityChristmasTree;
+        if (tree != null)
+        {
+            UpdateSlider();
+            tree.OnRequrementsUpdated += UpdateSlider;
+            tree.OnThisEntityDestroy += OnTreeDestroyed;
+            EntityBase.OnEntityVisibility -= FindTree;
+        }
+    }
+
+    /// <summary>
+    /// The tree is gone, so the indicator goes back to waiting for a visible tree.
+    /// </summary>
+    private void OnTreeDestroyed(bool _b)
+    {
+        tree.OnRequrementsUpdated -= UpdateSlider;
+        tree.OnThisEntityDestroy -= OnTreeDestroyed;
+        tree = null;
+        EntityBase.OnEntityVisibility += FindTree;
+    }
+
+    private void OnDestroy()
+    {
+        EntityBase.OnEntityVisibility -= FindTree;
+        
+        if (tree != null)
+        {
+            tree.OnRequrementsUpdated -= UpdateSlider;
+        }
+    }
+
+    private void UpdateSlider()
+    {
+        // Shows joy owned against the amount the tree needs.
+        Slider.SetWithoutAnimation(Player.Current.Items.ItemCount(JoyItemId), tree.JoyNeeded);
+    }
+
+    private void ItemsChanged(int _pId, int _pCount)
+    {
+        if (_pId != JoyItemId)
+            return;
+
+        // Any change to the joy item shows the indicator for 5 seconds; StopAllCoroutines cancels
+        // a pending close so each change restarts the countdown.
+        Open();
+
+        StopAllCoroutines();
+        this.CallTimeout(Close, 5f);
+    }
+}

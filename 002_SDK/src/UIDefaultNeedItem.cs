@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Mimenia.SDK;
+using Mimenia.SDK.Items;
+
+using UnityEngine.UI;
+
+using UnityEngine;
+
+public class UIDefaultNeedItem : UINeedItem
+{
+    public Text title;
+    public Text text;
+    public Text buttonText;
+
+    /// <summary>
+    /// Listeners are only added here, so calling Set again on the same window adds another handler
+    /// to each button.
+    /// </summary>
+    public void Set(IList<Item> items, Payment.EventHandler onPayAccepted, Payment.EventHandler onPayDeclined, string titleTag, string textTag, string buttonTextTag)
+    {
+        Open();
+        title.text = Language.Get(titleTag);
+        text.text = Language.Get(textTag);
+        buttonText.text = Language.Get(buttonTextTag);
+
+
+        // Closes before paying, so the payment flow can open its own windows.
+        okButton.onClick.AddListener(()=>
+        {
+            Close();
+
+            Payment.Pay(items, onPayAccepted, onPayDeclined, gameObject, "Payment.Pay");
+
+        });
+
+        closeButton.onClick.AddListener(() =>
+        {
+            if (onPayDeclined != null)
+                onPayDeclined();
+        });
+
+        SetItems(items);
+    }
+}
