@@ -5,10 +5,11 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
-using Mimenia.SDK.Plugins.PushNotifications;
+using static Mimenia.SDK.Plugins.PushNotifications;
 using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using ISender = Mimenia.SDK.Plugins.PushNotifications.ISender;
 
 /// <summary>

@@ -28,9 +28,7 @@ public class EntitySleds : EntityBoard
     {
         if (santa == null)
         {
-            // The created entity is not stored here; the santa field is only set in Start or
-            // FindSanta.
-            Create((EntityData)EntityDatabase.instance.GetByBehaviour<EntitySanta>().First(), Vector3.zero, null, Controller);
+            santa = (EntitySanta)Create((EntityData)EntityDatabase.instance.GetByBehaviour<EntitySanta>().First(), Vector3.zero, null, Controller);
         }
 
         if (santa != null && santa.ViewObject == null)

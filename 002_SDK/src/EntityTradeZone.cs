@@ -4,6 +4,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Quests;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using WaitForSeconds = UnityEngine.WaitForSeconds;
 
 public class EntityTradeZone : EntityBase, ITouristTarget

@@ -7,6 +7,7 @@ using Mimenia.SDK.Items;
 using Mimenia.SDK.Items.Incoming;
 using System;
 using System.Collections.Generic;
+using Mimenia.SDK;
 
 
 public class LoadItemPrefab : BuyItemPrefab {

@@ -1,4 +1,3 @@
-using Easing;
 using UnityEngine;
 
 /// <summary>
@@ -70,7 +69,7 @@ public class MainSlider : MonoBehaviour
         {
             StopCoroutine(routine);
         }
-        routine = StartCoroutine(AnimEnum(_value, _time, _easeFunction ?? Easing.Easing.linear));
+        routine = StartCoroutine(AnimEnum(_value, _time, _easeFunction ?? Easing.linear));
     }
 
     System.Collections.IEnumerator AnimEnum(float _value, float _time, EaseFunction _easeFunction)

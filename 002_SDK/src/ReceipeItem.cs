@@ -5,6 +5,7 @@ using Mimenia.SDK.GUI;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Craft;
 using Mimenia.SDK.Items;
+using Mimenia.SDK;
 
 public class ReceipeItem : DragItemPrefab {
 

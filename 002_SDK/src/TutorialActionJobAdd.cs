@@ -1,4 +1,5 @@
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using Mimenia.SDK;
 using Mimenia.SDK.Rules;
 using Mimenia.SDK.GUI;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.Rules;

@@ -3,6 +3,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
 using WaitForSeconds = UnityEngine.WaitForSeconds;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
@@ -84,7 +85,7 @@ public class UIGarbageInterface : UIFeedBase
 
             // A sawing icon for the target, when there is one, takes precedence over the component
             // or item icon.
-            temp.Init(sprite ?? icon, target);
+            temp.Init(sprite ?? icon, target, component, true, id);
         }
     }
 

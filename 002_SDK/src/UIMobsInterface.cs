@@ -6,7 +6,6 @@ using Mimenia.SDK.IAP;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Quests;
 using Mimenia.SDK.Items;
-using Mimenia.SDK.Player;
 using Mimenia.SDK.Tools;
 using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
@@ -294,10 +293,10 @@ public partial class UIMobsInterface : WindowBase
         }
         else
         {
-            var producers = ClickerManager.Instance.GetProducer(item.id);
-            if (producers.Length > 0)
+            var clickerProducers = ClickerManager.Instance.GetProducer(item.id);
+            if (clickerProducers.Length > 0)
             {
-                var group = ClickerManager.Instance.temps.Find(x => producers.Contains(x.Index));
+                var group = ClickerManager.Instance.temps.Find(x => clickerProducers.Contains(x.Index));
                 StartCoroutine(ClickerManager.Instance.ShowAppearTimer(group));
             }
             else

@@ -76,7 +76,7 @@ public class UIOrderDetailPanel : MonoBehaviour
             QuestReward reward = currentQuest.rewards[i];
             // Hidden rewards are skipped but keep their index, so the list position follows the
             // reward's position in the quest.
-            if (reward.visibility >= ItemVisibility.Hidden) continue;
+            if (reward.visibility >= QuestRewardVisibility.Hidden) continue;
             var itemPrefab = rewardList.getElement(i) as ItemPrefab;
             itemPrefab.Init(reward.itemID, reward.itemCount.ToString());
         }

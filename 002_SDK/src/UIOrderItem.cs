@@ -36,7 +36,7 @@ public class UIOrderItem : GUIItem, IPointerClickHandler
             {
                 // Hidden rewards are skipped and the list index grows only for shown ones, so
                 // visible rewards stay packed together.
-                if (reward.visibility >= ItemVisibility.Hidden) continue;
+                if (reward.visibility >= QuestRewardVisibility.Hidden) continue;
                 var itemPrefab = rewardList.getElement(i++) as ItemPrefab;
                 itemPrefab.Init(reward.itemID, reward.itemCount.ToString());
             }

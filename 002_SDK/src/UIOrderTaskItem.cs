@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Mimenia.SDK;
 
 /// <summary>
 /// Row for one item an order needs, shown as owned/required with a check mark when enough.

@@ -4,6 +4,7 @@ using Mimenia.SDK.IAP;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Tools;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
 using System.Collections;
 using System;

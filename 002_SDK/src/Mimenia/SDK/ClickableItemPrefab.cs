@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

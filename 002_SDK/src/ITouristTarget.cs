@@ -1,0 +1,18 @@
+using System;
+using System.Collections;
+using Mimenia.SDK;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Quests;
+
+/// <summary>
+/// A place that gives tourists tasks (a trade zone); one tourist at a time.
+/// </summary>
+public interface ITouristTarget
+{
+	event Action OnTaskChanged;
+	bool CanGetTask();
+	QuestInfo GetTask(ItemData _preferedItem = null);
+	UnityEngine.Vector3 GetTargetPosition();
+	UnityEngine.Vector3 GetTargetNearPosition();
+	IEnumerator TaskComplete(EntityTourist _target);
+}

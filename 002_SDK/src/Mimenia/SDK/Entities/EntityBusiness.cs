@@ -1,0 +1,20 @@
+namespace Mimenia.SDK.Entities
+{
+    /// <summary>
+    /// Producer that works on its own: the default recipe starts again after every collect.
+    /// </summary>
+    public class EntityBusiness : EntityProducer
+    {
+        protected override void Init()
+        {
+            base.Init();
+            OnCollect += _producer => StartJob();
+        }
+
+        public override void Start()
+        {
+            base.Start();
+            if (!jobs.GotJob() && !jobs.GotDrop()) StartJob();
+        }
+    }
+}

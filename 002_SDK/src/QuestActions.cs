@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Mimenia.SDK.Tutorial;
+
+/// <summary>
+/// A scripted quest: Begin gives the player its order and plays its stages of tutorial actions
+/// (a cutscene) meanwhile.
+/// </summary>
+public class QuestActions : TutorialStageController
+{
+    private static readonly List<QuestActions> playing = new List<QuestActions>();
+
+    public QuestActionsOrder Orders = new QuestActionsOrder();
+
+    /// <summary>
+    /// True while the stages of some scripted quest are playing.
+    /// </summary>
+    public static bool IsCutsceneActive()
+    {
+        return playing.Count > 0;
+    }
+
+    public void Begin()
+    {
+        if (IsRunning) return;
+        if (Orders != null && !Orders.IsComplete) Orders.Begin(this);
+        playing.Add(this);
+        Run(0);
+    }
+
+    protected override void OnFinished(bool _completed)
+    {
+        playing.Remove(this);
+    }
+}

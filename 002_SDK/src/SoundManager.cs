@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// The sound-effect and music switches, kept in PlayerPrefs ("sfx", "music"; on by default).
+/// </summary>
+public static class SoundManager
+{
+    public static bool sfx
+    {
+        get { return PlayerPrefs.GetInt("sfx", 1) != 0; }
+    }
+
+    public static bool music
+    {
+        get { return PlayerPrefs.GetInt("music", 1) != 0; }
+    }
+
+    public static void ToggleSound(bool _on)
+    {
+        PlayerPrefs.SetInt("sfx", _on ? 1 : 0);
+        PlayerPrefs.Save();
+    }
+
+    public static void ToggleMusic(bool _on)
+    {
+        PlayerPrefs.SetInt("music", _on ? 1 : 0);
+        PlayerPrefs.Save();
+    }
+}

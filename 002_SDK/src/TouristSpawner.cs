@@ -1,0 +1,66 @@
+using System.Collections;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using UnityEngine;
+
+/// <summary>
+/// Tourist settings and spawner: keeps MaxTourists tourists in the current player's town, coming
+/// in at EnterPoint; a surplus tourist leaves through ExitPoint.
+/// </summary>
+public class TouristSpawner : MonoBehaviour
+{
+	private static TouristSpawner instance;
+
+	public static TouristSpawner Instance
+	{
+		get
+		{
+			if (instance == null) instance = new GameObject("TouristSpawner").AddComponent<TouristSpawner>();
+			return instance;
+		}
+	}
+
+	public int TimeBetweenTasks = 30;
+	public int TimeBeforeReturn = 300;
+	public int MaxTaskAsked = 3;
+	public Vector3 EnterPoint;
+	public Vector3 ExitPoint;
+	public int MaxTourists = 2;
+	public float CheckInterval = 5f;
+
+	private void Awake()
+	{
+		if (instance == null) instance = this;
+	}
+
+	private void OnDestroy()
+	{
+		if (instance == this) instance = null;
+	}
+
+	private IEnumerator Start()
+	{
+		var wait = new WaitForSeconds(CheckInterval);
+		while (true)
+		{
+			yield return wait;
+			Check();
+		}
+	}
+
+	private void Check()
+	{
+		var player = Player.Current;
+		if (player == null || !player.Loaded || player.Entities == null || EntityDatabase.instance == null) return;
+		var tourists = player.Entities.GetEntities<EntityTourist>();
+		if (tourists.Count > MaxTourists)
+		{
+			tourists[tourists.Count - 1].Leave();
+			return;
+		}
+		if (tourists.Count == MaxTourists) return;
+		var data = EntityDatabase.instance.GetByBehaviour<EntityTourist>().GetRandom() as EntityData;
+		var tourist = data != null ? EntityBase.Create(data, EnterPoint, null, player.Entities) : null;
+		if (tourist != null) tourist.ViewObjectCreate();
+	}
+}
