@@ -1,16 +1,13 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Idle bounce: the object hops JumpHeight up and back down over JumpTime, then rests JumpPause,
-/// over and over while enabled.
-/// </summary>
+// Idle bounce: hops JumpHeight up and down over JumpTime, rests JumpPause, again while enabled.
 public class AnimJumping : MonoBehaviour
 {
     public float JumpHeight = 0.3f;
     public float JumpTime = 0.4f;
     public float JumpPause = 1f;
-    /// <summary>Jumps along the object's own up axis instead of the world's.</summary>
+    // Jumps along the object's own up axis instead of the world's.
     public bool JumpInLocalSpace = false;
 
     protected Vector3 baseScale;
@@ -25,10 +22,7 @@ public class AnimJumping : MonoBehaviour
         StartCoroutine(JumpAnimation(transform, (JumpInLocalSpace ? transform.up : Vector3.up) * JumpHeight));
     }
 
-    /// <summary>
-    /// Moves target by offset along a half sine and back (from its position at the start of each
-    /// hop), then waits JumpPause; loops until stopped.
-    /// </summary>
+    // Moves _target by _offset along a half sine and back, then waits; loops until stopped.
     public IEnumerator JumpAnimation(Transform _target, Vector3 _offset)
     {
         var local = _target.parent != null ? _target.parent.InverseTransformVector(_offset) : _offset;

@@ -2,13 +2,9 @@ using System.Collections.Generic;
 using Mimenia.SDK.Items;
 using UnityEngine;
 
-/// <summary>
-/// Rules for buying territory: whether an area can be unlocked now, its price and its reward.
-/// By default every area can be unlocked for its own price and reward.
-/// </summary>
+// Rules for buying an area: null when it can be unlocked now (else the reason), its price and reward.
 public abstract class AreaInfoController : ScriptableObject
 {
-    /// <summary>Null when _area can be unlocked now, otherwise the reason to show.</summary>
     public virtual string GetAreaUnlockable(Area _area)
     {
         return null;

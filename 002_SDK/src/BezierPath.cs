@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A path through world points, walked by units and vehicles from the first to the last.
-/// </summary>
+// A path through world points, walked by units and vehicles from the first to the last.
 [Serializable]
 public class BezierPath
 {
@@ -12,7 +10,7 @@ public class BezierPath
 
 	public int count { get { return Points.Count; } }
 
-	/// <summary>The point at the index clamped to the path; zero for an empty path.</summary>
+	// The point at the index clamped to the path; zero for an empty path.
 	public Vector3 this[int _index]
 	{
 		get { return Points.Count == 0 ? Vector3.zero : Points[Mathf.Clamp(_index, 0, Points.Count - 1)]; }

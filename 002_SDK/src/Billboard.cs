@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Keeps a flat sprite facing the camera: takes the main camera's rotation every frame.
-/// </summary>
+// Keeps a flat sprite facing the camera.
 public class Billboard : MonoBehaviour
 {
     private void LateUpdate()

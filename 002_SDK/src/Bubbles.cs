@@ -1,28 +1,20 @@
-using Mimenia.SDK.Entities;
 using UnityEngine;
 
-/// <summary>
-/// Quest bubble over an NPC's view: shows the icon of the first item of the NPC's quest while it
-/// waits for the quest to be handed in.
-/// </summary>
+// Quest bubble over an NPC's view: the icon of the quest's first item while the NPC waits for it to be handed in.
 public class Bubbles : MonoBehaviour
 {
 	public SpriteRenderer Icon;
-	public GameObject Bubble;
 
 	private bool hidden;
 
-	/// <summary>Hides every bubble under _root until its NPC waits again.</summary>
+	// until the view is shown again
 	public static void HideAll(Transform _root, bool _animate)
 	{
-		if (_root == null) return;
-		foreach (var bubble in _root.GetComponentsInChildren<Bubbles>(true)) bubble.Hide();
-	}
-
-	public void Hide()
-	{
-		hidden = true;
-		Show(null);
+		foreach (var bubble in _root.GetComponentsInChildren<Bubbles>(true))
+		{
+			bubble.hidden = true;
+			bubble.Icon.enabled = false;
+		}
 	}
 
 	private void OnEnable()
@@ -34,15 +26,8 @@ public class Bubbles : MonoBehaviour
 	{
 		var view = GetComponentInParent<EntityView>();
 		var npc = view != null ? view.Entity as EntityNPC : null;
-		var waiting = !hidden && npc != null && npc.IsWaitingForQuest && npc.Quest.tasks.Count > 0;
-		Show(waiting ? npc.Quest.tasks[0].Data.icon : null);
-	}
-
-	private void Show(Sprite _icon)
-	{
-		var root = Bubble != null ? Bubble : gameObject;
-		if (Icon != null) Icon.sprite = _icon;
-		if (root != gameObject) root.SetActive(_icon != null);
-		else if (Icon != null) Icon.enabled = _icon != null;
+		var show = !hidden && npc != null && npc.IsWaitingForQuest && npc.Quest.tasks.Count > 0;
+		Icon.enabled = show;
+		if (show) Icon.sprite = npc.Quest.tasks[0].Data.icon;
 	}
 }

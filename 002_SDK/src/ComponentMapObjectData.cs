@@ -4,23 +4,18 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using UnityEngine;
 
-/// <summary>
-/// Runtime map-object data of an entity. A tap on the entity's view ends in OnObjectSelect: the
-/// OnSelectFirst handlers run (argument: the entity's player is the current one) until one
-/// returns true; otherwise the entity's window opens and OnSelectSecond is raised.
-/// </summary>
+// Map data of an entity. A tap ends in OnObjectSelect: OnSelectFirst handlers (argument: the entity's player is the
+// current one) run until one returns true; otherwise the entity's window opens and OnSelectSecond is raised.
 public class ComponentMapObjectData : EntityComponentData
 {
-    private static readonly Dictionary<string, Type> windowTypes = new Dictionary<string, Type>();
     private readonly Dictionary<object, KeyValuePair<bool, int>> clickable = new Dictionary<object, KeyValuePair<bool, int>>();
+    private readonly ComponentMapObject settings;
 
-    public ComponentMapObject Settings { get; private set; }
     public bool IsDraggable { get; set; }
     public bool IsDynamic { get; set; }
     public bool FocusOnTap { get; set; }
     public MapObject.Type ObjectType { get; set; }
     public Vector3 MapSize { get; set; }
-    /// <summary>The MapObject on the view root while the view exists.</summary>
     public MapObject mapObject { get; private set; }
 
     public event Func<bool, bool> OnSelectFirst;
@@ -28,28 +23,21 @@ public class ComponentMapObjectData : EntityComponentData
 
     public ComponentMapObjectData(EntityBase _entity, ComponentMapObject _settings) : base(_entity)
     {
-        Settings = _settings;
+        settings = _settings;
         IsDraggable = _settings.Draggable;
-        IsDynamic = _settings.Dynamic;
-        FocusOnTap = _settings.FocusOnTap;
         ObjectType = _settings.ObjectType;
         MapSize = _settings.Size;
     }
 
-    /// <summary>The override with the highest priority wins; none gives the setting.</summary>
+    // The owner's value with the highest priority, else the setting.
     public bool IsClickable
     {
         get
         {
-            var best = int.MinValue;
-            var value = Settings.Clickable;
+            var best = new KeyValuePair<bool, int>(settings.Clickable, int.MinValue);
             foreach (var pair in clickable.Values)
-            {
-                if (pair.Value < best) continue;
-                best = pair.Value;
-                value = pair.Key;
-            }
-            return value;
+                if (pair.Value >= best.Value) best = pair;
+            return best.Key;
         }
     }
 
@@ -63,7 +51,7 @@ public class ComponentMapObjectData : EntityComponentData
         clickable.Remove(_owner);
     }
 
-    /// <summary>The point in front of the object, where visitors stop.</summary>
+    // In front of the object, where visitors stop.
     public Vector3 PreEntrancePosition()
     {
         return Entity.ViewObjectWorldPosition + new Vector3(0f, 0f, -(MapSize.z * 0.5f + 0.5f));
@@ -72,50 +60,19 @@ public class ComponentMapObjectData : EntityComponentData
     public void OnObjectSelect()
     {
         if (!IsClickable) return;
-        var isCurrent = Entity.Player != null && Entity.Player.IsCurrent();
-        if (FocusOnTap && Entity.ViewObjectTransform != null && GameCamera.instance != null)
-            GameCamera.instance.ShowObject(Entity.ViewObjectTransform);
+        var isCurrent = Entity.Player.IsCurrent();
+        if (FocusOnTap && Entity.ViewObject != null) GameCamera.instance.ShowObject(Entity.ViewObjectTransform);
         if (OnSelectFirst != null)
-        {
             foreach (Func<bool, bool> handler in OnSelectFirst.GetInvocationList())
-            {
                 if (handler(isCurrent)) return;
-            }
-        }
-        OpenInterface();
+        var type = string.IsNullOrEmpty(settings.Interface) ? null : Array.Find(typeof(WindowBase).Assembly.GetTypes(), t => t.Name == settings.Interface);
+        if (type != null) GUIManager.Instance.GetWindow(type).Open(Entity);
         OnSelectSecond.Execute(isCurrent);
-    }
-
-    private void OpenInterface()
-    {
-        var name = Settings.Interface;
-        if (string.IsNullOrEmpty(name)) return;
-        Type type;
-        if (!windowTypes.TryGetValue(name, out type))
-        {
-            type = typeof(ComponentMapObjectData).Assembly.GetType(name);
-            if (type == null)
-            {
-                foreach (var t in typeof(ComponentMapObjectData).Assembly.GetTypes())
-                {
-                    if (t.Name == name && typeof(WindowBase).IsAssignableFrom(t)) type = t;
-                }
-            }
-            windowTypes[name] = type;
-        }
-        if (type == null)
-        {
-            Debug.LogWarning("Window " + name + " not found for " + Entity.name);
-            return;
-        }
-        var window = GUIManager.Instance.GetWindow(type);
-        if (window != null) window.Open(Entity);
     }
 
     public override void OnViewCreate(EntityView _view)
     {
-        mapObject = _view.GetComponent<MapObject>();
-        if (mapObject == null) mapObject = _view.gameObject.AddComponent<MapObject>();
+        mapObject = _view.GetComponent<MapObject>() ?? _view.gameObject.AddComponent<MapObject>();
         mapObject.ResetCollider();
     }
 

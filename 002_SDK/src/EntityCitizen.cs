@@ -4,11 +4,8 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.Quests;
 using UnityEngine;
 
-/// <summary>
-/// Walking townsperson whose quests come from its MainGenerator. It strolls around its home (or
-/// to Target), and after each stop plays a hello and rests StopTime seconds before walking on,
-/// unless it is IDLE.
-/// </summary>
+// A walking townsperson whose quests come from MainGenerator. It strolls around its home (or to Target); after each
+// stop it says hello and rests StopTime seconds, then walks on unless IDLE.
 public class EntityCitizen : EntityNPC
 {
 	[SerializeField, Id(typeof(TaskDatabase))]
@@ -17,13 +14,11 @@ public class EntityCitizen : EntityNPC
 	public float WalkRadius = 4f;
 	public float StopTime = 5f;
 
-	private Vector3 home;
-	private bool homeSet;
+	private Vector3? home;
 	private Coroutine onStopRoutine;
 
-	public TaskData MainGenerator { get { return TaskDatabase.instance[mainGenerator]; } }
+	public TaskData MainGenerator => TaskDatabase.instance[mainGenerator];
 
-	/// <summary>An entity to walk to; cleared when the citizen stops.</summary>
 	public EntityBase Target { get; set; }
 
 	protected override void Init()
@@ -39,7 +34,7 @@ public class EntityCitizen : EntityNPC
 		base.Destroy(_isClearing, _removeViewObject);
 	}
 
-	/// <summary>Quests need the loaded player, so a citizen shown during loading takes one now.</summary>
+	// quests need the loaded player
 	private void OnPlayerLoaded(Player _player, bool _firstLoad)
 	{
 		if (_player == Player && ViewObject != null) TakeQuest();
@@ -47,16 +42,15 @@ public class EntityCitizen : EntityNPC
 
 	protected virtual bool CanTakeQuest()
 	{
-		return Quest == null && MainGenerator != null;
+		return MainGenerator != null;
 	}
 
 	public void TakeQuest()
 	{
-		if (Quest != null || !CanTakeQuest()) return;
-		GiveQuest(Player.Tasks.AddQuest(MainGenerator));
+		if (Quest == null && CanTakeQuest()) GiveQuest(Player.Tasks.AddQuest(MainGenerator));
 	}
 
-	/// <summary>Replaces the quest (cancelling the old one); null takes it away.</summary>
+	// replaces the quest, cancelling the old one; null takes it away
 	public void GiveQuest(QuestInfo _quest)
 	{
 		if (Quest != null && Quest != _quest) Player.Tasks.QuestCancel(Quest);
@@ -69,7 +63,7 @@ public class EntityCitizen : EntityNPC
 		DisapplyOnStop();
 		if (ViewObject == null) return;
 		var animator = ViewGameObject.GetComponentInChildren<Animator>();
-		if (animator != null && (object)_state != null) animator.Play(_state.Hash);
+		if (animator != null && _state != null) animator.Play(_state.Hash);
 		if (unit != null && unit.isActiveAndEnabled) onStopRoutine = unit.StartCoroutine(ResumeAfterStop());
 	}
 
@@ -80,10 +74,10 @@ public class EntityCitizen : EntityNPC
 		if (CurrentEntityState != EntityState.IDLE) StartMoving();
 	}
 
-	/// <summary>Cancels the rest-then-walk that follows a stop.</summary>
+	// cancels the rest-then-walk after a stop
 	public void DisapplyOnStop()
 	{
-		if (onStopRoutine != null && unit != null) unit.StopCoroutine(onStopRoutine);
+		if (onStopRoutine != null) unit.StopCoroutine(onStopRoutine);
 		onStopRoutine = null;
 	}
 
@@ -91,29 +85,17 @@ public class EntityCitizen : EntityNPC
 	{
 		base.StartMoving();
 		if (unit == null || unit.IsMoving) return;
-		isMoving = unit.Move(GetWalkPoint());
-	}
-
-	private Vector3 GetWalkPoint()
-	{
-		if (Target != null)
-		{
-			var targetMap = Target.GetData<ComponentMapObjectData>();
-			return targetMap != null ? targetMap.PreEntrancePosition() : Target.ViewObjectWorldPosition;
-		}
-		if (!homeSet)
-		{
-			home = ViewObjectPosition;
-			homeSet = true;
-		}
-		return home + new Vector3(WalkRadius, 0f, WalkRadius).RandomXZ(-1f, 1f);
+		if (home == null) home = ViewObjectPosition;
+		var targetMap = Target != null ? Target.GetData<ComponentMapObjectData>() : null;
+		isMoving = unit.Move(targetMap != null ? targetMap.PreEntrancePosition()
+			: home.Value + new Vector3(WalkRadius, 0f, WalkRadius).RandomXZ(-1f, 1f));
 	}
 
 	protected override void OnStop(Unit _unit)
 	{
 		base.OnStop(_unit);
 		Target = null;
-		if (unit != null && unit.appearance != null) PlayHello(unit.appearance.IdleAnimationStates.GetRandom());
+		PlayHello(unit.appearance.IdleAnimationStates.GetRandom());
 	}
 
 	protected override void OnViewEnable()

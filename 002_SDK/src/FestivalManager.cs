@@ -5,11 +5,7 @@ using Mimenia.SDK.Items;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
-/// <summary>
-/// The festival fair of the current player. Sell boxes: goods loaded from storage are sold after
-/// SellTime and the box then holds the coins until they are taken. Offers: items the fair sells
-/// once each for coins. Saved under "fest".
-/// </summary>
+// The festival fair: sell boxes (goods sold after SellTime, coins then taken) and offers bought once; saved as "fest".
 public class FestivalManager : MonoBehaviour
 {
     [Serializable]
@@ -27,14 +23,13 @@ public class FestivalManager : MonoBehaviour
     public static FestivalManager Instance;
 
     public int BoxCount = 6;
-    /// <summary>Seconds until loaded goods are sold.</summary>
     public long SellTime = 3600;
-    /// <summary>Coins per coin of an item's BasicPrice when selling and when buying.</summary>
+    // Coins per coin of an item's BasicPrice, selling and buying.
     public float SellFactor = 1f;
     public float BuyFactor = 1f;
     public List<ItemFlagged> Offers = new List<ItemFlagged>();
 
-    private Box[] boxes = new Box[0];
+    private Box[] boxes;
 
     [RuntimeInitializeOnLoadMethod]
     private static void InitSave()
@@ -48,16 +43,10 @@ public class FestivalManager : MonoBehaviour
         boxes = new Box[BoxCount];
     }
 
-    private void OnDestroy()
-    {
-        if (Instance == this)
-            Instance = null;
-    }
-
-    /// <summary>The goods in a box: null when empty, the coins once sold.</summary>
+    // The goods in a box: null when empty, the coins once sold.
     public Item GetBox(int _slot)
     {
-        return _slot >= 0 && _slot < boxes.Length && boxes[_slot] != null ? boxes[_slot].Goods : null;
+        return boxes[_slot] != null ? boxes[_slot].Goods : null;
     }
 
     public Item GetSellPrice(Item _item)
@@ -72,37 +61,31 @@ public class FestivalManager : MonoBehaviour
 
     private static Item Price(Item _item, float _factor)
     {
-        var data = _item.Data;
-        var basic = data != null ? data.BasicPrice : 0;
-        return new Item(Player.Current.Items.Coins.id, Mathf.Max(1, Mathf.RoundToInt(basic * _item.Count * _factor)));
+        return new Item(Player.Current.Items.Coins.id, Mathf.Max(1, Mathf.RoundToInt(_item.Data.BasicPrice * _item.Count * _factor)));
     }
 
-    /// <summary>Moves _item from storage into an empty box; its sale starts.</summary>
+    // Moves _item from storage into an empty box; its sale starts.
     public bool LoadBox(int _slot, Item _item)
     {
-        if (_item == null || _item.Count <= 0 || _slot < 0 || _slot >= boxes.Length || boxes[_slot] != null)
-            return false;
-        if (!Player.Current.Items.RemoveItems(new[] { _item }, null, "Festival"))
+        if (boxes[_slot] != null || _item.Count <= 0 || !Player.Current.Items.RemoveItems(new[] { _item }, null, "Festival"))
             return false;
 
         boxes[_slot] = new Box { Goods = new Item(_item.id, _item.Count), SoldAt = Clocks.time + SellTime };
         return true;
     }
 
-    /// <summary>Takes unsold goods out of a box back to storage.</summary>
+    // Takes unsold goods back to storage.
     public bool UnloadBox(int _slot)
     {
         var goods = GetBox(_slot);
-        if (goods == null || IsCoins(goods))
-            return false;
-        if (!Player.Current.Items.AddItem(goods, null, ProcessMethod.Reject, DisplayType.Normal))
+        if (goods == null || IsCoins(goods) || !Player.Current.Items.AddItem(goods, null, ProcessMethod.Reject, DisplayType.Normal))
             return false;
 
         boxes[_slot] = null;
         return true;
     }
 
-    /// <summary>Gives the coins of a sold box and empties it.</summary>
+    // Gives the coins of a sold box and empties it.
     public bool GetReward(Item _coins)
     {
         var slot = Array.FindIndex(boxes, b => b != null && b.Goods == _coins);
@@ -114,13 +97,10 @@ public class FestivalManager : MonoBehaviour
         return true;
     }
 
-    /// <summary>
-    /// Buys an offer with coins. When coins are short it fails, or with _offerPayment the payment
-    /// dialog is offered and the offer is bought when that payment succeeds.
-    /// </summary>
+    // Buys an offer for coins; when short, fails, or with _offerPayment buys once the payment dialog succeeds.
     public bool Buy(ItemFlagged _item, bool _offerPayment)
     {
-        if (_item == null || _item.IsBought || !Offers.Contains(_item))
+        if (_item.IsBought)
             return false;
 
         var price = GetBuyPrice(_item);
@@ -134,10 +114,10 @@ public class FestivalManager : MonoBehaviour
         return false;
     }
 
-    private void Receive(ItemFlagged _item)
+    private static void Receive(ItemFlagged _item)
     {
         _item.IsBought = true;
-        Player.Current.Items.AddItem(new Item(_item.id, _item.Count), null, ProcessMethod.NoCheck, DisplayType.Drop);
+        Player.Current.Items.AddItem(_item.id, _item.Count, null, ProcessMethod.NoCheck, DisplayType.Drop);
     }
 
     private static bool IsCoins(Item _item)
@@ -145,16 +125,12 @@ public class FestivalManager : MonoBehaviour
         return _item.id == Player.Current.Items.Coins.id;
     }
 
-    /// <summary>Goods whose time is up become their price in coins.</summary>
+    // Goods whose time is up become their price in coins.
     private void Update()
     {
-        if (Player.Current == null)
-            return;
-
-        var now = Clocks.time;
         foreach (var box in boxes)
         {
-            if (box != null && !IsCoins(box.Goods) && now >= box.SoldAt)
+            if (box != null && !IsCoins(box.Goods) && Clocks.time >= box.SoldAt)
                 box.Goods = GetSellPrice(box.Goods);
         }
     }
@@ -166,9 +142,7 @@ public class FestivalManager : MonoBehaviour
 
         var boxes = new JsonArray();
         foreach (var box in Instance.boxes)
-        {
             boxes.Add(box == null ? new JsonObject() : new JsonObject { { "i", box.Goods.Serialize() }, { "t", box.SoldAt } });
-        }
         var bought = new JsonArray();
         for (var i = 0; i < Instance.Offers.Count; i++)
         {
@@ -189,23 +163,14 @@ public class FestivalManager : MonoBehaviour
         if (_data == null)
             return;
 
-        var boxes = _data.Get("b", (JsonArray)null);
-        for (var i = 0; boxes != null && i < boxes.Count && i < Instance.boxes.Length; i++)
+        var boxes = _data.Get("b", new JsonArray());
+        for (var i = 0; i < boxes.Count && i < Instance.BoxCount; i++)
         {
-            var box = boxes[i] as JsonObject;
-            var goods = box != null ? box.Get("i", (JsonObject)null) : null;
-            if (goods != null)
-                Instance.boxes[i] = new Box { Goods = new Item(goods), SoldAt = box.Get("t", 0L) };
+            var box = (JsonObject)boxes[i];
+            if (box.ContainsKey("i"))
+                Instance.boxes[i] = new Box { Goods = new Item(box.Get("i", (JsonObject)null)), SoldAt = box.Get("t", 0L) };
         }
-        var bought = _data.Get("o", (JsonArray)null);
-        if (bought != null)
-        {
-            foreach (var index in bought)
-            {
-                var offer = Instance.Offers.Get(index.Cast(0));
-                if (offer != null)
-                    offer.IsBought = true;
-            }
-        }
+        foreach (var index in _data.Get("o", new JsonArray()))
+            Instance.Offers[index.Cast(0)].IsBought = true;
     }
 }

@@ -3,17 +3,13 @@ using System.Collections;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
-/// <summary>
-/// The port's ship: a vehicle that stays away until summoned (when its trip time is over, or at
-/// once when sped up) and shows a reward effect while rewards wait.
-/// </summary>
+// The port's ship: stays away until summoned (trip over, or sped up); shows a reward effect while rewards wait.
 public class FlyingShip : Vehicle
 {
 	public static FlyingShip instance;
 
 	public ParticleSystem RewardEffect;
 
-	/// <summary>Clocks time of the planned return.</summary>
 	public long ReturnTime { get; set; }
 
 	protected override void Awake()
@@ -28,12 +24,12 @@ public class FlyingShip : Vehicle
 		if (instance == this) instance = null;
 	}
 
-	/// <summary>Puts the ship at the port, ready to load.</summary>
+	// at the port, ready to load
 	public void StartShip()
 	{
 		StopDriving();
 		available = true;
-		if (path.count > 0) transform.position = path[path.count - 1];
+		transform.position = path[path.count - 1];
 	}
 
 	public void Summon(Action _onReturn, int _delay)
@@ -48,7 +44,6 @@ public class FlyingShip : Vehicle
 		Summon(_onReturn);
 	}
 
-	/// <summary>Cuts the trip short: the ship heads home now.</summary>
 	public void SpeedUp(Action _onReturn)
 	{
 		ReturnTime = Clocks.time;
@@ -57,11 +52,11 @@ public class FlyingShip : Vehicle
 
 	public void PlayRewardEffect()
 	{
-		if (RewardEffect != null) RewardEffect.Play();
+		RewardEffect.Play();
 	}
 
 	public void StopRewardEffect()
 	{
-		if (RewardEffect != null) RewardEffect.Stop();
+		RewardEffect.Stop();
 	}
 }

@@ -1,7 +1,4 @@
-/// <summary>
-/// A world object that reacts to a tap: GameCamera.Tap calls OnTap on the tapped collider's
-/// object (or the nearest parent that has one).
-/// </summary>
+// A world object that reacts to a tap (GameCamera.Tap).
 public interface IClickable
 {
     void OnTap();

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// An object that takes cells of the map grid (MapSimple): its footprint Size (x/z) around its
-/// position. Dynamic objects move and take no cells.
-/// </summary>
+// An object on the map grid (MapSimple): footprint Size around its position; dynamic ones take no cells.
 public interface IMapObject
 {
     Vector3 Size { get; }

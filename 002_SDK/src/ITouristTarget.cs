@@ -4,9 +4,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Quests;
 
-/// <summary>
-/// A place that gives tourists tasks (a trade zone); one tourist at a time.
-/// </summary>
+// A place that gives tourists tasks (a trade zone); one tourist at a time.
 public interface ITouristTarget
 {
 	event Action OnTaskChanged;

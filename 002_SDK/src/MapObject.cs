@@ -2,16 +2,13 @@ using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
-/// <summary>
-/// The map part of an entity's view: the footprint collider that taps hit, the cells it takes on
-/// the map grid, and the tap that selects its entity (ComponentMapObjectData).
-/// </summary>
+// The map part of an entity's view: footprint collider, grid cells, tap selecting the entity.
 public class MapObject : MonoBehaviour, IMapObject
 {
     public enum Type
     {
         Normal,
-        /// <summary>Gets a fence with a door around its footprint (HouseFenceBuilder).</summary>
+        // Gets a fence with a door (HouseFenceBuilder).
         Fenced
     }
 
@@ -21,8 +18,6 @@ public class MapObject : MonoBehaviour, IMapObject
     {
         get { return objects; }
     }
-
-    private BoxCollider cldr;
 
     public EntityView View
     {
@@ -40,88 +35,55 @@ public class MapObject : MonoBehaviour, IMapObject
 
     public BoxCollider Collider
     {
-        get
-        {
-            if (cldr == null)
-            {
-                cldr = GetComponent<BoxCollider>();
-                if (cldr == null)
-                    cldr = gameObject.AddComponent<BoxCollider>();
-            }
-            return cldr;
-        }
+        get { return GetComponent<BoxCollider>() ?? gameObject.AddComponent<BoxCollider>(); }
     }
 
     public Vector3 Size
     {
-        get
-        {
-            var data = Data;
-            return data != null ? data.MapSize : Collider.size;
-        }
+        get { return Data != null ? Data.MapSize : Collider.size; }
     }
 
     public bool IsClickable
     {
-        get
-        {
-            var data = Data;
-            return data == null || data.IsClickable;
-        }
+        get { return Data == null || Data.IsClickable; }
     }
 
     public bool IsDynamic
     {
-        get
-        {
-            var data = Data;
-            return data != null && data.IsDynamic;
-        }
+        get { return Data != null && Data.IsDynamic; }
     }
 
     public Type ObjectType
     {
-        get
-        {
-            var data = Data;
-            return data != null ? data.ObjectType : Type.Normal;
-        }
+        get { return Data != null ? Data.ObjectType : Type.Normal; }
     }
 
-    /// <summary>The footprint in the world: Size standing on the collider's centre.</summary>
+    // The footprint in the world: Size standing on the collider's x/z centre.
     public Bounds BoundingBox
     {
         get
         {
             var size = Size;
-            var center = transform.TransformPoint(new Vector3(Collider.center.x, 0f, Collider.center.z));
+            var center = transform.TransformPoint(Collider.center.SetY(0f));
             return new Bounds(center + Vector3.up * size.y * 0.5f, size);
         }
     }
 
-    /// <summary>
-    /// Sizes the collider to the map size (keeping its x/z offset) and puts the object on the map
-    /// grid at its place.
-    /// </summary>
+    // Sizes the collider to the map size and puts the object on the grid.
     public void ResetCollider()
     {
         var size = Size;
-        var center = Collider.center;
         Collider.size = size;
-        Collider.center = new Vector3(center.x, size.y * 0.5f, center.z);
+        Collider.center = Collider.center.SetY(size.y * 0.5f);
         Map.ApplyNavArea(BoundingBox, this);
     }
 
-    /// <summary>A tap on the object: selects it on the map and its entity handles the tap.</summary>
     public void OnTap()
     {
-        var data = Data;
-        if (data == null || !data.IsClickable)
+        if (!IsClickable)
             return;
-
-        if (Map.instance != null)
-            Map.instance.Select(this);
-        data.OnObjectSelect();
+        Map.instance.Select(this);
+        Data.OnObjectSelect();
     }
 
     private void OnEnable()
@@ -135,7 +97,6 @@ public class MapObject : MonoBehaviour, IMapObject
     {
         objects.Remove(this);
         MapSimple.Instance.ObjectRemove(this);
-        if (Map.instance != null)
-            Map.instance.DeselectCurrentMapObject(transform);
+        Map.instance.DeselectCurrentMapObject(transform);
     }
 }

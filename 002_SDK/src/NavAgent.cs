@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Route follower for units: each frame while moving it reports the point to step toward
-/// (onMove); the owner moves the transform. It passes the route's points in turn and raises
-/// onStop when it arrives or is stopped. Routes are straight lines between the points.
-/// </summary>
+// Route follower for units: each frame while moving it reports the point to step toward (onMove); the owner moves the
+// transform. It passes the route's points in turn and raises onStop when it arrives or is stopped. Routes are
+// straight lines between the points.
 public class NavAgent : MonoBehaviour
 {
 	public Action onStop;

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// Throws its object like a particle: speed with gravity and per-frame drag, spin, bounces on the
-/// height it started from; removed after Life seconds (-1: lives on and rests after bouncing).
-/// </summary>
+// Throws its object like a particle: speed with gravity and per-frame drag, spin, bounces on the height it started
+// from; removed after Life seconds (-1: lives on and rests after bouncing).
 public class ObjectParticle : MonoBehaviour
 {
 	public float Life = 1f;
@@ -12,7 +10,7 @@ public class ObjectParticle : MonoBehaviour
 	public Vector3 Drag = Vector3.one;
 	public Vector3 AngleSpeed;
 	public bool UseBounce;
-	/// <summary>Speed multipliers on a bounce; a negative y turns the fall upward.</summary>
+	// Speed multipliers on a bounce; a negative y turns the fall upward.
 	public Vector3 BounseKoef = new Vector3(0.8f, -0.5f, 0.8f);
 
 	private float groundY;

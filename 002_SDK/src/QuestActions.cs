@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mimenia.SDK.Tutorial;
+using UnityEngine;
 
 /// <summary>
 /// A scripted quest: Begin gives the player its order and plays its stages of tutorial actions
@@ -17,6 +18,12 @@ public class QuestActions : TutorialStageController
     public static bool IsCutsceneActive()
     {
         return playing.Count > 0;
+    }
+
+    [RuntimeInitializeOnLoadMethod]
+    private static void ClearPlaying()
+    {
+        playing.Clear();
     }
 
     public void Begin()

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The sound-effect and music switches, kept in PlayerPrefs ("sfx", "music"; on by default).
-/// </summary>
+// The sound-effect and music switches, kept in PlayerPrefs (on by default).
 public static class SoundManager
 {
     public static bool sfx

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Shows one sprite (e.g. the item a tourist wants) on a renderer of its object.
-/// </summary>
+// Shows one sprite (e.g. the item a tourist wants) on a renderer of its object.
 public class SpriteSetter : MonoBehaviour
 {
 	public SpriteRenderer Target;

@@ -3,10 +3,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
-/// <summary>
-/// Tourist settings and spawner: keeps MaxTourists tourists in the current player's town, coming
-/// in at EnterPoint; a surplus tourist leaves through ExitPoint.
-/// </summary>
+// Tourist settings; keeps MaxTourists tourists in the current player's town (in at EnterPoint, out at ExitPoint).
 public class TouristSpawner : MonoBehaviour
 {
 	private static TouristSpawner instance;
@@ -26,7 +23,6 @@ public class TouristSpawner : MonoBehaviour
 	public Vector3 EnterPoint;
 	public Vector3 ExitPoint;
 	public int MaxTourists = 2;
-	public float CheckInterval = 5f;
 
 	private void Awake()
 	{
@@ -40,7 +36,7 @@ public class TouristSpawner : MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		var wait = new WaitForSeconds(CheckInterval);
+		var wait = new WaitForSeconds(5f);
 		while (true)
 		{
 			yield return wait;
@@ -51,7 +47,7 @@ public class TouristSpawner : MonoBehaviour
 	private void Check()
 	{
 		var player = Player.Current;
-		if (player == null || !player.Loaded || player.Entities == null || EntityDatabase.instance == null) return;
+		if (player == null || !player.Loaded) return;
 		var tourists = player.Entities.GetEntities<EntityTourist>();
 		if (tourists.Count > MaxTourists)
 		{

@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A walking unit: Move walks its transform through points at GetSpeed() units per second (one
-/// MoveStep a frame), MoveAround/MoveAroundGlobal keep it wandering. OnMove is raised when it
-/// heads for a point, OnStop when the walk ends or is stopped.
-/// </summary>
+// Walks its transform through points at GetSpeed() units/s (a MoveStep a frame); MoveAround/MoveAroundGlobal keep it
+// wandering. OnMove: heading for a point; OnStop: the walk ended or was stopped.
 public class Unit : MonoBehaviour
 {
 	public UnitAppearance appearance;
@@ -33,13 +30,12 @@ public class Unit : MonoBehaviour
 	private int routeIndex;
 	private float pauseUntil;
 	private Coroutine wander;
-	private Transform trans;
 
 	public bool IsMoving { get; protected set; }
 	protected Vector3 MoveVector { get; set; }
-	protected Transform Trans { get { return trans != null ? trans : (trans = transform); } }
+	protected Transform Trans => transform;
 
-	/// <summary>The entity view the unit belongs to, while it is bound to an entity.</summary>
+	// the view of the entity the unit belongs to
 	public EntityView View
 	{
 		get
@@ -51,8 +47,6 @@ public class Unit : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		trans = transform;
-		if (appearance == null && appearanceNode != null) appearance = appearanceNode.GetComponent<UnitAppearance>();
 		if (appearance == null) appearance = GetComponentInChildren<UnitAppearance>();
 	}
 
@@ -63,24 +57,18 @@ public class Unit : MonoBehaviour
 		IsMoving = false;
 	}
 
-	/// <summary>Resets the unit after it was taken from a pool.</summary>
+	// after a pool spawn
 	public void InitManual()
 	{
 		StopWander();
 		route.Clear();
-		routeIndex = 0;
 		pauseUntil = 0f;
 		IsMoving = false;
-		if (appearance == null && appearanceNode != null) appearance = appearanceNode.GetComponent<UnitAppearance>();
-		if (appearance == null && appearancePrefab != null) SetupAppearance();
 	}
 
 	protected void SetupAppearance()
 	{
-		var node = appearanceNode != null ? appearanceNode : Trans;
-		var go = Instantiate(appearancePrefab, node);
-		appearance = go.GetComponent<UnitAppearance>();
-		if (appearance == null) appearance = go.AddComponent<UnitAppearance>();
+		appearance = Instantiate(appearancePrefab, appearanceNode != null ? appearanceNode : Trans).GetComponent<UnitAppearance>();
 	}
 
 	public virtual bool Move(Vector3 _point)
@@ -97,7 +85,6 @@ public class Unit : MonoBehaviour
 
 	public virtual void Move(BezierPath _path)
 	{
-		if (_path == null) return;
 		Move(_path.Points.ToArray());
 	}
 
@@ -111,7 +98,6 @@ public class Unit : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>Ends the walk (and any wandering); raises OnStop if the unit was walking.</summary>
 	public virtual void StopWalking()
 	{
 		StopWander();
@@ -121,16 +107,14 @@ public class Unit : MonoBehaviour
 		if (walking || IsMoving) MoveStop();
 	}
 
-	/// <summary>Holds the unit in place for the given seconds.</summary>
 	public void Pause(float _seconds)
 	{
 		pauseUntil = Time.time + _seconds;
 	}
 
-	/// <summary>Walks through the path's boxes in turn, starting at _firstPoint if given, again and again.</summary>
+	// through the path's boxes in turn, from _firstPoint, again and again
 	public virtual void MoveAround(UnitPath _path, BoxCollider _firstPoint = null)
 	{
-		if (_path == null || _path.IsEmtpy()) return;
 		var index = _firstPoint != null ? Mathf.Max(0, _path.Points.IndexOf(_firstPoint)) : 0;
 		StartWander(() =>
 		{
@@ -140,7 +124,6 @@ public class Unit : MonoBehaviour
 		});
 	}
 
-	/// <summary>Wanders between random points of the rectangle (x/z size) around center.</summary>
 	public void MoveAroundGlobal(Vector3 _center, Vector2 _size)
 	{
 		StartWander(() => _center + new Vector3(_size.x * 0.5f, 0f, _size.y * 0.5f).RandomXZ(-1f, 1f));
@@ -197,7 +180,6 @@ public class Unit : MonoBehaviour
 		_trans.position = next;
 	}
 
-	/// <summary>The unit heads for the next point.</summary>
 	protected virtual void MoveStart(Vector3 _destination)
 	{
 		IsMoving = true;
@@ -205,7 +187,6 @@ public class Unit : MonoBehaviour
 		onMove.Execute(this, _destination);
 	}
 
-	/// <summary>The walk is over.</summary>
 	protected virtual void MoveStop()
 	{
 		IsMoving = false;
@@ -214,7 +195,7 @@ public class Unit : MonoBehaviour
 		onStop.Execute(this);
 	}
 
-	/// <summary>Pushes the unit out of the others' half sizes.</summary>
+	// pushes the unit out of the others' half sizes
 	protected void DoLocalAvoidance()
 	{
 		var others = GetOthers();

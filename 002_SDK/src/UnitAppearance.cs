@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Looks of a unit: turns it toward where it walks and switches its Animator between the walk
-/// state and a random idle state.
-/// </summary>
+// Looks of a unit: turns it toward where it walks and switches its Animator between the walk state and a random idle
+// state.
 public class UnitAppearance : MonoBehaviour
 {
 	public Animator Animator;
-	/// <summary>Node that is flipped to face the walk direction and squashed on taps.</summary>
+	// Node that is flipped to face the walk direction and squashed on taps.
 	public Transform ScalingNode;
 	public List<StringHashed> IdleAnimationStates = new List<StringHashed>();
 	public StringHashed MoveState = "go";
@@ -42,7 +40,7 @@ public class UnitAppearance : MonoBehaviour
 		PlayIdle();
 	}
 
-	/// <summary>Mirrors the scaling node so the unit looks toward the point.</summary>
+	// Mirrors the scaling node so the unit looks toward the point.
 	public void TurnToward(Vector3 _point)
 	{
 		if (ScalingNode == null) return;

@@ -1,15 +1,9 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Appearance of a sprite unit that idles by itself: while standing it picks a random idle state
-/// every few seconds.
-/// </summary>
+// Appearance of a sprite unit that idles by itself: while standing it picks a random idle state every few seconds.
 public class UnitAppearance2D : UnitAppearance
 {
-	public float IdleChangeMin = 3f;
-	public float IdleChangeMax = 6f;
-
 	private bool isMoving;
 	private Coroutine updater;
 
@@ -27,15 +21,14 @@ public class UnitAppearance2D : UnitAppearance
 
 	public void StartRandomUpdater()
 	{
-		if (updater != null) StopCoroutine(updater);
-		updater = isActiveAndEnabled ? StartCoroutine(RandomIdle()) : null;
+		if (updater == null && isActiveAndEnabled) updater = StartCoroutine(RandomIdle());
 	}
 
 	private IEnumerator RandomIdle()
 	{
 		while (true)
 		{
-			yield return new WaitForSeconds(Random.Range(IdleChangeMin, IdleChangeMax));
+			yield return new WaitForSeconds(Random.Range(3f, 6f));
 			if (!isMoving) PlayIdle();
 		}
 	}

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Waypoint boxes a unit walks through in order, to a random point of each.
-/// </summary>
+// Waypoint boxes a unit walks through in order, to a random point of each.
 [Serializable]
 public class UnitPath
 {

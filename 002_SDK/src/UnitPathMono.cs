@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Holds a UnitPath in the scene (a yard's walking route).
-/// </summary>
+// Holds a UnitPath in the scene (a yard's walking route).
 public class UnitPathMono : MonoBehaviour
 {
 	public UnitPath Path = new UnitPath();

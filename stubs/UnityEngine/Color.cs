@@ -1,96 +1,35 @@
-// Stand-in for the Unity engine: Color, Color32, ColorUtility.
+// Stand-in for the Unity engine: Color and Color32.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-        public static Color white => new Color(1, 1, 1, 1);
-        public static Color black => new Color(0, 0, 0, 1);
-        public static Color red => new Color(1, 0, 0, 1);
-        public static Color green => new Color(0, 1, 0, 1);
-        public static Color blue => new Color(0, 0, 1, 1);
-        public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-        public static Color cyan => new Color(0, 1, 1, 1);
-        public static Color magenta => new Color(1, 0, 1, 1);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-        public static Color grey => gray;
+        public static Color white => new Color(1, 1, 1);
+        public static Color black => new Color(0, 0, 0);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color clear => new Color(0, 0, 0, 0);
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        public float maxColorComponent => Math.Max(r, Math.Max(g, b));
-        public float this[int i] { get => i == 0 ? r : i == 1 ? g : i == 2 ? b : a; set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else a = value; } }
-        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return LerpUnclamped(x, y, t); }
-        public static Color LerpUnclamped(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-        public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
+        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
         public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-        public static Color operator *(float d, Color x) => x * d;
-        public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
-        public static bool operator ==(Color x, Color y) => ((Vector4)x - (Vector4)y).magnitude < 1e-5f;
-        public static bool operator !=(Color x, Color y) => !(x == y);
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-        public static Color HSVToRGB(float h, float s, float v)
-        {
-            if (s == 0) return new Color(v, v, v);
-            h = Mathf.Repeat(h, 1f) * 6f; int i = (int)Math.Floor(h); float f = h - i, p = v * (1 - s), q = v * (1 - s * f), t = v * (1 - s * (1 - f));
-            switch (i % 6) { case 0: return new Color(v, t, p); case 1: return new Color(q, v, p); case 2: return new Color(p, v, t); case 3: return new Color(p, q, v); case 4: return new Color(t, p, v); default: return new Color(v, p, q); }
-        }
-        public static void RGBToHSV(Color c, out float h, out float s, out float v)
-        {
-            float max = c.maxColorComponent, min = Math.Min(c.r, Math.Min(c.g, c.b)), d = max - min;
-            v = max; s = max > 0 ? d / max : 0; h = 0;
-            if (d > 0) { if (max == c.r) h = (c.g - c.b) / d; else if (max == c.g) h = 2 + (c.b - c.r) / d; else h = 4 + (c.r - c.g) / d; h = Mathf.Repeat(h / 6f, 1f); }
-        }
-        public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
-        public override bool Equals(object o) => o is Color c && Equals(c);
+        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
+        public static bool operator ==(Color x, Color y) => x.Equals(y);
+        public static bool operator !=(Color x, Color y) => !x.Equals(y);
+        public override bool Equals(object o) => o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
     }
 
     [Serializable]
-    public struct Color32 : IEquatable<Color32>
+    public struct Color32
     {
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-        public static Color32 Lerp(Color32 x, Color32 y, float t) => Color.Lerp(x, y, t);
-        public bool Equals(Color32 o) => r == o.r && g == o.g && b == o.b && a == o.a;
-        public override bool Equals(object o) => o is Color32 c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
-    }
-
-    public static class ColorUtility
-    {
-        public static bool TryParseHtmlString(string s, out Color color)
-        {
-            color = Color.white;
-            if (string.IsNullOrEmpty(s)) return false;
-            switch (s.ToLowerInvariant())
-            {
-                case "white": color = Color.white; return true; case "black": color = Color.black; return true;
-                case "red": color = Color.red; return true; case "green": color = Color.green; return true;
-                case "blue": color = Color.blue; return true; case "yellow": color = Color.yellow; return true;
-                case "gray": case "grey": color = Color.gray; return true; case "clear": color = Color.clear; return true;
-            }
-            if (s[0] != '#') return false;
-            var h = s.Substring(1);
-            if (h.Length == 3 || h.Length == 4) { var x = ""; foreach (var ch in h) x += new string(ch, 2); h = x; }
-            if ((h.Length != 6 && h.Length != 8) || !uint.TryParse(h, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var v)) return false;
-            if (h.Length == 6) v = (v << 8) | 0xFF;
-            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
-            return true;
-        }
-        public static string ToHtmlStringRGB(Color c) { Color32 x = c; return x.r.ToString("X2") + x.g.ToString("X2") + x.b.ToString("X2"); }
-        public static string ToHtmlStringRGBA(Color c) { Color32 x = c; return ToHtmlStringRGB(c) + x.a.ToString("X2"); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop a host drives (boot, frames, clock, destroys, UI input).
+// Stand-in for the Unity engine: the player loop a host drives (boot, frames, clock, destroys) and UI input.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,53 +14,29 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
-        static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static Dictionary<string, Type> s_Types;
-        static bool s_InFrame, s_EndOfFrame, s_ShuttingDown;
+        static bool s_Booted, s_InFrame, s_EndOfFrame;
 
-        class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
-
-        /// <summary>Exceptions thrown by game code that the loop caught and logged (as Unity does).</summary>
+        // Exceptions thrown by game code that the loop caught and logged, as Unity does.
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        public static bool IsBooted { get; private set; }
 
-        // ---------- host API ----------
-
-        /// <summary>Starts the game as Unity does: calls every [RuntimeInitializeOnLoadMethod] of the loaded assemblies.</summary>
+        // Calls every [RuntimeInitializeOnLoadMethod] of the loaded assemblies (BeforeSceneLoad first), as Unity does at start.
         public static void Boot()
         {
-            if (IsBooted) return;
-            IsBooted = true;
-            var methods = new List<(int order, MethodInfo m)>();
-            foreach (var a in GameAssemblies())
-                foreach (var t in SafeTypes(a))
-                    foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        var attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-                        if (attr == null || m.GetParameters().Length != 0 || m.ContainsGenericParameters) continue;
-                        int order;
-                        switch (attr.loadType)
-                        {
-                            case RuntimeInitializeLoadType.SubsystemRegistration: order = 0; break;
-                            case RuntimeInitializeLoadType.AfterAssembliesLoaded: order = 1; break;
-                            case RuntimeInitializeLoadType.BeforeSplashScreen: order = 2; break;
-                            case RuntimeInitializeLoadType.BeforeSceneLoad: order = 3; break;
-                            default: order = 4; break;
-                        }
-                        methods.Add((order, m));
-                    }
-            bool sceneLoaded = false;
-            foreach (var (order, m) in methods.OrderBy(x => x.order))
-            {
-                if (order == 4 && !sceneLoaded) { sceneLoaded = true; SceneManagement.SceneManager.OnBoot(); }
-                try { m.Invoke(null, null); }
-                catch (TargetInvocationException e) { LogException(e.InnerException ?? e); }
-            }
-            if (!sceneLoaded) SceneManagement.SceneManager.OnBoot();
+            if (s_Booted) return;
+            s_Booted = true;
+            var methods = from a in GameAssemblies()
+                          from t in SafeTypes(a)
+                          from m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                          let attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()
+                          where attr != null && m.GetParameters().Length == 0
+                          orderby attr.loadType == RuntimeInitializeLoadType.AfterSceneLoad ? 1 : 0
+                          select m;
+            foreach (var m in methods.ToList()) Invoke(null, m, null);
         }
 
-        /// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, destroys.</summary>
+        // One frame: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys due.
         public static void Frame(float deltaTime = 1f / 30f)
         {
             s_InFrame = true; s_EndOfFrame = false;
@@ -72,156 +48,105 @@ namespace UnityEngine
                     if (mb.m_Awoken && !mb.m_Started && mb.isActiveAndEnabled)
                     {
                         mb.m_Started = true;
-                        var start = FindMessage(mb.GetType(), "Start");
-                        if (start == null) continue;
-                        var r = Invoke(mb, start, null);
-                        if (r is IEnumerator e && mb.isActiveAndEnabled) mb.StartCoroutine(e);
+                        var start = FindMethod(mb.GetType(), "Start", 0);
+                        if (start != null && Invoke(mb, start, null) is IEnumerator e && mb.isActiveAndEnabled) mb.StartCoroutine(e);
                     }
                 foreach (var mb in snapshot)
-                    if (mb.m_Started && mb.isActiveAndEnabled)
-                    {
-                        if (mb.m_Update == null) mb.m_Update = MakeAction(mb, "Update");
-                        Run(mb.m_Update);
-                    }
-                RunInvokes();
+                    if (mb.m_Started && mb.isActiveAndEnabled) Run(mb.m_Update ??= MakeAction(mb, "Update"));
                 foreach (var c in s_Coroutines.ToArray())
-                {
-                    if (c.m_Done || c.m_Wait is WaitForEndOfFrame || Time.frameCount < c.m_ReadyFrame) continue;
-                    if (c.m_Wait is WaitForSeconds && Time.time < c.m_ReadyTime) continue;
-                    if (c.m_Wait is Coroutine other && !other.m_Done) continue;
-                    Step(c);
-                }
+                    if (!c.m_Done && !(c.m_Wait is WaitForEndOfFrame) && Time.frameCount >= c.m_ReadyFrame && Time.time >= c.m_ReadyTime
+                        && !(c.m_Wait is Coroutine other && !other.m_Done)) Step(c);
                 foreach (var mb in snapshot)
-                    if (mb.m_Started && mb.isActiveAndEnabled)
-                    {
-                        if (mb.m_LateUpdate == null) mb.m_LateUpdate = MakeAction(mb, "LateUpdate");
-                        Run(mb.m_LateUpdate);
-                    }
+                    if (mb.m_Started && mb.isActiveAndEnabled) Run(mb.m_LateUpdate ??= MakeAction(mb, "LateUpdate"));
                 s_EndOfFrame = true;
                 foreach (var c in s_Coroutines.ToArray())
                     if (!c.m_Done && c.m_Wait is WaitForEndOfFrame && Time.frameCount >= c.m_ReadyFrame) Step(c);
                 s_Coroutines.RemoveAll(c => c.m_Done);
-                for (int i = 0; i < s_Destroys.Count; i++)
-                    if (s_Destroys[i].Value <= Time.time) { var o = s_Destroys[i].Key; s_Destroys.RemoveAt(i--); if (o) DestroyNow(o); }
-                Input.EndFrame();
+                foreach (var d in s_Destroys.Where(d => d.Value <= Time.time).ToList()) { s_Destroys.Remove(d); DestroyNow(d.Key); }
+                s_Objects.RemoveAll(go => go.m_Destroyed);
+                s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
             }
-            finally { s_InFrame = false; s_EndOfFrame = false; }
+            finally { s_InFrame = false; }
         }
 
         public static void Run(int frames, float deltaTime = 1f / 30f) { for (int i = 0; i < frames; i++) Frame(deltaTime); }
 
-        /// <summary>Moves the clock by the given seconds in frames of at most deltaTime.</summary>
+        // Moves the clock by the given seconds in frames of at most deltaTime.
         public static void Advance(float seconds, float deltaTime = 1f / 30f)
         {
-            while (seconds > 1e-6f) { var dt = Math.Min(deltaTime, seconds); Frame(dt); seconds -= dt; }
+            for (; seconds > 1e-6f; seconds -= deltaTime) Frame(Math.Min(deltaTime, seconds));
         }
 
-        /// <summary>Quits as Unity does (OnApplicationQuit), destroys every object, resets the loop, clock and caches.</summary>
+        // Quits as Unity does (OnApplicationQuit), destroys every object, resets the loop, clock and caches.
         public static void Shutdown()
         {
-            s_ShuttingDown = true;
             try
             {
-                foreach (var mb in s_Behaviours.ToArray()) if (mb.m_Awoken && mb) CallMessage(mb, "OnApplicationQuit");
-                Application.RaiseQuitting();
+                Broadcast("OnApplicationQuit");
                 for (int pass = 0; pass < 3 && s_Objects.Exists(go => go); pass++)
                     foreach (var go in s_Objects.ToArray()) if (go && go.transform.m_Parent == null) DestroyNow(go);
             }
             finally
             {
-                s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Invokes.Clear();
-                Time.Reset(); Input.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset();
-                SceneManagement.SceneManager.Reset(); EventSystem.current = null;
-                IsBooted = false; s_ShuttingDown = false;
+                s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Destroys.Clear();
+                Time.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset();
+                s_Booted = false;
             }
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every live behaviour, as a device does when the app goes to the background.</summary>
-        public static void Pause(bool paused)
-        {
-            foreach (var mb in s_Behaviours.ToArray()) if (mb.m_Awoken && mb) CallMessage(mb, "OnApplicationPause", paused);
-        }
+        // Sends OnApplicationPause(paused), as a device does when the app goes to the background.
+        public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
 
-        /// <summary>Holds (or releases) the mouse button at a screen point; the next frame sees GetMouseButtonDown/Up.</summary>
-        public static void SetMouse(Vector2 screenPosition, bool held) => Input.SetMouse(screenPosition, held);
+        static void Broadcast(string message, params object[] args) { foreach (var mb in s_Behaviours.ToArray()) if (mb.m_Awoken && mb) CallMessage(mb, message, args); }
 
-        /// <summary>Presses a key for the next frame (GetKeyDown/GetKey true during it).</summary>
-        public static void PressKey(KeyCode key) => Input.Press(key);
-
-        /// <summary>The screen point of an object: a UI object's position, or a world object seen by Camera.main.</summary>
-        public static Vector2 ScreenPoint(GameObject go)
-        {
-            var p = go.transform.position;
-            if (go.transform is RectTransform)
-            {
-                var canvas = go.GetComponentInParent<Canvas>(true);
-                if (canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay && canvas.worldCamera != null) return canvas.worldCamera.WorldToScreenPoint(p);
-                return p;
-            }
-            var cam = Camera.main;
-            return cam != null ? (Vector2)cam.WorldToScreenPoint(p) : (Vector2)p;
-        }
-
-        /// <summary>Taps a UI object: pointer down, up and click go to its (or its parents') handlers. False when nothing handled it.</summary>
+        // Taps an object: pointer down, up and click go to the first handler on it or its parents. False when none handled it.
         public static bool Click(GameObject go)
         {
             if (!go || !go.activeInHierarchy) return false;
-            var data = NewPointer(go, ScreenPoint(go));
-            data.eligibleForClick = true; data.clickCount = 1;
-            var down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            data.pointerPress = down ?? click; data.rawPointerPress = go;
-            if (data.pointerPress != null) ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            bool clicked = click != null && click.activeInHierarchy && ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler);
-            return clicked || down != null;
+            var data = Pointer(go, ScreenPoint(go));
+            var down = Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            if (down) Send<IPointerUpHandler>(down, h => h.OnPointerUp(data));
+            return Send<IPointerClickHandler>(go, h => h.OnPointerClick(data)) || down;
         }
 
-        /// <summary>
-        /// Drags a UI object: pointer down, initialize-potential-drag, begin drag, a drag step per path point and one at the
-        /// drop point, pointer up, drop on the drop target's IDropHandler (or on the world object hit at the last point), end drag.
-        /// pointerCurrentRaycast.gameObject is the object under the pointer (the drop target at the end).
-        /// </summary>
+        // Drags an object: pointer down, begin drag, a drag step per path point and one at the drop point, pointer up,
+        // drop on the drop target (or on the world object under the last point), end drag. pointerCurrentRaycast
+        // holds the object under the pointer (the drop target at the end).
         public static bool Drag(GameObject source, GameObject dropTarget, params Vector2[] path)
         {
-            if (!source || !source.activeInHierarchy) return false;
-            var start = ScreenPoint(source);
-            var data = NewPointer(source, start);
-            Input.SetMouse(start, true);
-            data.pointerPress = ExecuteEvents.ExecuteHierarchy(source, data, ExecuteEvents.pointerDownHandler);
-            var drag = ExecuteEvents.GetEventHandler<IDragHandler>(source) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(source);
-            if (drag == null) { Input.SetMouse(start, false); return false; }
+            var drag = source && source.activeInHierarchy ? Handler<IDragHandler>(source) : null;
+            if (!drag) return false;
+            var data = Pointer(source, ScreenPoint(source));
             data.pointerDrag = drag;
-            ExecuteEvents.Execute(drag, data, ExecuteEvents.initializePotentialDrag);
-            data.dragging = true; data.eligibleForClick = false;
-            ExecuteEvents.Execute(drag, data, ExecuteEvents.beginDragHandler);
-            var points = new List<Vector2>(path ?? new Vector2[0]);
-            var end = dropTarget ? ScreenPoint(dropTarget) : points.Count > 0 ? points[points.Count - 1] : start;
-            if (points.Count == 0 || points[points.Count - 1] != end) points.Add(end);
+            var down = Send<IPointerDownHandler>(source, h => h.OnPointerDown(data));
+            Send<IBeginDragHandler>(drag, h => h.OnBeginDrag(data));
+            var points = path.ToList();
+            if (dropTarget || points.Count == 0) points.Add(dropTarget ? ScreenPoint(dropTarget) : data.position);
             GameObject under = null;
             for (int i = 0; i < points.Count; i++)
             {
-                var p = points[i];
-                data.delta = p - data.position; data.position = p; Input.SetMouse(p, true);
-                under = i == points.Count - 1 && dropTarget ? dropTarget : PickWorld(p);
-                data.pointerCurrentRaycast = new RaycastResult { gameObject = under, screenPosition = p, worldPosition = under ? under.transform.position : Vector3.zero };
-                data.pointerEnter = under;
-                if (data.pointerDrag) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+                data.delta = points[i] - data.position; data.position = Input.mousePosition = points[i];
+                under = i == points.Count - 1 && dropTarget ? dropTarget : PickWorld(points[i]);
+                data.pointerCurrentRaycast = new RaycastResult { gameObject = under };
+                Send<IDragHandler>(drag, h => h.OnDrag(data));
             }
-            if (data.pointerPress != null) ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            if (under) ExecuteEvents.ExecuteHierarchy(under, data, ExecuteEvents.dropHandler);
-            if (data.pointerDrag) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-            data.dragging = false;
-            Input.SetMouse(end, false);
+            if (down) Send<IPointerUpHandler>(down, h => h.OnPointerUp(data));
+            if (under) Send<IDropHandler>(under, h => h.OnDrop(data));
+            Send<IEndDragHandler>(drag, h => h.OnEndDrag(data));
             return true;
         }
 
-        static PointerEventData NewPointer(GameObject go, Vector2 pos)
+        static PointerEventData Pointer(GameObject go, Vector2 pos)
         {
-            Input.SetMouse(pos, Input.GetMouseButton(0));
-            var data = new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos, button = PointerEventData.InputButton.Left };
-            data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = pos, worldPosition = go.transform.position };
-            data.pointerEnter = go;
-            return data;
+            Input.mousePosition = pos;
+            return new PointerEventData { position = pos, pressPosition = pos, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
+        }
+
+        // A UI object's position is its screen point; a world object is seen through Camera.main.
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            var cam = Camera.main;
+            return go.transform is RectTransform || cam == null ? go.transform.position : cam.WorldToScreenPoint(go.transform.position);
         }
 
         static GameObject PickWorld(Vector2 screen)
@@ -230,33 +155,33 @@ namespace UnityEngine
             return cam != null && Physics.Raycast(cam.ScreenPointToRay(screen), out var hit) ? hit.collider.gameObject : null;
         }
 
-        // ---------- registry and lifecycle (used by the stand-in) ----------
+        // The first object from go up its parents with an active handler T.
+        static GameObject Handler<T>(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.gameObject.activeInHierarchy && t.gameObject.m_Components.Exists(c => c is T && (!(c is Behaviour b) || b.enabled))) return t.gameObject;
+            return null;
+        }
+
+        static GameObject Send<T>(GameObject go, Action<T> call)
+        {
+            var target = Handler<T>(go);
+            if (target) foreach (var c in target.m_Components.ToArray()) if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) Run(() => call(h));
+            return target;
+        }
+
+        // ---------- registry and lifecycle ----------
 
         internal static void Register(GameObject go) => s_Objects.Add(go);
         internal static void Register(MonoBehaviour mb) { if (!mb.m_Registered) { mb.m_Registered = true; s_Behaviours.Add(mb); } }
-        internal static GameObject[] AllObjects() => s_Objects.ToArray();
 
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
-        {
-            foreach (var go in s_Objects.ToArray())
-            {
-                if (!go || (!includeInactive && !go.activeInHierarchy)) continue;
-                if (type.IsAssignableFrom(typeof(GameObject))) { yield return go; continue; }
-                foreach (var c in go.m_Components.ToArray())
-                    if (type.IsInstanceOfType(c) && c) yield return c;
-            }
-        }
+        internal static IEnumerable<Component> Components(Type type) =>
+            from go in s_Objects.ToArray() where go && go.activeInHierarchy from c in go.m_Components.ToArray() where type.IsInstanceOfType(c) select c;
 
         internal static void AwakeAndEnable(Component c)
         {
-            if (c is ParticleSystem ps && !ps.m_Awoken) { ps.m_Awoken = true; ps.OnAwake(); }
             if (!(c is MonoBehaviour mb) || Prefab.s_Suspend > 0) return;
-            if (!mb.m_Awoken)
-            {
-                mb.m_Awoken = true;
-                Register(mb);
-                CallMessage(mb, "Awake");
-            }
+            if (!mb.m_Awoken) { mb.m_Awoken = true; CallMessage(mb, "Awake"); }
             if (mb && mb.enabled && mb.m_GameObject.activeInHierarchy) CallMessage(mb, "OnEnable");
         }
 
@@ -268,42 +193,27 @@ namespace UnityEngine
 
         internal static void Activate(GameObject go)
         {
-            foreach (var c in go.m_Components.ToArray())
-            {
-                if (!go.activeInHierarchy) return;
-                if (c) AwakeAndEnable(c);
-            }
-            foreach (var ch in go.transform.m_Children.ToArray())
-                if (ch.gameObject.m_ActiveSelf && go.activeInHierarchy) Activate(ch.gameObject);
+            foreach (var c in go.m_Components.ToArray()) if (go.activeInHierarchy && c) AwakeAndEnable(c);
+            foreach (var ch in go.transform.m_Children.ToArray()) if (ch.gameObject.m_ActiveSelf && go.activeInHierarchy) Activate(ch.gameObject);
         }
 
         static void Deactivate(GameObject go)
         {
             foreach (var c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb && mb.m_Awoken && mb)
-                {
-                    mb.StopAllCoroutines();
-                    if (mb.enabled) CallMessage(mb, "OnDisable");
-                }
-            foreach (var ch in go.transform.m_Children.ToArray())
-                if (ch.gameObject.m_ActiveSelf) Deactivate(ch.gameObject);
+                if (c is MonoBehaviour mb && mb.m_Awoken && mb) { mb.StopAllCoroutines(); if (mb.enabled) CallMessage(mb, "OnDisable"); }
+            foreach (var ch in go.transform.m_Children.ToArray()) if (ch.gameObject.m_ActiveSelf) Deactivate(ch.gameObject);
         }
 
         internal static void EnabledChanged(Behaviour b)
         {
-            if (b is MonoBehaviour mb && mb.m_Awoken && mb.m_GameObject != null && mb.m_GameObject.activeInHierarchy && Prefab.s_Suspend == 0)
-                CallMessage(mb, mb.enabled ? "OnEnable" : "OnDisable");
+            if (b is MonoBehaviour mb && mb.m_Awoken && mb.m_GameObject.activeInHierarchy && Prefab.s_Suspend == 0) CallMessage(mb, mb.enabled ? "OnEnable" : "OnDisable");
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
-        {
-            if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
-            s_Destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0, delay)));
-        }
+        internal static void ScheduleDestroy(Object obj, float delay) => s_Destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0, delay)));
 
-        internal static void DestroyNow(Object obj)
+        static void DestroyNow(Object obj)
         {
-            if (obj is null || obj.m_Destroyed) return;
+            if (!obj) return;
             if (obj is GameObject go)
             {
                 if (go.activeInHierarchy && !go.m_IsAsset) Deactivate(go);
@@ -311,20 +221,18 @@ namespace UnityEngine
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
                 go.transform.m_Parent = null;
             }
-            else if (obj is Transform t) Debug.LogError("Destroying the transform component is not permitted.");
-            else if (obj is Component c)
+            else if (obj is Component c && !(c is Transform))
             {
                 if (c is MonoBehaviour mb && mb.m_Awoken)
                 {
-                    mb.StopAllCoroutines(); CancelInvoke(mb, null);
+                    mb.StopAllCoroutines();
                     if (mb.enabled && mb.m_GameObject.activeInHierarchy) CallMessage(mb, "OnDisable");
                     CallMessage(mb, "OnDestroy");
                 }
-                c.m_GameObject?.m_Components.Remove(c);
+                c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
-                if (c is MonoBehaviour m2) s_Behaviours.Remove(m2);
             }
-            else
+            else if (!(obj is Component))
             {
                 if (obj is ScriptableObject) CallMessage(obj, "OnDestroy");
                 obj.m_Destroyed = true;
@@ -333,23 +241,18 @@ namespace UnityEngine
 
         static void DestroyTree(GameObject go)
         {
-            foreach (var ch in go.transform.m_Children.ToArray()) if (!ch.gameObject.m_Destroyed) DestroyTree(ch.gameObject);
-            foreach (var c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb)
-                {
-                    mb.StopAllCoroutines(); CancelInvoke(mb, null);
-                    if (mb.m_Awoken) CallMessage(mb, "OnDestroy");
-                    s_Behaviours.Remove(mb);
-                }
+            foreach (var ch in go.transform.m_Children.ToArray()) if (ch) DestroyTree(ch.gameObject);
+            foreach (var c in go.m_Components)
+                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); if (mb.m_Awoken) CallMessage(mb, "OnDestroy"); }
             foreach (var c in go.m_Components) c.m_Destroyed = true;
             go.m_Destroyed = true;
-            if (!s_ShuttingDown) s_Objects.Remove(go);
         }
 
         // ---------- coroutines ----------
 
         internal static void StartCoroutine(Coroutine c) { s_Coroutines.Add(c); Step(c); }
 
+        // Runs the routine (and the routines it yields) to its next wait.
         static void Step(Coroutine c)
         {
             while (!c.m_Done)
@@ -363,117 +266,69 @@ namespace UnityEngine
                 if (!moved) { c.m_Stack.Pop(); continue; }
                 var cur = top.Current;
                 if (cur is IEnumerator nested) { c.m_Stack.Push(nested); continue; }
+                if (cur is Coroutine other && other.m_Done) continue;
                 c.m_Wait = cur;
-                c.m_ReadyFrame = Time.frameCount + 1;
-                if (cur is WaitForSeconds w) c.m_ReadyTime = Time.time + w.m_Seconds;
-                else if (cur is WaitForEndOfFrame && s_InFrame && !s_EndOfFrame) c.m_ReadyFrame = Time.frameCount;
-                else if (cur is Coroutine other && other.m_Done) continue;
+                c.m_ReadyFrame = cur is WaitForEndOfFrame && s_InFrame && !s_EndOfFrame ? Time.frameCount : Time.frameCount + 1;
+                c.m_ReadyTime = cur is WaitForSeconds w ? Time.time + w.m_Seconds : 0;
                 return;
-            }
-        }
-
-        // ---------- Invoke ----------
-
-        internal static void ScheduleInvoke(MonoBehaviour mb, string method, float time, float repeat) =>
-            s_Invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + time, repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => s_Invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_Invokes.Exists(i => i.owner == (object)mb && (method == null || i.method == method));
-        static void RunInvokes()
-        {
-            foreach (var i in s_Invokes.ToArray())
-            {
-                if (i.time > Time.time || !s_Invokes.Contains(i)) continue;
-                if (!i.owner) { s_Invokes.Remove(i); continue; }
-                if (i.repeat > 0) i.time += i.repeat; else s_Invokes.Remove(i);
-                if (i.owner.isActiveAndEnabled || i.repeat <= 0) SendMessageTo(i.owner, i.method, null);
             }
         }
 
         // ---------- messages ----------
 
-        internal static MethodInfo FindMethod(Type type, string name, int paramCount)
+        // An instance method of the game's class (or its game base classes), as Unity finds messages.
+        static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
             var key = (type, name, paramCount);
             if (s_Methods.TryGetValue(key, out var m)) return m;
-            for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
-            {
+            for (var t = type; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == paramCount && !x.ContainsGenericParameters);
-                if (m != null) break;
-            }
             return s_Methods[key] = m;
         }
 
-        static MethodInfo FindMessage(Type type, string name) => FindMethod(type, name, 0);
-
         static Action MakeAction(MonoBehaviour mb, string name)
         {
-            var m = FindMessage(mb.GetType(), name);
-            if (m == null || m.ReturnType != typeof(void)) return () => { };
-            return (Action)m.CreateDelegate(typeof(Action), mb);
+            var m = FindMethod(mb.GetType(), name, 0);
+            return m == null || m.ReturnType != typeof(void) ? () => { } : (Action)m.CreateDelegate(typeof(Action), mb);
         }
 
-        static void Run(Action a)
-        {
-            try { a(); }
-            catch (Exception e) { LogException(e); }
-        }
+        static void Run(Action a) { try { a(); } catch (Exception e) { LogException(e); } }
 
         static object Invoke(object target, MethodInfo m, object[] args)
         {
             try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { LogException(e.InnerException ?? e); return null; }
+            catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
         }
 
-        /// <summary>Calls a Unity message (Awake, OnEnable, Reset, ...) on a behaviour or scriptable object if it declares it.</summary>
+        // Calls a message (Awake, OnEnable, Reset, ...) when the object's class declares it; a returned IEnumerator runs as a coroutine.
         internal static void CallMessage(object target, string name, params object[] args)
         {
             var m = FindMethod(target.GetType(), name, args.Length);
-            if (m == null) return;
-            var r = Invoke(target, m, args.Length == 0 ? null : args);
-            if (r is IEnumerator e && target is MonoBehaviour mb && mb.isActiveAndEnabled) mb.StartCoroutine(e);
+            if (m != null && Invoke(target, m, args.Length == 0 ? null : args) is IEnumerator e && target is MonoBehaviour mb && mb.isActiveAndEnabled) mb.StartCoroutine(e);
         }
 
-        internal static bool SendMessageTo(MonoBehaviour mb, string name, object value)
-        {
-            var m = FindMethod(mb.GetType(), name, 1);
-            if (m == null || (value == null ? m.GetParameters()[0].ParameterType.IsValueType : !m.GetParameters()[0].ParameterType.IsInstanceOfType(value)))
-                m = FindMethod(mb.GetType(), name, 0);
-            if (m == null) return false;
-            var r = Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            if (r is IEnumerator e && mb.isActiveAndEnabled) mb.StartCoroutine(e);
-            return true;
-        }
-
-        internal static void LogException(Exception e)
-        {
-            Exceptions.Add(e);
-            Debug.LogException(e);
-        }
+        internal static void LogException(Exception e) { Exceptions.Add(e); Debug.LogError(e); }
 
         // ---------- assemblies and types ----------
 
-        static bool SkipName(string n) => n.StartsWith("System") || n.StartsWith("Microsoft") || n == "mscorlib" || n == "netstandard" || n.StartsWith("Newtonsoft")
-            || n.StartsWith("xunit") || n.StartsWith("testhost") || n.StartsWith("NuGet") || n.StartsWith("JetBrains") || n.StartsWith("Castle") || n.StartsWith("Moq");
+        static bool Skip(string n) => n.StartsWith("System") || n.StartsWith("Microsoft") || n == "mscorlib" || n == "netstandard"
+            || n.StartsWith("Newtonsoft") || n.StartsWith("xunit") || n.StartsWith("testhost") || n.StartsWith("NuGet") || n.StartsWith("JetBrains");
 
-        /// <summary>The loaded assemblies and their references, loaded recursively (framework assemblies left out).</summary>
+        // The loaded assemblies and their references, loaded recursively (framework assemblies left out).
         internal static List<Assembly> GameAssemblies()
         {
             var seen = new Dictionary<string, Assembly>();
             var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
-            var entry = Assembly.GetEntryAssembly();
-            if (entry != null) queue.Enqueue(entry);
+            if (Assembly.GetEntryAssembly() is Assembly entry) queue.Enqueue(entry);
             while (queue.Count > 0)
             {
                 var a = queue.Dequeue();
                 var n = a.GetName().Name;
-                if (a.IsDynamic || SkipName(n) || seen.ContainsKey(n)) continue;
+                if (a.IsDynamic || Skip(n) || seen.ContainsKey(n)) continue;
                 seen[n] = a;
                 foreach (var r in a.GetReferencedAssemblies())
-                {
-                    if (SkipName(r.Name) || seen.ContainsKey(r.Name)) continue;
-                    try { queue.Enqueue(Assembly.Load(r)); } catch (Exception) { }
-                }
+                    if (!Skip(r.Name) && !seen.ContainsKey(r.Name)) try { queue.Enqueue(Assembly.Load(r)); } catch (Exception) { }
             }
             return seen.Values.ToList();
         }
@@ -484,21 +339,17 @@ namespace UnityEngine
             catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
         }
 
-        /// <summary>Finds a type by full or short name in the loaded assemblies.</summary>
+        // A type by full or short name in the loaded assemblies.
         internal static Type FindType(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
             if (s_Types == null || !s_Types.ContainsKey(name))
             {
-                var map = new Dictionary<string, Type>();
-                foreach (var a in GameAssemblies())
-                    foreach (var t in SafeTypes(a))
-                    {
-                        if (t.FullName == null) continue;
-                        map[t.FullName] = t;
-                        if (!map.ContainsKey(t.Name)) map[t.Name] = t;
-                    }
-                s_Types = map;
+                s_Types = new Dictionary<string, Type>();
+                foreach (var t in GameAssemblies().SelectMany(SafeTypes).Where(t => t.FullName != null))
+                {
+                    s_Types[t.FullName] = t;
+                    s_Types.TryAdd(t.Name, t);
+                }
             }
             return s_Types.TryGetValue(name, out var r) ? r : null;
         }

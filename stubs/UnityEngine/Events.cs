@@ -5,54 +5,14 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
-        [NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
-        internal List<Delegate> Listeners => m_Listeners ??= new List<Delegate>();
-
+        [NonSerialized] List<UnityAction> m_Listeners = new List<UnityAction>();
+        List<UnityAction> Listeners => m_Listeners ??= new List<UnityAction>();
+        public void AddListener(UnityAction call) => Listeners.Add(call);
         public void RemoveAllListeners() => Listeners.Clear();
-        public int GetPersistentEventCount() => 0;
-        public string GetPersistentMethodName(int index) => "";
-        protected void Add(Delegate d) { if (d != null) Listeners.Add(d); }
-        protected void Remove(Delegate d) { var i = Listeners.LastIndexOf(d); if (i >= 0) Listeners.RemoveAt(i); }
-        protected Delegate[] Snapshot() => Listeners.ToArray();
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (UnityAction d in Snapshot()) d(); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Snapshot()) d(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in Snapshot()) d(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> d in Snapshot()) d(arg0, arg1, arg2); }
+        public void Invoke() { foreach (var d in Listeners.ToArray()) d(); }
     }
 }

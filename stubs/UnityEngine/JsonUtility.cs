@@ -1,95 +1,56 @@
 // Stand-in for the Unity engine: JsonUtility (Unity's field rules, backed by Newtonsoft.Json).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// As Unity's: public and [SerializeField] fields (not [NonSerialized], not readonly, no properties), [Serializable]
-    /// nested classes, lists and arrays. A UnityEngine.Object field is written as {"instanceID": n} (read back in the same
-    /// run to the same object); read from a string it is loaded with Resources.Load(path, fieldType) (inside a prefab
-    /// file first a path in the prefab); read from an object it is a new ScriptableObject ("$type" may name a subclass).
-    /// </summary>
+    // As Unity's: public and [SerializeField] fields (not [NonSerialized], not readonly), [Serializable] classes, lists,
+    // arrays. An Object field is written as {"instanceID": n} (read back in the same run to the same object); a string
+    // is loaded with Resources.Load(path, fieldType) (in a prefab file first a path in the prefab); a JSON object is a
+    // new ScriptableObject ("$type" may name a subclass).
     public static class JsonUtility
     {
         static readonly Dictionary<int, WeakReference<Object>> s_Written = new Dictionary<int, WeakReference<Object>>();
-        [ThreadStatic] static Transform s_PrefabRoot;
-        static JsonSerializerSettings s_Settings;
-
-        static JsonSerializerSettings Settings => s_Settings ??= new JsonSerializerSettings
+        static Transform s_PrefabRoot;
+        static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings
         {
-            ContractResolver = new UnityResolver(),
-            Converters = { new ObjectConverter() },
-            ObjectCreationHandling = ObjectCreationHandling.Replace,
-            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-            MissingMemberHandling = MissingMemberHandling.Ignore,
-            MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
+            ContractResolver = new UnityResolver(), Converters = { new ObjectConverter() }, ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore, MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
-            if (obj == null) return "";
-            var s = JsonSerializer.Create(Settings);
-            s.Formatting = prettyPrint ? Formatting.Indented : Formatting.None;
-            var w = new System.IO.StringWriter();
-            using (var jw = new JsonTextWriter(w)) WriteFields(jw, obj, s);
-            return w.ToString();
+            var j = new JObject();
+            var s = JsonSerializer.Create(s_Settings);
+            foreach (var f in UnityResolver.Fields(obj.GetType())) j[f.Name] = f.GetValue(obj) is object v ? JToken.FromObject(v, s) : JValue.CreateNull();
+            return j.ToString(Formatting.None);
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(ScriptableObject).IsAssignableFrom(type)) return CreateScriptableObject(JObject.Parse(json), type, "");
-            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            return JsonConvert.DeserializeObject(json, type, Settings);
-        }
+        public static object FromJson(string json, Type type) =>
+            typeof(ScriptableObject).IsAssignableFrom(type) ? CreateScriptableObject(JObject.Parse(json), type, "") : JsonConvert.DeserializeObject(json, type, s_Settings);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrEmpty(json)) return;
-            Populate(JObject.Parse(json), objectToOverwrite, null);
-        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Populate(JObject.Parse(json), objectToOverwrite, null);
 
         internal static void Populate(JObject json, object target, Transform prefabRoot)
         {
             var prev = s_PrefabRoot;
             s_PrefabRoot = prefabRoot;
-            try
-            {
-                using (var r = json.CreateReader()) JsonSerializer.Create(Settings).Populate(r, target);
-            }
+            try { using (var r = json.CreateReader()) JsonSerializer.Create(s_Settings).Populate(r, target); }
             finally { s_PrefabRoot = prev; }
         }
 
         internal static ScriptableObject CreateScriptableObject(JObject json, Type type, string name)
         {
-            if (json["$type"] != null)
-            {
-                var t = EngineHost.FindType((string)json["$type"]);
-                if (t != null && type.IsAssignableFrom(t)) type = t;
-                else if (t == null) Debug.LogError("JSON names an unknown type " + json["$type"]);
-            }
-            if (type == typeof(Object)) type = typeof(ScriptableObject);
-            if (type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type)) { Debug.LogError("Cannot create an instance of " + type); return null; }
-            return Prefab.CreateScriptableObject(type, so => { so.name = name; Populate(json, so, null); });
-        }
-
-        static void WriteFields(JsonWriter w, object obj, JsonSerializer s)
-        {
-            w.WriteStartObject();
-            foreach (var f in UnityResolver.Fields(obj.GetType()))
-            {
-                w.WritePropertyName(f.Name);
-                s.Serialize(w, f.GetValue(obj), f.FieldType);
-            }
-            w.WriteEndObject();
+            if (json["$type"] is JToken t)
+                type = EngineHost.FindType((string)t) is Type sub && type.IsAssignableFrom(sub) ? sub : throw new JsonException("Unknown \"$type\" " + t + " for " + type);
+            return Prefab.CreateScriptableObject(type == typeof(Object) ? typeof(ScriptableObject) : type, so => { so.name = name; Populate(json, so, null); });
         }
 
         class UnityResolver : DefaultContractResolver
@@ -103,42 +64,41 @@ namespace UnityEngine
                     if (s_Fields.TryGetValue(type, out var r)) return r;
                     var chain = new List<Type>();
                     for (var t = type; t != null && t != typeof(object); t = t.BaseType) chain.Insert(0, t);
-                    r = new List<FieldInfo>();
-                    foreach (var t in chain)
-                        foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                            if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, true))
-                                r.Add(f);
-                    return s_Fields[type] = r;
+                    return s_Fields[type] = chain.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, true))
+                        .ToList();
                 }
             }
 
-            static bool Serializable(Type t, bool allowCollection)
+            static bool Serializable(Type t, bool collection)
             {
-                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
-                if (typeof(Object).IsAssignableFrom(t)) return true;
-                if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t == typeof(object) || t.IsPointer) return false;
-                if (allowCollection && t.IsArray && t.GetArrayRank() == 1) return Serializable(t.GetElementType(), false);
-                if (allowCollection && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], false);
-                if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-                return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract;
+                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+                if (collection && t.IsArray) return Serializable(t.GetElementType(), false);
+                if (collection && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], false);
+                return IsBag(t) && !t.IsAbstract;
             }
 
-            protected override List<MemberInfo> GetSerializableMembers(Type objectType) => new List<MemberInfo>(Fields(objectType));
+            // [Serializable] classes and structs of the game or engine, and engine objects: bags of fields, as in Unity.
+            static bool IsBag(Type t) => !t.IsPrimitive && !t.IsEnum && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t)
+                && (t.Namespace == null || !t.Namespace.StartsWith("System")) && (typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false));
 
-            // [Serializable] classes and engine objects are field bags even when they are enumerable, as in Unity.
-            protected override JsonContract CreateContract(Type t)
-            {
-                bool bag = !t.IsPrimitive && !t.IsEnum && !t.IsArray && (t.Namespace == null || !t.Namespace.StartsWith("System"))
-                    && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-                    && (typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false));
-                return bag ? CreateObjectContract(t) : base.CreateContract(t);
-            }
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType) => Fields(objectType).Cast<MemberInfo>().ToList();
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
                 return p;
+            }
+
+            // Unity builds a class without a parameterless constructor without calling one.
+            protected override JsonContract CreateContract(Type t)
+            {
+                if (!IsBag(t)) return base.CreateContract(t);
+                var c = CreateObjectContract(t);
+                if (!t.IsValueType && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                    c.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(t);
+                return c;
             }
         }
 
@@ -148,43 +108,29 @@ namespace UnityEngine
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {
-                var o = value as Object;
+                var o = (Object)value;
                 if (!o) { writer.WriteNull(); return; }
-                lock (s_Written) s_Written[o.GetInstanceID()] = new WeakReference<Object>(o);
-                writer.WriteStartObject();
-                writer.WritePropertyName("instanceID");
-                writer.WriteValue(o.GetInstanceID());
-                writer.WriteEndObject();
+                lock (s_Written) s_Written[o.m_InstanceID] = new WeakReference<Object>(o);
+                new JObject { ["instanceID"] = o.m_InstanceID }.WriteTo(writer);
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 var token = JToken.Load(reader);
-                switch (token.Type)
+                if (token.Type == JTokenType.String && (string)token is string path && path != "")
                 {
-                    case JTokenType.String:
-                        var path = (string)token;
-                        if (string.IsNullOrEmpty(path)) return null;
-                        if (s_PrefabRoot != null && (objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType)))
-                        {
-                            var t = path == "." ? s_PrefabRoot : s_PrefabRoot.Find(path);
-                            if (t != null) return objectType == typeof(GameObject) ? t.gameObject : (object)t.GetComponent(objectType);
-                        }
-                        return Resources.Load(path, objectType);
-                    case JTokenType.Object:
-                        var j = (JObject)token;
-                        if (j["instanceID"] != null && j.Count == 1)
-                        {
-                            Object found = null;
-                            lock (s_Written) if (s_Written.TryGetValue((int)j["instanceID"], out var wr)) wr.TryGetTarget(out found);
-                            return found && objectType.IsInstanceOfType(found) ? found : null;
-                        }
-                        if (typeof(ScriptableObject).IsAssignableFrom(objectType) || objectType == typeof(Object))
-                            return CreateScriptableObject(j, objectType, "");
-                        return null;
-                    default:
-                        return null;
+                    var t = s_PrefabRoot == null || !(objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType)) ? null : path == "." ? s_PrefabRoot : s_PrefabRoot.Find(path);
+                    if (t != null) return objectType == typeof(GameObject) ? t.gameObject : (object)t.GetComponent(objectType);
+                    return Resources.Load(path, objectType);
                 }
+                if (!(token is JObject j)) return null;
+                if (j["instanceID"] is JToken id)
+                {
+                    Object found = null;
+                    lock (s_Written) if (s_Written.TryGetValue((int)id, out var wr)) wr.TryGetTarget(out found);
+                    return found && objectType.IsInstanceOfType(found) ? found : null;
+                }
+                return typeof(ScriptableObject).IsAssignableFrom(objectType) || objectType == typeof(Object) ? CreateScriptableObject(j, objectType, "") : null;
             }
         }
     }

@@ -17,7 +17,8 @@ public class SpawnPool : MonoBehaviour
         // A pool placed in the scene registers under its name, or its GameObject's name without "Pool".
         if (string.IsNullOrEmpty(poolName))
         {
-            poolName = gameObject.name.Replace("Pool", string.Empty);
+            string name = gameObject.name;
+            poolName = name.EndsWith("Pool") ? name.Substring(0, name.Length - 4) : name;
         }
         PoolManager.Pools[poolName] = this;
     }

@@ -4,32 +4,17 @@ using Mimenia.SDK.Items;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// A goal: gather Target of an item. Once reached it is done until its reward is taken.
-    /// </summary>
+    // A goal: gather Target of an item; then done until its reward is taken.
     [Serializable]
     public class Achievement
     {
-        /// <summary>
-        /// Localisation key of the title.
-        /// </summary>
         public string name;
-
-        [Id(typeof(ItemDatabase))]
         public int itemId;
         public int Target = 1;
         public List<Item> Rewards = new List<Item>();
 
-        [NonSerialized]
-        public int progress;
-
-        /// <summary>
-        /// Reached, reward not taken yet.
-        /// </summary>
-        [NonSerialized]
-        public bool done;
-
-        [NonSerialized]
-        public bool rewarded;
+        [NonSerialized] public int progress;
+        [NonSerialized] public bool done;
+        [NonSerialized] public bool rewarded;
     }
 }

@@ -4,10 +4,7 @@ using UnityEngine.UI;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// One achievement in the achievements list: title, progress and, once done, the button that
-    /// takes the reward. Data is the Achievement shown.
-    /// </summary>
+    // One line of the achievements list (Data: the Achievement): title, progress, the take-reward button once done.
     public class AchievementLine : MonoBehaviour, IPooledScrollPanelItem
     {
         public Text nameText;
@@ -16,17 +13,9 @@ namespace Mimenia.SDK
 
         public object Data { get; set; }
 
-        public Achievement Achievement
-        {
-            get { return Data as Achievement; }
-        }
-
         public void OnShow()
         {
-            var achievement = Achievement;
-            if (achievement == null)
-                return;
-
+            var achievement = (Achievement)Data;
             nameText.text = Language.Get(achievement.name);
             progressText.text = achievement.progress + "/" + achievement.Target;
             takeRewardButton.gameObject.SetActive(achievement.done);
@@ -41,7 +30,7 @@ namespace Mimenia.SDK
 
         private void TakeReward()
         {
-            if (Player.Current.Achievements.TakeReward(Achievement))
+            if (Player.Current.Achievements.TakeReward((Achievement)Data))
                 OnShow();
         }
     }

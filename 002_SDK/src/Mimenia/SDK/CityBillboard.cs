@@ -2,9 +2,7 @@ using System;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// The city's name, kept with the player; OnNameLoad tells the HUD the name of the city shown.
-    /// </summary>
+    // The city's name; OnNameLoad gives the HUD the name of the city shown.
     public class CityBillboard : PlayerStored
     {
         public const string NameShort = "cb";
@@ -16,12 +14,7 @@ namespace Mimenia.SDK
 
         public override JsonObject Serialize()
         {
-            if (string.IsNullOrEmpty(CityName))
-                return null;
-
-            var json = new JsonObject();
-            json["n"] = CityName;
-            return json;
+            return new JsonObject { { "n", CityName } };
         }
 
         public override void Deserialize(JsonObject _data)

@@ -8,28 +8,16 @@ using UnityEngine;
 
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// A city and its owner. The first Player created is the local one (Current) and the shown one
-    /// (Active). Its parts are the PlayerStored components on its GameObject (added in Awake when
-    /// missing); the save is a JsonObject with each part under its GetNameShort() key, the
-    /// player's own values under "player" and the PlayerData keys.
-    /// </summary>
+    // A city and its owner; the first one created is the local player (Current) and the shown one (Active).
+    // Save: a JsonObject with each PlayerStored part under its GetNameShort(), own values under "player", and the PlayerData keys.
     public class Player : MonoBehaviour
     {
-        /// <summary>
-        /// PlayerPrefs key of the local player's save.
-        /// </summary>
         public const string SaveKey = "player";
-
-        private const string OwnKey = "player";
 
         public static Player Current { get; private set; }
         public static Player Active { get; private set; }
 
-        /// <summary>
-        /// Player and first-load flag (the first load of this Player object), before the parts
-        /// read their data.
-        /// </summary>
+        // The bool: first load of this Player object.
         public static event Action<Player, bool> OnBeforeLoad;
         public static event Action<Player, bool> OnLoaded;
         public static event Action<Player, bool> OnAfterLoaded;
@@ -38,39 +26,13 @@ namespace Mimenia.SDK
         public static event Action NewBuildingListUpdate;
 
         public int level = 1;
-
-        /// <summary>
-        /// The player's id (kept in the save).
-        /// </summary>
         public string IMEI;
-
         public bool Loaded { get; private set; }
-
-        /// <summary>
-        /// When the loaded data was saved (the load time for a new player).
-        /// </summary>
         public DateTime LastSave { get; private set; }
-
-        /// <summary>
-        /// The day changed between the save and the load.
-        /// </summary>
+        // The day changed between the save and the load.
         public bool IsDateChanged { get; private set; }
-
-        /// <summary>
-        /// The day changed since the last load or save.
-        /// </summary>
-        public bool IsDateChangedNow
-        {
-            get { return Now.Date != sessionDate; }
-        }
-
-        /// <summary>
-        /// The game clock (Clocks.time) as local time.
-        /// </summary>
-        private static DateTime Now
-        {
-            get { return DateTimeOffset.FromUnixTimeSeconds(Clocks.time).LocalDateTime; }
-        }
+        // The day changed since the last load or save.
+        public bool IsDateChangedNow { get { return Now.Date != sessionDate; } }
 
         public PlayerItems Items { get; private set; }
         public Mimenia.SDK.Quests.Tasks Tasks { get; private set; }
@@ -78,39 +40,35 @@ namespace Mimenia.SDK
         public PlayerAchievements Achievements { get; private set; }
         public ClickerSavedata Clickers { get; private set; }
         public SpecialOfferData SpecialOfferData { get; private set; }
-        public CityBillboard CityBillboard { get; private set; }
         public PlayerPopulation Population { get; private set; }
 
         private DateTime sessionDate;
         private bool wasLoaded;
+        // Entity types unlocked by a level-up and not built yet.
         private readonly List<int> newBuildings = new List<int>();
 
-        protected virtual void Awake()
+        // The game clock as local time.
+        private static DateTime Now { get { return DateTimeOffset.FromUnixTimeSeconds(Clocks.time).LocalDateTime; } }
+
+        private void Awake()
         {
             if (Current == null)
-            {
-                Current = this;
-                Active = this;
-            }
+                Current = Active = this;
 
-            // Deserialize runs in this order: items, quests, entities, the rest.
+            // Parts load in this order: items, quests, entities, the rest.
             Items = Part<PlayerItems>();
             Tasks = Part<Mimenia.SDK.Quests.Tasks>();
             Entities = Part<EntityManager>();
             Achievements = Part<PlayerAchievements>();
             Clickers = Part<ClickerSavedata>();
             SpecialOfferData = Part<SpecialOfferData>();
-            CityBillboard = Part<CityBillboard>();
+            Part<CityBillboard>();
             Part<AreaSavedata>();
             Population = new PlayerPopulation(this);
-
-            foreach (var part in GetComponents<PlayerStored>())
-                part.Player = this;
-
             EntityBase.OnEntityCreate += OnEntityCreate;
         }
 
-        protected virtual void OnDestroy()
+        private void OnDestroy()
         {
             EntityBase.OnEntityCreate -= OnEntityCreate;
             if (Active == this)
@@ -131,30 +89,19 @@ namespace Mimenia.SDK
             return Current == this;
         }
 
-        /// <summary>
-        /// Shows this player's city: the parts of the one shown before are deactivated.
-        /// </summary>
+        // Shows this player's city.
         public void Activate()
         {
             if (Active == this)
                 return;
 
-            var previous = Active;
+            if (Active != null)
+                Array.ForEach(Active.GetComponents<PlayerStored>(), x => x.OnDeactivated());
             Active = this;
-            if (previous != null)
-            {
-                foreach (var part in previous.GetComponents<PlayerStored>())
-                    part.OnDeactivated();
-            }
-            foreach (var part in GetComponents<PlayerStored>())
-                part.OnActivated();
-
+            Array.ForEach(GetComponents<PlayerStored>(), x => x.OnActivated());
             OnActiveChanged.Execute(this);
         }
 
-        /// <summary>
-        /// Entity types unlocked by a level-up that the player has not built yet.
-        /// </summary>
         public bool IsNewBuilding(int _entityId)
         {
             return newBuildings.Contains(_entityId);
@@ -162,98 +109,64 @@ namespace Mimenia.SDK
 
         private void OnEntityCreate(EntityBase _entity)
         {
-            if (_entity.Player == this && _entity.EntityData != null && newBuildings.Remove(_entity.EntityData.id))
+            if (_entity.Player == this && newBuildings.Remove(_entity.EntityData.id))
                 NewBuildingListUpdate.Execute();
         }
 
-        private void AddNewBuildings(int _level)
-        {
-            if (EntityDatabase.instance == null)
-                return;
-
-            foreach (var entry in EntityDatabase.instance.entries)
-            {
-                var data = entry as EntityData;
-                if (data == null || newBuildings.Contains(data.id))
-                    continue;
-                if (data.shopPacks.Exists(x => x.level == _level))
-                    newBuildings.Add(data.id);
-            }
-            NewBuildingListUpdate.Execute();
-        }
-
-        /// <summary>
-        /// Raises the level while the experience reaches the next level of the level table.
-        /// </summary>
+        // Levels up while the experience reaches the next level of the level table.
         internal void CheckLevelUp()
         {
-            var table = DataManager.levelData;
-            if (table == null || !Loaded)
-                return;
-
             var exp = Items.Experience.Count;
-            while (true)
+            var need = DataManager.levelData.GetExpToLevel(level + 1);
+            while (Loaded && need >= 0 && exp >= need)
             {
-                var need = table.GetExpToLevel(level + 1);
-                if (need < 0 || exp < need)
-                    break;
-
                 level++;
-                AddNewBuildings(level);
+                foreach (var entry in EntityDatabase.instance.entries)
+                {
+                    var data = entry as EntityData;
+                    if (data != null && !newBuildings.Contains(data.id) && data.shopPacks.Exists(x => x.level == level))
+                        newBuildings.Add(data.id);
+                }
+                NewBuildingListUpdate.Execute();
                 OnLevelUp.Execute(this);
                 if (IsCurrent())
                     PlayerExperience.RaiseLevelUp();
+                need = DataManager.levelData.GetExpToLevel(level + 1);
             }
         }
 
         public JsonObject Serialize()
         {
-            var own = new JsonObject();
-            own["lvl"] = level;
-            own["t"] = Clocks.time;
-            own["id"] = IMEI;
-            var built = new JsonArray(newBuildings.Count);
+            var built = new JsonArray();
             foreach (var id in newBuildings)
                 built.Add(id);
-            own["nb"] = built;
-
-            var json = new JsonObject();
-            json[OwnKey] = own;
+            var json = new JsonObject
+            {
+                { "player", new JsonObject { { "lvl", level }, { "t", Clocks.time }, { "id", IMEI }, { "nb", built } } }
+            };
             foreach (var part in GetComponents<PlayerStored>())
             {
-                try
-                {
-                    var data = part.Serialize();
-                    if (data != null)
-                        json[part.GetNameShort()] = data;
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError("Saving " + part.GetNameFull() + " failed: " + e);
-                }
+                var data = part.Serialize();
+                if (data != null)
+                    json[part.GetNameShort()] = data;
             }
             PlayerData.Serialize(this, json);
             return json;
         }
 
-        /// <summary>
-        /// Writes the local player's save to PlayerPrefs; only while its own city is the one shown.
-        /// </summary>
-        public bool Save()
+        // Writes the local player's save to PlayerPrefs, while its own city is the one shown.
+        public void Save()
         {
             if (!Loaded || !IsCurrent() || Active != this)
-                return false;
+                return;
 
             PlayerPrefs.SetString(SaveKey, JSONHelper.ToJson(Serialize()));
             PlayerPrefs.Save();
             LastSave = Now;
             sessionDate = LastSave.Date;
-            return true;
         }
 
-        /// <summary>
-        /// Loads the save kept in PlayerPrefs; false when there is none.
-        /// </summary>
+        // Loads the save kept in PlayerPrefs; false when there is none.
         public bool LoadSaved()
         {
             if (!PlayerPrefs.HasKey(SaveKey))
@@ -268,33 +181,22 @@ namespace Mimenia.SDK
             Load(JSONHelper.Parse(_json));
         }
 
-        /// <summary>
-        /// Raises OnBeforeLoad, clears every part (BeforeDeserialize), hands each part its data
-        /// (null when absent), then raises OnLoaded and OnAfterLoaded.
-        /// </summary>
+        // Every part is cleared (BeforeDeserialize), then given its data (null when absent).
         public void Load(JsonObject _data)
         {
             var firstLoad = !wasLoaded;
             Loaded = false;
             OnBeforeLoad.Execute(this, firstLoad);
 
-            var own = _data.Get(OwnKey, (JsonObject)null);
-            level = Math.Max(1, own.Get("lvl", 1));
-            IMEI = own.Get("id", (string)null);
-            if (string.IsNullOrEmpty(IMEI))
-                IMEI = Guid.NewGuid().ToString("N");
-
+            var own = _data.Get("player", (JsonObject)null);
+            level = own.Get("lvl", 1);
+            IMEI = own.Get("id", Guid.NewGuid().ToString("N"));
             var saved = own.Get("t", 0L);
             LastSave = saved != 0L ? DateTimeOffset.FromUnixTimeSeconds(saved).LocalDateTime : Now;
-            IsDateChanged = saved != 0L && LastSave.Date != Now.Date;
-
+            IsDateChanged = LastSave.Date != Now.Date;
             newBuildings.Clear();
-            var built = own.Get("nb", (JsonArray)null);
-            if (built != null)
-            {
-                foreach (var id in built)
-                    newBuildings.Add(id.Cast(0));
-            }
+            foreach (var id in own.Get("nb", new JsonArray()))
+                newBuildings.Add(id.Cast(0));
 
             var parts = GetComponents<PlayerStored>();
             foreach (var part in parts)
@@ -303,21 +205,11 @@ namespace Mimenia.SDK
                 part.BeforeDeserialize();
             }
             foreach (var part in parts)
-            {
-                try
-                {
-                    part.Deserialize(_data.Get(part.GetNameShort(), (JsonObject)null));
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError("Loading " + part.GetNameFull() + " failed: " + e);
-                }
-            }
+                part.Deserialize(_data.Get(part.GetNameShort(), (JsonObject)null));
             PlayerData.Deserialize(this, _data);
 
             sessionDate = Now.Date;
-            wasLoaded = true;
-            Loaded = true;
+            wasLoaded = Loaded = true;
             OnLoaded.Execute(this, firstLoad);
             OnAfterLoaded.Execute(this, firstLoad);
             NewBuildingListUpdate.Execute();

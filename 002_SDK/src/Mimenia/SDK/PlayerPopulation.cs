@@ -1,15 +1,8 @@
-using Mimenia.SDK.Entities;
-
 namespace Mimenia.SDK
 {
-    /// <summary>
-    /// The people living in a player's city: the sum of the "population" filter value of its
-    /// entities (houses give it).
-    /// </summary>
+    // The people of a city: the sum of the "population" filter value of its entities.
     public class PlayerPopulation
     {
-        public const string FilterKey = "population";
-
         private readonly Player player;
 
         public PlayerPopulation(Player _player)
@@ -22,14 +15,8 @@ namespace Mimenia.SDK
             get
             {
                 var total = 0;
-                if (player.Entities == null)
-                    return total;
-
                 foreach (var entity in player.Entities.GetEntities())
-                {
-                    if (entity != null && entity.EntityData != null)
-                        total += FilterValues.GetValue(entity.EntityData, FilterKey, 0);
-                }
+                    total += FilterValues.GetValue(entity.EntityData, "population", 0);
                 return total;
             }
         }

@@ -32,7 +32,7 @@ namespace Mimenia.SDK
         [CanBeNull]
         public static T Get(WeakReference<T> _ref)
         {
-            if (_ref == null)
+            if (ReferenceEquals(_ref, null))
             {
                 return null;
             }

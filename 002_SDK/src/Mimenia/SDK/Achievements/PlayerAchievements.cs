@@ -4,11 +4,7 @@ using Mimenia.SDK.Items;
 
 namespace Mimenia.SDK.Achievements
 {
-    /// <summary>
-    /// The player's achievements: every item gained counts toward the achievements of that item;
-    /// a reached one is done (OnAchievementReady) until TakeReward gives its rewards.
-    /// Saved as {"a": [{"p": progress, "d": done, "r": rewarded}, ...]} in list order.
-    /// </summary>
+    // Items gained count toward the achievements of that item. Saved as {"a": [{"p","d","r"}, ...]} in list order.
     public class PlayerAchievements : PlayerStored
     {
         public const string NameShort = "ach";
@@ -30,7 +26,7 @@ namespace Mimenia.SDK.Achievements
 
         private void OnItemsUpdated(Player _player, int _id, int _count)
         {
-            if (_player != Player || _count <= 0 || !Player.Loaded)
+            if (_player != Player || _count <= 0)
                 return;
 
             var ready = false;
@@ -40,23 +36,16 @@ namespace Mimenia.SDK.Achievements
                     continue;
 
                 achievement.progress = Math.Min(achievement.Target, achievement.progress + _count);
-                if (achievement.progress >= achievement.Target)
-                {
-                    achievement.done = true;
-                    ready = true;
-                }
+                achievement.done = achievement.progress >= achievement.Target;
+                ready |= achievement.done;
             }
-
             if (ready)
                 OnAchievementReady.Execute();
         }
 
-        /// <summary>
-        /// Gives a done achievement's rewards; false when it is not done.
-        /// </summary>
         public bool TakeReward(Achievement _achievement)
         {
-            if (_achievement == null || !_achievement.done)
+            if (!_achievement.done)
                 return false;
 
             _achievement.done = false;
@@ -67,27 +56,18 @@ namespace Mimenia.SDK.Achievements
 
         public override JsonObject Serialize()
         {
-            var list = new JsonArray(Achivements.Count);
+            var list = new JsonArray();
             foreach (var achievement in Achivements)
-            {
-                var item = new JsonObject();
-                item["p"] = achievement.progress;
-                item["d"] = achievement.done;
-                item["r"] = achievement.rewarded;
-                list.Add(item);
-            }
-
-            var json = new JsonObject();
-            json["a"] = list;
-            return json;
+                list.Add(new JsonObject { { "p", achievement.progress }, { "d", achievement.done }, { "r", achievement.rewarded } });
+            return new JsonObject { { "a", list } };
         }
 
         public override void Deserialize(JsonObject _data)
         {
-            var list = _data.Get("a", (JsonArray)null);
+            var list = _data.Get("a", new JsonArray());
             for (var i = 0; i < Achivements.Count; i++)
             {
-                var item = list != null && i < list.Count ? list[i] as JsonObject : null;
+                var item = i < list.Count ? list[i] as JsonObject : null;
                 Achivements[i].progress = item.Get("p", 0);
                 Achivements[i].done = item.Get("d", false);
                 Achivements[i].rewarded = item.Get("r", false);

@@ -3,10 +3,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Job-queue settings: the recipes an entity makes, its starting queue slots and the gem price
-    /// of each slot number (SlotPrices[n-1] for slot n; 0 = cannot be bought).
-    /// </summary>
+    // Job-queue settings: recipes, starting slots, gem price of slot n at SlotPrices[n-1] (0: not for sale).
     public class ComponentJobQueue : EntityComponent
     {
         public List<ItemCraftData> RecipeList = new List<ItemCraftData>();
@@ -16,27 +13,14 @@ namespace Mimenia.SDK.Entities
 
         public ItemCraftData GetRecipe(int _itemId)
         {
-            return RecipeList.Find(r => r != null && r.Item != null && r.Item.id == _itemId);
+            return RecipeList.Find(r => r.Item.id == _itemId);
         }
 
-        /// <summary>The job-queue definition of an entity type (its own, else its category's), or null.</summary>
+        // The definition of an entity type: its own, else its category's; null if none.
         public static ComponentJobQueue Get(EntityData _data)
         {
-            if (_data == null) return null;
-            if (_data.Components != null)
-            {
-                foreach (var c in _data.Components)
-                {
-                    var queue = c as ComponentJobQueue;
-                    if (queue != null) return queue;
-                }
-            }
-            foreach (var c in EntityConnections.CategoryComponentList(_data.Category))
-            {
-                var queue = c as ComponentJobQueue;
-                if (queue != null) return queue;
-            }
-            return null;
+            return (_data.Components.Find(c => c is ComponentJobQueue)
+                    ?? EntityConnections.CategoryComponentList(_data.Category).Find(c => c is ComponentJobQueue)) as ComponentJobQueue;
         }
 
         public override EntityComponentData CreateData(EntityBase _entity)

@@ -7,11 +7,8 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Production queue of an entity: the first job runs, the rest wait; finished jobs become drops
-    /// that the player claims. Time runs on Clocks.time, so jobs also finish while away.
-    /// Saved under "jq": { "j": jobs, "d": drops, "s": slots }.
-    /// </summary>
+    // The first job runs, the rest wait; done jobs become drops the player claims. Runs on Clocks.time, so jobs
+    // also finish while the game is off. Saved as "jq": { "j": jobs, "d": drops, "s": slots }.
     public class ComponentJobQueueData : EntityComponentData
     {
         private readonly List<EntityJob> jobs = new List<EntityJob>();
@@ -26,92 +23,64 @@ namespace Mimenia.SDK.Entities
         public ComponentJobQueueData(EntityBase _entity, ComponentJobQueue _settings) : base(_entity)
         {
             Settings = _settings;
-            slots = Mathf.Max(1, _settings.Slots);
+            slots = _settings.Slots;
         }
 
-        public bool GotJob()
-        {
-            return jobs.Count > 0;
-        }
+        public bool GotJob() => jobs.Count > 0;
 
-        public bool GotDrop()
-        {
-            return drops.Count > 0;
-        }
+        public bool GotDrop() => drops.Count > 0;
 
-        public bool IsFull { get { return jobs.Count >= slots; } }
+        public bool IsFull => jobs.Count >= slots;
 
-        public int GetQueueSlots()
-        {
-            return slots;
-        }
+        public int GetQueueSlots() => slots;
 
-        public EntityJob GetCurrentJob()
-        {
-            return jobs.Count > 0 ? jobs[0] : null;
-        }
+        public EntityJob GetCurrentJob() => jobs.Count > 0 ? jobs[0] : null;
 
-        /// <summary>All jobs, the running one first.</summary>
-        public List<EntityJob> GetJobs()
-        {
-            return new List<EntityJob>(jobs);
-        }
+        public List<EntityJob> GetJobs() => new List<EntityJob>(jobs);
 
-        public List<EntityJob> GetDrop()
-        {
-            return new List<EntityJob>(drops);
-        }
+        public List<EntityJob> GetDrop() => new List<EntityJob>(drops);
 
-        /// <summary>Queues the recipe; null when it is missing or the queue is full.</summary>
+        // null when the recipe is missing or the queue is full
         public EntityJob AddJob(ItemCraftData _recipe)
         {
-            if (_recipe == null || _recipe.Item == null || IsFull) return null;
-            var job = new EntityJob(_recipe);
-            if (jobs.Count == 0) job.Begin(Clocks.time);
+            if (_recipe == null || IsFull) return null;
+            var job = new EntityJob(_recipe.Item.id, (int)_recipe.Item.Count, _recipe.Time);
+            if (jobs.Count == 0) job.endingTime = Clocks.time + job.Duration;
             jobs.Add(job);
             return job;
         }
 
         public EntityJob AddJob(ItemData _item)
         {
-            return _item != null ? AddJob(Settings.GetRecipe(_item.id)) : null;
+            return AddJob(Settings.GetRecipe(_item.id));
         }
 
-        /// <summary>Finishes the running job now.</summary>
+        // finishes the running job now
         public void DoCurrentJob()
         {
-            var job = GetCurrentJob();
-            if (job != null) Finish(job, Clocks.time);
+            if (jobs.Count > 0) Finish(Clocks.time);
         }
 
-        private void Finish(EntityJob _job, long _time)
+        private void Finish(long _time)
         {
-            jobs.Remove(_job);
-            var drop = drops.Find(d => d.ID == _job.ID);
-            if (drop != null) drop.Count += _job.Count;
-            else drops.Add(_job);
-            var next = GetCurrentJob();
-            if (next != null) next.Begin(_time);
-            OnJobDone.Execute(_job);
+            var job = jobs[0];
+            jobs.RemoveAt(0);
+            var drop = drops.Find(d => d.ID == job.ID);
+            if (drop != null) drop.Count += job.Count;
+            else drops.Add(job);
+            if (jobs.Count > 0) jobs[0].endingTime = _time + jobs[0].Duration;
+            OnJobDone.Execute(job);
         }
 
         public override void Update()
         {
-            var job = GetCurrentJob();
-            var now = Clocks.time;
-            while (job != null && job.endingTime <= now)
-            {
-                Finish(job, job.endingTime);
-                job = GetCurrentJob();
-            }
+            while (jobs.Count > 0 && jobs[0].endingTime <= Clocks.time) Finish(jobs[0].endingTime);
         }
 
-        /// <summary>Gives every drop to the player; false (storage prompt) when they do not fit.</summary>
+        // false (and the storage prompt) when the drops do not fit
         public bool ClaimDropAll()
         {
-            if (drops.Count == 0) return false;
-            var items = new List<Item>(drops.Count);
-            foreach (var d in drops) items.Add(new Item(d.ID, d.Count));
+            var items = drops.ConvertAll(d => new Item(d.ID, d.Count));
             if (!Entity.Player.Items.AddItems(items, Entity.ViewGameObject, ProcessMethod.Reject, DisplayType.Drop))
             {
                 UIExtendStorageInterface.Show();
@@ -122,14 +91,12 @@ namespace Mimenia.SDK.Entities
             return true;
         }
 
-        /// <summary>Gem price of slot number _slotNo (1-based); 0 when it cannot be bought.</summary>
         public int SlotPrice(int _slotNo)
         {
-            var i = _slotNo - 1;
-            return i >= 0 && i < Settings.SlotPrices.Length ? Settings.SlotPrices[i] : 0;
+            return _slotNo > 0 && _slotNo <= Settings.SlotPrices.Length ? Settings.SlotPrices[_slotNo - 1] : 0;
         }
 
-        /// <summary>Buys the next slot for gems; false when it has no price or gems are short.</summary>
+        // buys the next slot for gems; false when it has no price or gems are short
         public bool SlotPurchase()
         {
             var price = SlotPrice(slots + 1);
@@ -142,31 +109,27 @@ namespace Mimenia.SDK.Entities
 
         public override void Serialize(JsonObject _data)
         {
-            if (jobs.Count == 0 && drops.Count == 0 && slots == Mathf.Max(1, Settings.Slots)) return;
             var res = new JsonObject();
-            var j = new JsonArray(jobs.Count);
-            foreach (var job in jobs) j.Add(job.Serialize());
-            var d = new JsonArray(drops.Count);
-            foreach (var drop in drops) d.Add(drop.Serialize());
-            res["j"] = j;
-            res["d"] = d;
+            res["j"] = ToJson(jobs);
+            res["d"] = ToJson(drops);
             res["s"] = slots;
             _data["jq"] = res;
+        }
+
+        private static JsonArray ToJson(List<EntityJob> _list)
+        {
+            var res = new JsonArray(_list.Count);
+            foreach (var job in _list) res.Add(job.Serialize());
+            return res;
         }
 
         public override void Deserialize(JsonObject _data)
         {
             var res = _data.Get("jq", (JsonObject)null);
             if (res == null) return;
-            jobs.Clear();
-            drops.Clear();
-            slots = Mathf.Max(slots, res.Get("s", slots));
-            var j = res.Get("j", (JsonArray)null);
-            if (j != null) foreach (var o in j) jobs.Add(EntityJob.Deserialize((JsonObject)o));
-            var d = res.Get("d", (JsonArray)null);
-            if (d != null) foreach (var o in d) drops.Add(EntityJob.Deserialize((JsonObject)o));
-            var current = GetCurrentJob();
-            if (current != null && !current.IsStarted) current.Begin(Clocks.time);
+            slots = res.Get("s", slots);
+            foreach (var o in res.Get("j", new JsonArray(0))) jobs.Add(EntityJob.Deserialize((JsonObject)o));
+            foreach (var o in res.Get("d", new JsonArray(0))) drops.Add(EntityJob.Deserialize((JsonObject)o));
         }
     }
 }

@@ -5,19 +5,14 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Base of every map entity. An entity is a copy of the prototype asset named by its EntityData
-    /// (EntityData.behaviour); it lives in the player's EntityManager (Controller), keeps its
-    /// component data (GetData) and may show a view made from EntityData.prefab.
-    /// Lifecycle: Create → Init → Deserialize → OnEntityCreate → Start; the view (ViewObjectCreate →
-    /// IEntityView.Init → OnViewEnable) is made by the container after a load, by OnBuilt, or by
-    /// whoever creates the entity.
-    /// </summary>
-    public abstract class EntityBase : ScriptableObject
+    // A copy of EntityData.behaviour kept by the player's EntityManager (Controller). Create: Init → Deserialize →
+    // OnEntityCreate → Start; the view (ViewObjectCreate → IEntityView.Init → OnViewEnable) is made by its creator.
+    // Plain buildings (houses, roads) use EntityBase itself as their behaviour.
+    [RequireComponent(typeof(ComponentMapObject))]
+    public class EntityBase : ScriptableObject
     {
         public static event Action<EntityBase> OnEntityCreate;
-        /// <summary>The flag is true when the whole map is being cleared (load, unload).</summary>
-        public static event Action<EntityBase, bool> OnEntityDestroy;
+        public static event Action<EntityBase, bool> OnEntityDestroy; // true: the whole map is cleared
         public static event Action<EntityView, bool> OnEntityVisibility;
 
         public event Action<EntityView, bool> OnThisEntityVisibility;
@@ -30,22 +25,19 @@ namespace Mimenia.SDK.Entities
         private bool destroyed;
 
         public EntityData EntityData { get; private set; }
-        /// <summary>The database entry whose prototype this entity copies (differs for builders).</summary>
         public EntityData PrototypeData { get; private set; }
-        /// <summary>The entry whose prefab makes the view.</summary>
-        protected virtual EntityData ViewData { get { return EntityData; } }
+        protected virtual EntityData ViewData => EntityData;
         public EntityManager Controller { get; private set; }
-        public Player Player { get { return Controller != null ? Controller.Player : null; } }
+        public Player Player => Controller.Player;
         public ushort ID { get; private set; }
-        /// <summary>The data the entity was loaded from.</summary>
         public JsonObject JSONData { get; set; }
-        /// <summary>Temporary entities are not saved.</summary>
-        public bool IsTemporary { get; set; }
+        public bool IsTemporary { get; set; } // not saved
         public bool IsInitializing { get; private set; }
 
         public EntityView ViewObject { get; private set; }
-        public GameObject ViewGameObject { get { return ViewObject != null ? ViewObject.gameObject : null; } }
-        public Transform ViewObjectTransform { get { return ViewObject != null ? ViewObject.transform : null; } }
+        public GameObject ViewGameObject => ViewObject != null ? ViewObject.gameObject : null;
+        public Transform ViewObjectTransform => ViewObject != null ? ViewObject.transform : null;
+        public Vector3 ViewObjectWorldPosition => ViewObjectPosition;
 
         public Vector3 ViewObjectPosition
         {
@@ -57,18 +49,14 @@ namespace Mimenia.SDK.Entities
             }
         }
 
-        public Vector3 ViewObjectWorldPosition { get { return ViewObjectPosition; } }
-
         public EntityState CurrentEntityState
         {
             get { return state; }
             set
             {
-                // Subclasses see the old state in OnStateChanged and may replace the new one.
-                var newState = OnStateChanged(value);
-                state = newState;
-                OnAfterStateChanged(newState);
-                OnStateChangedEvent.Execute(this, newState);
+                state = OnStateChanged(value);
+                OnAfterStateChanged(state);
+                OnStateChangedEvent.Execute(this, state);
             }
         }
 
@@ -79,24 +67,17 @@ namespace Mimenia.SDK.Entities
 
         public static EntityBase Create(EntityData _data, Vector3 _position, JsonObject _json, EntityManager _controller)
         {
-            if (_data == null)
-            {
-                UnityEngine.Debug.LogError("EntityBase.Create: no entity data");
-                return null;
-            }
             return Create(_data.behaviour, _data, _data, _position, _json, _controller);
         }
 
         internal static EntityBase Create(EntityBase _prototype, EntityData _protoData, EntityData _data, Vector3 _position,
             JsonObject _json, EntityManager _controller)
         {
-            if (_prototype == null || _controller == null)
+            if (_prototype == null)
             {
-                UnityEngine.Debug.LogError("EntityBase.Create: no prototype or controller for " + (_data != null ? _data.name : "null"));
+                UnityEngine.Debug.LogError("No behaviour for entity " + _data.name);
                 return null;
             }
-            // A fresh instance gets the prototype's serialized settings; runtime fields keep their
-            // initial values.
             var entity = (EntityBase)CreateInstance(_prototype.GetType());
             JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(_prototype), entity);
             entity.name = _data.name;
@@ -111,70 +92,48 @@ namespace Mimenia.SDK.Entities
             entity.Deserialize(_json ?? new JsonObject());
             _controller.Register(entity);
             OnEntityCreate.Execute(entity);
-            // While the container loads, it starts every entity once all exist.
             if (!_controller.IsLoading) entity.Begin();
             return entity;
         }
 
         internal void Begin()
         {
-            if (destroyed) return;
-            Start();
+            if (!destroyed) Start();
             IsInitializing = false;
         }
 
+        // The entry's and its category's definitions, plus a default one per [RequireComponent] type.
         private void BuildComponents()
         {
-            var defs = new List<EntityComponent>();
-            if (EntityData.Components != null)
-                foreach (var c in EntityData.Components) AddDefinition(defs, c as EntityComponent);
-            foreach (var c in EntityConnections.CategoryComponentList(EntityData.Category)) AddDefinition(defs, c as EntityComponent);
-            // [RequireComponent(typeof(ComponentX))] on the entity class adds a default definition.
-            for (var t = GetType(); t != null && t != typeof(EntityBase); t = t.BaseType)
-            {
+            var defs = new List<ScriptableObject>(EntityData.Components);
+            defs.AddRange(EntityConnections.CategoryComponentList(EntityData.Category));
+            for (var t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
                 foreach (var a in CustomAttributeData.GetCustomAttributes(t))
-                {
-                    if (a.AttributeType != typeof(RequireComponent)) continue;
-                    foreach (var arg in a.ConstructorArguments)
-                    {
-                        var type = arg.Value as Type;
-                        if (type == null || type.IsAbstract || !typeof(EntityComponent).IsAssignableFrom(type)) continue;
-                        if (defs.Find(d => type.IsInstanceOfType(d)) == null) defs.Add((EntityComponent)CreateInstance(type));
-                    }
-                }
-            }
+                    if (a.AttributeType == typeof(RequireComponent))
+                        foreach (var arg in a.ConstructorArguments)
+                        {
+                            var type = arg.Value as Type;
+                            if (type != null && typeof(EntityComponent).IsAssignableFrom(type) && !defs.Exists(type.IsInstanceOfType))
+                                defs.Add(CreateInstance(type));
+                        }
+            var types = new HashSet<Type>();
             foreach (var d in defs)
             {
-                var data = d.CreateData(this);
-                if (data != null) datas.Add(data);
+                var def = d as EntityComponent;
+                if (def != null && types.Add(def.GetType())) datas.Add(def.CreateData(this));
             }
         }
 
-        private static void AddDefinition(List<EntityComponent> _defs, EntityComponent _def)
-        {
-            if (_def != null && _defs.Find(d => d.GetType() == _def.GetType()) == null) _defs.Add(_def);
-        }
-
-        /// <summary>Component data of the entity, or null.</summary>
         public T GetData<T>() where T : class
         {
             foreach (var d in datas)
-            {
-                var result = d as T;
-                if (result != null) return result;
-            }
+                if (d is T) return d as T;
             return null;
         }
 
-        public T GetViewComponent<T>() where T : Component
-        {
-            return ViewObject != null ? ViewObject.GetComponent<T>() : null;
-        }
+        public T GetViewComponent<T>() where T : Component => ViewObject != null ? ViewObject.GetComponent<T>() : null;
 
-        public T GetViewComponentInChildren<T>() where T : Component
-        {
-            return ViewObject != null ? ViewObject.GetComponentInChildren<T>() : null;
-        }
+        public T GetViewComponentInChildren<T>() where T : Component => ViewObject != null ? ViewObject.GetComponentInChildren<T>() : null;
 
         protected virtual void Init()
         {
@@ -184,7 +143,6 @@ namespace Mimenia.SDK.Entities
         {
         }
 
-        /// <summary>Called when a builder finishes this entity: shows it.</summary>
         public virtual void OnBuilt()
         {
             ViewObjectCreate();
@@ -195,10 +153,7 @@ namespace Mimenia.SDK.Entities
             for (var i = 0; i < datas.Count; i++) datas[i].Update();
         }
 
-        protected virtual EntityState OnStateChanged(EntityState _newState)
-        {
-            return _newState;
-        }
+        protected virtual EntityState OnStateChanged(EntityState _newState) => _newState;
 
         protected virtual void OnAfterStateChanged(EntityState _newState)
         {
@@ -208,7 +163,7 @@ namespace Mimenia.SDK.Entities
         {
             var res = new JsonObject();
             res["eid"] = EntityData.id;
-            if (PrototypeData != null && PrototypeData != EntityData) res["bid"] = PrototypeData.id;
+            if (PrototypeData != EntityData) res["bid"] = PrototypeData.id;
             res["uid"] = (int)ID;
             res["pos"] = ViewObjectPosition.SerializeXZ();
             if (state != EntityState.NONE) res["es"] = (int)state;
@@ -219,7 +174,6 @@ namespace Mimenia.SDK.Entities
         public virtual void Deserialize(JsonObject _data)
         {
             JSONData = _data;
-            if (_data == null) return;
             var pos = _data.Get("pos", (JsonObject)null);
             if (pos != null) ViewObjectPosition = pos.DeserializeAsVector3();
             if (_data.ContainsKey("es")) CurrentEntityState = (EntityState)_data.Get("es", 0);
@@ -236,8 +190,7 @@ namespace Mimenia.SDK.Entities
 
         protected virtual GameObject ViewObjectInstantiate(EntityData _entity)
         {
-            if (_entity == null || _entity.prefab == null) return null;
-            return UnityEngine.Object.Instantiate(_entity.prefab, Controller.transform);
+            return _entity.prefab != null ? UnityEngine.Object.Instantiate(_entity.prefab, Controller.transform) : null;
         }
 
         protected virtual void ViewObjectDestructor()
@@ -254,33 +207,23 @@ namespace Mimenia.SDK.Entities
 
         public void ViewObjectCreate()
         {
-            if (ViewObject != null || destroyed || Controller == null) return;
+            if (ViewObject != null || destroyed) return;
             var go = ViewObjectInstantiate(ViewData);
             if (go == null) return;
             go.transform.position = position;
-            var view = go.GetComponent<EntityView>();
-            if (view == null) view = go.AddComponent<EntityView>();
-            view.Entity = this;
-            ViewObject = view;
-            if (!go.activeSelf) go.SetActive(true);
-            foreach (var d in datas) d.OnViewCreate(view);
-            foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                var v = c as IEntityView;
-                if (v != null) v.Init(this, ViewData);
-            }
+            ViewObject = go.GetComponent<EntityView>() ?? go.AddComponent<EntityView>();
+            ViewObject.Entity = this;
+            go.SetActive(true);
+            foreach (var d in datas) d.OnViewCreate(ViewObject);
+            foreach (var v in go.GetComponentsInChildren<IEntityView>(true)) v.Init(this, ViewData);
             OnViewEnable();
-            OnThisEntityVisibility.Execute(view, true);
-            OnEntityVisibility.Execute(view, true);
+            OnThisEntityVisibility.Execute(ViewObject, true);
+            OnEntityVisibility.Execute(ViewObject, true);
         }
 
         public void ViewObjectDestroy()
         {
-            if (ViewObject == null)
-            {
-                ViewObject = null;
-                return;
-            }
+            if (ViewObject == null) return;
             position = ViewObjectTransform.position;
             HideView();
             ViewObjectDestructor();
@@ -289,34 +232,25 @@ namespace Mimenia.SDK.Entities
 
         private void HideView()
         {
-            var view = ViewObject;
             OnViewDisable();
             foreach (var d in datas) d.OnViewDestroy();
-            OnThisEntityVisibility.Execute(view, false);
-            OnEntityVisibility.Execute(view, false);
+            OnThisEntityVisibility.Execute(ViewObject, false);
+            OnEntityVisibility.Execute(ViewObject, false);
         }
 
-        /// <summary>
-        /// Removes the entity; with _removeViewObject false its view object stays in the scene
-        /// (unbound) for whoever removes it later.
-        /// </summary>
+        // _removeViewObject false: the view object stays in the scene, unbound
         public virtual void Destroy(bool _isClearing = false, bool _removeViewObject = true)
         {
             if (destroyed) return;
             destroyed = true;
-            if (_removeViewObject)
-            {
-                ViewObjectDestroy();
-            }
+            if (_removeViewObject) ViewObjectDestroy();
             else if (ViewObject != null)
             {
-                var view = ViewObject;
                 HideView();
-                view.Entity = null;
+                ViewObject.Entity = null;
                 ViewObject = null;
             }
-            foreach (var d in datas) d.OnDestroy();
-            if (Controller != null) Controller.Unregister(this);
+            Controller.Unregister(this);
             OnThisEntityDestroy.Execute(_isClearing);
             OnEntityDestroy.Execute(this, _isClearing);
             UnityEngine.Object.Destroy(this);

@@ -1,8 +1,6 @@
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Producer that works on its own: the default recipe starts again after every collect.
-    /// </summary>
+    // A producer that works on its own: the default recipe starts again after every collect.
     public class EntityBusiness : EntityProducer
     {
         protected override void Init()

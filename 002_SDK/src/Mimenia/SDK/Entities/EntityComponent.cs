@@ -2,9 +2,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Component definition of an entity (shared settings asset); makes the per-entity data.
-    /// </summary>
+    // Component definition (shared settings) of entities; makes the per-entity data
     public abstract class EntityComponent : ScriptableObject
     {
         public abstract EntityComponentData CreateData(EntityBase _entity);

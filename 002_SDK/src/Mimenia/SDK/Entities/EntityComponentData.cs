@@ -1,8 +1,6 @@
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Runtime data of one entity component, reached with EntityBase.GetData&lt;T&gt;().
-    /// </summary>
+    // Runtime data of one entity component (EntityBase.GetData)
     public abstract class EntityComponentData
     {
         public EntityBase Entity { get; private set; }
@@ -20,9 +18,7 @@ namespace Mimenia.SDK.Entities
         {
         }
 
-        /// <summary>
-        /// Called once a frame by the entity container.
-        /// </summary>
+        // once a frame
         public virtual void Update()
         {
         }
@@ -32,10 +28,6 @@ namespace Mimenia.SDK.Entities
         }
 
         public virtual void OnViewDestroy()
-        {
-        }
-
-        public virtual void OnDestroy()
         {
         }
     }

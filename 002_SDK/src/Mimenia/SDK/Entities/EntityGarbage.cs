@@ -4,10 +4,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Debris removed with one tool item (ItemRequired); gives Rewards and disappears.
-    /// </summary>
-    [RequireComponent(typeof(ComponentMapObject))]
+    // Debris removed with one tool item (ItemRequired); gives Rewards and disappears.
     public class EntityGarbage : EntityBase
     {
         [SerializeField, Id(typeof(ItemDatabase))]
@@ -15,18 +12,9 @@ namespace Mimenia.SDK.Entities
 
         public ItemLight[] Rewards = new ItemLight[0];
 
-        public ItemData ItemRequired { get { return ItemDatabase.instance[itemRequired]; } }
+        public ItemData ItemRequired => ItemDatabase.instance[itemRequired];
 
-        protected override void Init()
-        {
-            base.Init();
-            GetData<ComponentMapObjectData>().IsDraggable = false;
-        }
-
-        /// <summary>
-        /// Uses one tool from the stock; with _paid the tool was already charged. False when the
-        /// player has no tool.
-        /// </summary>
+        // uses a tool from the stock unless it was paid for; false when the player has none
         public bool Collect(bool _paid)
         {
             if (!_paid)

@@ -4,10 +4,7 @@ using Mimenia.SDK.Tools;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// One production job of a job queue (and, once finished, one drop): Count of item ID made in
-    /// Duration seconds; endingTime is set when the job becomes the running one.
-    /// </summary>
+    // A production job (and, once done, a drop): Count of item ID in Duration s; endingTime is set when it runs.
     public class EntityJob
     {
         public int ID { get; private set; }
@@ -22,21 +19,10 @@ namespace Mimenia.SDK.Entities
             Duration = _duration;
         }
 
-        public EntityJob(ItemCraftData _recipe) : this(_recipe.Item.id, (int)_recipe.Item.Count, _recipe.Time)
-        {
-        }
+        public ItemData AsItem => ItemDatabase.instance[ID];
 
-        public bool IsStarted { get { return endingTime > 0; } }
-
-        public ItemData AsItem { get { return ItemDatabase.instance[ID]; } }
-
-        /// <summary>Seconds left; a waiting job shows its whole duration.</summary>
-        public long Timer { get { return IsStarted ? Math.Max(0L, endingTime - Clocks.time) : Duration; } }
-
-        public void Begin(long _time)
-        {
-            endingTime = _time + Duration;
-        }
+        // seconds left; a waiting job shows its whole duration
+        public long Timer => endingTime > 0 ? Math.Max(0L, endingTime - Clocks.time) : Duration;
 
         public JsonObject Serialize()
         {
@@ -44,7 +30,7 @@ namespace Mimenia.SDK.Entities
             res["i"] = ID;
             res["c"] = Count;
             res["t"] = Duration;
-            if (endingTime > 0) res["e"] = endingTime;
+            res["e"] = endingTime;
             return res;
         }
 

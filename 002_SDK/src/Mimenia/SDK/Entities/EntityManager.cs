@@ -3,11 +3,8 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// The player's entities (Player.Entities): registry, look-ups, entities kept in storage, and
-    /// the save part that writes and rebuilds them all. Entity coroutines run on it (Controller).
-    /// Save format: { "e": [ entity data: "eid" entry id, "pos" {x,z}, "uid", "es", ... ], "st": [ stored entry ids ] }.
-    /// </summary>
+    // Player.Entities: the player's entities and stored entity types; saved as
+    // { "e": [ { "eid": entry id, "pos": {x,z}, "uid", "es", ...entity data } ], "st": [ stored entry ids ] }.
     public class EntityManager : PlayerStored
     {
         public const string NameShort = "ent";
@@ -17,7 +14,6 @@ namespace Mimenia.SDK.Entities
         private readonly List<EntityData> storage = new List<EntityData>();
         private ushort nextId = 1;
 
-        /// <summary>True while Deserialize creates the saved entities.</summary>
         public bool IsLoading { get; private set; }
 
         internal ushort TakeID(JsonObject _json)
@@ -42,171 +38,83 @@ namespace Mimenia.SDK.Entities
             entities.Remove(_entity);
         }
 
-        public EntityBase GetEntity(EntityData _data)
-        {
-            return entities.Find(e => Equals(e.EntityData, _data));
-        }
+        public EntityBase GetEntity(EntityData _data) => entities.Find(e => Equals(e.EntityData, _data));
 
-        public EntityBase GetEntity(string _name)
-        {
-            return entities.Find(e => e.EntityData != null && e.EntityData.name == _name);
-        }
+        public EntityBase GetEntity(string _name) => entities.Find(e => e.EntityData.name == _name);
 
-        public T GetEntity<T>() where T : class
-        {
-            foreach (var e in entities)
-            {
-                var result = e as T;
-                if (result != null) return result;
-            }
-            return null;
-        }
+        public T GetEntity<T>() where T : class => entities.Find(e => e is T) as T;
 
-        /// <summary>A new list of the entities that are T (a class or an interface).</summary>
-        public List<T> GetEntities<T>() where T : class
-        {
-            var result = new List<T>();
-            foreach (var e in entities)
-            {
-                var item = e as T;
-                if (item != null) result.Add(item);
-            }
-            return result;
-        }
+        public List<T> GetEntities<T>() where T : class => entities.FindAll(e => e is T).ConvertAll(e => e as T);
 
-        public List<EntityBase> GetEntities(EntityCategory _category)
-        {
-            return entities.FindAll(e => e.EntityData.Category == _category);
-        }
+        public List<EntityBase> GetEntities(EntityCategory _category) => entities.FindAll(e => e.EntityData.Category == _category);
 
-        public List<EntityBase> GetEntities(EntityData _data)
-        {
-            return entities.FindAll(e => Equals(e.EntityData, _data));
-        }
+        public List<EntityBase> GetEntities(EntityData _data) => entities.FindAll(e => Equals(e.EntityData, _data));
 
-        public List<EntityBase> GetEntities()
-        {
-            return new List<EntityBase>(entities);
-        }
+        public List<EntityBase> GetEntities() => new List<EntityBase>(entities);
 
-        public EntityBase GetEntityByID(ushort _id)
-        {
-            return entities.Find(e => e.ID == _id);
-        }
+        public EntityBase GetEntityByID(ushort _id) => entities.Find(e => e.ID == _id);
 
-        /// <summary>1-based number of the entity among those of the same entry.</summary>
-        public int GetEntityNo(EntityBase _entity)
-        {
-            return GetEntities(_entity.EntityData).IndexOf(_entity) + 1;
-        }
+        public int GetEntityNo(EntityBase _entity) => GetEntities(_entity.EntityData).IndexOf(_entity) + 1;
 
-        public List<EntityData> GetEntitiesInStorage(EntityCategory _category)
-        {
-            return storage.FindAll(d => d.Category == _category);
-        }
+        public List<EntityData> GetEntitiesInStorage(EntityCategory _category) => storage.FindAll(d => d.Category == _category);
 
-        public List<EntityData> GetEntitiesInStorage(int _id)
-        {
-            return storage.FindAll(d => d.id == _id);
-        }
+        public List<EntityData> GetEntitiesInStorage(int _id) => storage.FindAll(d => d.id == _id);
 
         public void RemoveEntityFromStorage(EntityData _data)
         {
             storage.Remove(_data);
         }
 
-        /// <summary>Entities show their views only while their player's city is the one shown.</summary>
-        public bool ShowsViews { get { return isActiveAndEnabled && (Player == null || Player.Active == Player); } }
-
-        public override void OnActivated()
-        {
-            foreach (var e in GetEntities()) e.ViewObjectCreate();
-        }
-
-        public override void OnDeactivated()
-        {
-            foreach (var e in GetEntities()) e.ViewObjectDestroy();
-        }
-
         private void Update()
         {
             for (var i = entities.Count - 1; i >= 0; i--)
-            {
                 if (i < entities.Count) entities[i].Tick();
-            }
-        }
-
-        /// <summary>Destroys every entity (as a clearing) and empties the storage.</summary>
-        public void Clear()
-        {
-            foreach (var e in GetEntities()) e.Destroy(true, true);
-            entities.Clear();
-            storage.Clear();
-            nextId = 1;
         }
 
         public override JsonObject Serialize()
         {
             var list = new JsonArray(entities.Count);
             foreach (var e in entities)
-            {
                 if (!e.IsTemporary) list.Add(e.Serialize());
-            }
+            var stored = new JsonArray(storage.Count);
+            foreach (var d in storage) stored.Add(d.id);
             var res = new JsonObject();
             res["e"] = list;
-            if (storage.Count > 0)
-            {
-                var stored = new JsonArray(storage.Count);
-                foreach (var d in storage) stored.Add(d.id);
-                res["st"] = stored;
-            }
+            res["st"] = stored;
             return res;
         }
 
+        // Rebuilds every entity; all are created before any starts, then shown.
         public override void Deserialize(JsonObject _data)
         {
-            Clear();
-            if (_data == null) return;
+            foreach (var e in GetEntities()) e.Destroy(true, true);
+            storage.Clear();
+            nextId = 1;
             var created = new List<EntityBase>();
             IsLoading = true;
             try
             {
-                var list = _data.Get("e", (JsonArray)null);
-                if (list != null)
+                foreach (var item in _data.Get("e", new JsonArray(0)))
                 {
-                    foreach (var item in list)
-                    {
-                        var json = item as JsonObject;
-                        if (json == null) continue;
-                        var data = EntityDatabase.instance[json.Get("eid", -1)];
-                        // A builder is saved with the entry it was copied from ("bid").
-                        var proto = json.ContainsKey("bid") ? EntityDatabase.instance[json.Get("bid", -1)] : data;
-                        if (data == null || proto == null)
-                        {
-                            UnityEngine.Debug.LogWarning("Unknown entity in save: " + json.Get("eid", -1));
-                            continue;
-                        }
-                        var entity = EntityBase.Create(proto.behaviour, proto, data, Vector3.zero, json, this);
-                        if (entity != null) created.Add(entity);
-                    }
-                }
-                var stored = _data.Get("st", (JsonArray)null);
-                if (stored != null)
-                {
-                    foreach (var item in stored)
-                    {
-                        var data = EntityDatabase.instance[item.Cast(-1)];
-                        if (data != null) storage.Add(data);
-                    }
+                    var json = (JsonObject)item;
+                    var data = EntityDatabase.instance[json.Get("eid", -1)];
+                    // a builder is saved with the entry it was copied from ("bid")
+                    var proto = json.ContainsKey("bid") ? EntityDatabase.instance[json.Get("bid", -1)] : data;
+                    var entity = data != null && proto != null ? EntityBase.Create(proto.behaviour, proto, data, Vector3.zero, json, this) : null;
+                    if (entity != null) created.Add(entity);
                 }
             }
             finally
             {
                 IsLoading = false;
             }
-            // Started only once all exist, so entities may look each other up in Start.
+            foreach (var item in _data.Get("st", new JsonArray(0)))
+            {
+                var data = EntityDatabase.instance[item.Cast(-1)];
+                if (data != null) storage.Add(data);
+            }
             foreach (var e in created) e.Begin();
-            if (!ShowsViews) return;
+            if (!isActiveAndEnabled) return;
             foreach (var e in created) e.ViewObjectCreate();
         }
     }

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Tools;
-using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// A broken building: from UnlockLevel a tap pays RepairPrice and starts a RepairTime timer;
-    /// the first tap after the timer ends the repair (OnFinalClick). IsRepairing stays true from
-    /// the start of the repair until that tap.
-    /// </summary>
-    [RequireComponent(typeof(ComponentMapObject))]
+    // A broken building: from UnlockLevel a tap pays RepairPrice and starts RepairTime; the first tap after it ends
+    // the repair (OnFinalClick). IsRepairing holds from the payment until that tap.
     public class EntityRepairable : EntityBase
     {
         public int UnlockLevel = 1;
@@ -23,38 +18,24 @@ namespace Mimenia.SDK.Entities
 
         public event Action OnFinalClick;
 
-        public bool IsRepaired { get { return repaired || (repairEnd > 0 && Clocks.time >= repairEnd); } }
-        public bool IsRepairing { get { return !repaired && repairEnd > 0; } }
+        public bool IsRepaired => repaired || (repairEnd > 0 && Clocks.time >= repairEnd);
+        public bool IsRepairing => !repaired && repairEnd > 0;
 
-        public int GetUnlockLevel()
-        {
-            return UnlockLevel;
-        }
+        public int GetUnlockLevel() => UnlockLevel;
 
         protected override void Init()
         {
             base.Init();
-            var map = GetData<ComponentMapObjectData>();
-            map.IsDraggable = false;
-            map.OnSelectFirst += OnTap;
+            GetData<ComponentMapObjectData>().OnSelectFirst += OnTap;
         }
 
         private bool OnTap(bool _isCurrent)
         {
             if (repaired || !_isCurrent) return false;
-            if (Player.level < UnlockLevel)
-            {
-                SoaringText.instance.Init(UnlockLevel, 1f);
-                return true;
-            }
-            if (repairEnd <= 0)
-            {
-                StartRepair();
-            }
-            else if (Clocks.time < repairEnd)
-            {
-                SoaringText.instance.Init(Clocks.SecToTime(repairEnd - Clocks.time));
-            }
+            if (Player.level < UnlockLevel) SoaringText.instance.Init(UnlockLevel, 1f);
+            else if (repairEnd <= 0)
+                Payment.Pay(new List<Item>(ItemLight.AsItems(RepairPrice)), () => repairEnd = Clocks.time + RepairTime, null, ViewGameObject, "repair");
+            else if (!IsRepaired) SoaringText.instance.Init(Clocks.SecToTime(repairEnd - Clocks.time));
             else
             {
                 repaired = true;
@@ -64,20 +45,11 @@ namespace Mimenia.SDK.Entities
             return true;
         }
 
-        public void StartRepair()
-        {
-            if (repaired || repairEnd > 0) return;
-            Payment.Pay(new List<Item>(ItemLight.AsItems(RepairPrice)), () =>
-            {
-                if (!repaired && repairEnd <= 0) repairEnd = Clocks.time + RepairTime;
-            }, null, ViewGameObject, "repair");
-        }
-
         public override JsonObject Serialize()
         {
             var res = base.Serialize();
-            if (repaired) res["rp"] = true;
-            if (repairEnd > 0) res["re"] = repairEnd;
+            res["rp"] = repaired;
+            res["re"] = repairEnd;
             return res;
         }
 

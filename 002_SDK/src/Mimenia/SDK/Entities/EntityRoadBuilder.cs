@@ -3,40 +3,21 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Road placement: a bought road piece appears where the camera looks and can be dragged into
-    /// place.
-    /// </summary>
+    // Road placement: a bought road piece appears where the camera looks, selected and draggable.
     public static class EntityRoadBuilder
     {
         public static void CreateDraggable(EntityData _road)
         {
-            if (_road == null) return;
-            var price = _road.Price();
-            Payment.EventHandler place = () =>
+            Payment.Pay(_road.Price(), () =>
             {
-                var road = EntityBase.Create(_road, GetCameraGroundPoint(), null, Player.Current.Entities);
-                if (road == null) return;
+                var cam = GameCamera.instance.transform;
+                var ground = cam.position - cam.forward * (cam.position.y / Mathf.Min(cam.forward.y, -0.01f));
+                var road = EntityBase.Create(_road, new Vector3(ground.x, 0f, ground.z), null, Player.Current.Entities);
                 road.ViewObjectCreate();
                 var map = road.GetData<ComponentMapObjectData>();
-                if (map != null)
-                {
-                    map.IsDraggable = true;
-                    map.OnObjectSelect();
-                }
-            };
-            if (price == null || price.Count <= 0) place();
-            else Payment.Pay(price, place, null, null, "road");
-        }
-
-        /// <summary>The ground (y = 0) point on the camera's view axis.</summary>
-        private static Vector3 GetCameraGroundPoint()
-        {
-            if (GameCamera.instance == null) return Vector3.zero;
-            var trans = GameCamera.instance.transform;
-            var forward = trans.forward;
-            if (forward.y > -0.01f) return new Vector3(trans.position.x, 0f, trans.position.z);
-            return trans.position - forward * (trans.position.y / forward.y);
+                map.IsDraggable = true;
+                map.OnObjectSelect();
+            }, null, null, "road");
         }
     }
 }

@@ -1,8 +1,6 @@
 namespace Mimenia.SDK.Entities
 {
-    /// <summary>
-    /// Behaviour state of an entity, saved with it; subclasses react in OnStateChanged.
-    /// </summary>
+    // Behaviour state of an entity, saved with it; subclasses react in OnStateChanged.
     public enum EntityState
     {
         NONE,

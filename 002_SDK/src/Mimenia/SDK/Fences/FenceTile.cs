@@ -2,10 +2,7 @@ using Pathfinding;
 
 namespace Mimenia.SDK.Fences
 {
-    /// <summary>
-    /// One place of a house's fence: its node (position) on the map grid, the house it fences and
-    /// its number along the fence (the door is one of them).
-    /// </summary>
+    // One place of a house's fence: its grid node, the house, its number round the fence.
     public class FenceTile
     {
         public GraphNode Node;

@@ -5,21 +5,16 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Fences
 {
-    /// <summary>
-    /// Builds a fence (FenceView pieces on the map grid) around every map object of type Fenced,
-    /// half a cell outside its footprint, with one piece as the door. Tapping a piece moves the
-    /// door there. Rebuilt when a view appears or goes, and after a building was moved.
-    /// </summary>
+    // Fences every Fenced map object (pieces half a cell outside it), one piece being the door; a tapped piece becomes it.
     public class HouseFenceBuilder : MonoBehaviour
     {
         public static HouseFenceBuilder Instance;
 
-        /// <summary>Resources path of the piece prefab (a FenceView).</summary>
         public string PiecePrefab = "Fences/FencePiece";
 
         private readonly List<FenceView> pieces = new List<FenceView>();
-        /// <summary>The door's tile index per house (its entity, or its view without one).</summary>
-        private readonly Dictionary<object, int> doors = new Dictionary<object, int>();
+        // The door's tile index per house entity.
+        private readonly Dictionary<EntityBase, int> doors = new Dictionary<EntityBase, int>();
         private bool dirty;
 
         private void Awake()
@@ -31,8 +26,6 @@ namespace Mimenia.SDK.Fences
         private void OnDestroy()
         {
             EntityBase.OnEntityVisibility -= OnEntityVisibility;
-            if (Instance == this)
-                Instance = null;
         }
 
         private void OnEntityVisibility(EntityView _view, bool _visible)
@@ -50,49 +43,29 @@ namespace Mimenia.SDK.Fences
         {
             dirty = false;
             foreach (var piece in pieces)
-            {
-                if (piece != null)
-                    Destroy(piece.gameObject);
-            }
+                Destroy(piece.gameObject);
             pieces.Clear();
 
             foreach (var house in MapObject.objectList)
             {
-                if (house.isActiveAndEnabled && house.ObjectType == MapObject.Type.Fenced)
+                if (house.ObjectType == MapObject.Type.Fenced)
                     Build(house);
             }
         }
 
-        /// <summary>The tapped piece becomes its house's door (when the piece has a door look).</summary>
         public void OnClick(FenceView _view)
         {
             var tile = _view.Tile;
-            if (tile == null || tile.House == null)
+            var house = tile.House.View.Entity;
+            var door = doors[house];
+            if (door == tile.Index || !_view.SetDoor())
                 return;
 
-            var key = HouseKey(tile.House);
-            int door;
-            if (doors.TryGetValue(key, out door) && door == tile.Index)
-                return;
-            if (!_view.SetDoor())
-                return;
-
-            var old = pieces.Find(p => p != null && p != _view && p.Tile.House == tile.House && p.Tile.Index == door);
-            if (old != null)
-                old.SetFence();
-            doors[key] = tile.Index;
+            pieces.Find(p => p.Tile.House == tile.House && p.Tile.Index == door).SetFence();
+            doors[house] = tile.Index;
         }
 
-        private static object HouseKey(MapObject _house)
-        {
-            var view = _house.View;
-            return view != null && view.Entity != null ? (object)view.Entity : _house;
-        }
-
-        /// <summary>
-        /// Pieces go round the footprint from the front-left corner (front = -z), counter-clockwise
-        /// seen from above; the default door is the middle of the front side.
-        /// </summary>
+        // Pieces go round from the front-left corner (front: -z); the default door is mid-front.
         private void Build(MapObject _house)
         {
             var bounds = _house.BoundingBox;
@@ -107,46 +80,23 @@ namespace Mimenia.SDK.Fences
             for (var x = nx; x > 0; x--) places.Add(origin + new Vector3(x, 0f, nz) * cell);
             for (var z = nz; z > 0; z--) places.Add(origin + new Vector3(0f, 0f, z) * cell);
 
-            var key = HouseKey(_house);
+            var house = _house.View.Entity;
             int door;
-            if (!doors.TryGetValue(key, out door) || door >= places.Count)
-                door = nx / 2;
+            if (!doors.TryGetValue(house, out door))
+                doors[house] = door = nx / 2;
 
+            var prefab = UnityEngine.Resources.Load<GameObject>(PiecePrefab);
             for (var i = 0; i < places.Count; i++)
             {
-                var piece = CreatePiece();
+                var piece = Instantiate(prefab, transform).GetComponent<FenceView>();
                 piece.transform.position = places[i];
+                piece.GetComponent<BoxCollider>().size = Vector3.one * cell;
                 piece.Tile = new FenceTile { Node = new GraphNode { position = (Int3)places[i] }, House = _house, Index = i };
                 piece.Set();
                 if (i != door || !piece.SetDoor())
                     piece.SetFence();
                 pieces.Add(piece);
             }
-            doors[key] = door;
-        }
-
-        private FenceView CreatePiece()
-        {
-            FenceView piece;
-            var prefab = UnityEngine.Resources.Load<GameObject>(PiecePrefab);
-            if (prefab != null && prefab.GetComponent<FenceView>() != null)
-            {
-                piece = Instantiate(prefab, transform).GetComponent<FenceView>();
-            }
-            else
-            {
-                var go = new GameObject("Fence");
-                go.transform.SetParent(transform, false);
-                go.AddComponent<SpriteRenderer>();
-                piece = go.AddComponent<FenceView>();
-            }
-
-            var cldr = piece.GetComponent<BoxCollider>();
-            if (cldr == null)
-                cldr = piece.gameObject.AddComponent<BoxCollider>();
-            cldr.size = new Vector3(MapSimple.CellSize, MapSimple.CellSize, MapSimple.CellSize);
-            cldr.center = new Vector3(0f, MapSimple.CellSize * 0.5f, 0f);
-            return piece;
         }
     }
 }

@@ -8,9 +8,9 @@ namespace Mimenia.SDK.GUI
 {
 	/// <summary>
 	/// The GUI root (a canvas). On waking it makes the backdrop, the main screen (UIMainInterface,
-	/// SoaringText, the road and buy-confirm bars) and one inactive object for every window class of the game, as the scene would
-	/// hold them; it needs Player.Current. Windows open and close through WindowBase; the queue
-	/// runs its calls one at a time whenever no window is open.
+	/// SoaringText, the road and buy-confirm bars) and one inactive object for every window class
+	/// of the game, as the scene would hold them; it needs Player.Current. Windows open and close
+	/// through WindowBase; the queue runs its calls one at a time whenever no window is open.
 	/// </summary>
 	[RequireComponent(typeof(Canvas))]
 	public class GUIManager : MonoBehaviour

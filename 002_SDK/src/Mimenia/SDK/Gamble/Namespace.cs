@@ -1,4 +1,3 @@
-// The namespace the first-commit files import; no type of it is called.
 namespace Mimenia.SDK.Gamble
 {
 }

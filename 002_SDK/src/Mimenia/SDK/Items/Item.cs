@@ -1,15 +1,11 @@
 using System;
-using UnityEngine;
 
 namespace Mimenia.SDK.Items
 {
-    /// <summary>
-    /// An amount of one item type: the database id and a count. Saved as {"i": id, "c": count}.
-    /// </summary>
+    // An amount of one item type; saved as {"i": id, "c": count}.
     [Serializable]
     public class Item : ISerializable<JsonObject>
     {
-        [Id(typeof(ItemDatabase))]
         public int id;
         public int Count;
 
@@ -23,10 +19,8 @@ namespace Mimenia.SDK.Items
             Count = _count;
         }
 
-        public Item(ItemData _data, int _count)
+        public Item(ItemData _data, int _count) : this(_data.id, _count)
         {
-            id = _data != null ? _data.id : 0;
-            Count = _count;
         }
 
         public Item(JsonObject _data)
@@ -34,30 +28,13 @@ namespace Mimenia.SDK.Items
             Deserialize(_data);
         }
 
-        /// <summary>
-        /// The database entry, or null for an unknown id.
-        /// </summary>
-        public ItemData Data
-        {
-            get { return ItemDatabase.instance != null ? ItemDatabase.instance[id] : null; }
-        }
-
-        public ItemCategory Category
-        {
-            get { var data = Data; return data != null ? data.Category : default(ItemCategory); }
-        }
-
-        public string name
-        {
-            get { var data = Data; return data != null ? data.name : id.ToString(); }
-        }
+        public ItemData Data { get { return ItemDatabase.instance[id]; } }
+        public ItemCategory Category { get { return Data.Category; } }
+        public string name { get { return Data.name; } }
 
         public JsonObject Serialize()
         {
-            var json = new JsonObject();
-            json["i"] = id;
-            json["c"] = Count;
-            return json;
+            return new JsonObject { { "i", id }, { "c", Count } };
         }
 
         public void Deserialize(JsonObject _data)
@@ -66,9 +43,6 @@ namespace Mimenia.SDK.Items
             Count = _data.Get("c", 0);
         }
 
-        /// <summary>
-        /// A new item of the same type with the count raised by _count.
-        /// </summary>
         public static Item operator +(Item _item, int _count)
         {
             return new Item(_item.id, _item.Count + _count);

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Mimenia.SDK.GUI;
 using Mimenia.SDK.IAP;
 using Mimenia.SDK.Plugins;
 using UnityEngine;
 
 namespace Mimenia.SDK.Items
 {
-    /// <summary>
-    /// The player's inventory: item counts, the storage capacity, change events and the item
-    /// effects (an effect is one ItemUpdatedEventEnd call; it can be held back and played later).
-    /// Items whose category is in StoredCategories count against Size.
-    /// </summary>
+    // The inventory: counts, storage room (items of StoredCategories count against Size), change events and effects (ItemUpdatedEventEnd calls, which can be held and played later).
     public class PlayerItems : PlayerStored
     {
         public const string NameShort = "itm";
@@ -19,9 +14,6 @@ namespace Mimenia.SDK.Items
 
         public delegate void OnItemUpdate(int _id, int _count, GameObject _object, DisplayType _type, bool _isFirstItem);
 
-        /// <summary>
-        /// One held effect: the item, the change (negative for a removal), where it comes from.
-        /// </summary>
         public class OnItemUpdateStack
         {
             public int ID;
@@ -45,62 +37,19 @@ namespace Mimenia.SDK.Items
             public List<OnItemUpdateStack> Stack = new List<OnItemUpdateStack>();
         }
 
-        /// <summary>
-        /// Any player's item change: player, item id, change.
-        /// </summary>
         public static event Action<Player, int, int> ItemsUpdatedEventGlobal;
-
-        /// <summary>
-        /// Item id and change, raised at once on every change.
-        /// </summary>
         public event Action<int, int> ItemsUpdatedEvent;
-
-        /// <summary>
-        /// Item id, change, source object, display and first-time flag, raised when the effect
-        /// plays (at once, or later when effects are held).
-        /// </summary>
         public event OnItemUpdate ItemUpdatedEventEnd;
 
-        /// <summary>
-        /// Item categories that take storage room.
-        /// </summary>
-        public ItemCategory[] StoredCategories = new ItemCategory[0];
+        public ItemCategory[] StoredCategories = { ItemCategory.Resource, ItemCategory.Tool, ItemCategory.Decoration };
+        public int Size = 100;
 
-        /// <summary>
-        /// Storage capacity of a new player.
-        /// </summary>
-        [SerializeField]
-        private int baseSize = 100;
-
-        private int size = -1;
         private readonly Dictionary<int, int> counts = new Dictionary<int, int>();
         private EffectStack heldEffects;
 
-        public int Size
-        {
-            get { return size < 0 ? baseSize : size; }
-            set { size = value; }
-        }
-
-        public Item Coins
-        {
-            get { return AsItem(ItemDatabase.instance.coinsId); }
-        }
-
-        public Item Gems
-        {
-            get { return AsItem(ItemDatabase.instance.gemsId); }
-        }
-
-        public Item Experience
-        {
-            get { return AsItem(ItemDatabase.instance.expId); }
-        }
-
-        private Item AsItem(int _id)
-        {
-            return new Item(_id, ItemCount(_id));
-        }
+        public Item Coins { get { return new Item(ItemDatabase.instance.coinsId, ItemCount(ItemDatabase.instance.coinsId)); } }
+        public Item Gems { get { return new Item(ItemDatabase.instance.gemsId, ItemCount(ItemDatabase.instance.gemsId)); } }
+        public Item Experience { get { return new Item(ItemDatabase.instance.expId, ItemCount(ItemDatabase.instance.expId)); } }
 
         public int ItemCount(int _id)
         {
@@ -110,55 +59,43 @@ namespace Mimenia.SDK.Items
 
         public bool IsStored(int _id)
         {
-            var data = ItemDatabase.instance != null ? ItemDatabase.instance[_id] : null;
+            var data = ItemDatabase.instance[_id];
             return data != null && Array.IndexOf(StoredCategories, data.Category) >= 0;
         }
 
-        /// <summary>
-        /// Items that take storage room.
-        /// </summary>
         public int totalCount()
         {
             var total = 0;
             foreach (var pair in counts)
             {
-                if (pair.Value > 0 && IsStored(pair.Key))
+                if (IsStored(pair.Key))
                     total += pair.Value;
             }
             return total;
         }
 
-        /// <summary>
-        /// Copies of the held items of one category, by id.
-        /// </summary>
+        // Copies of the held items of a category.
         public List<Item> GetItemTypesByCategory(ItemCategory _category)
         {
-            var ids = new List<int>(counts.Keys);
-            ids.Sort();
             var result = new List<Item>();
-            foreach (var id in ids)
+            foreach (var pair in counts)
             {
-                var data = ItemDatabase.instance != null ? ItemDatabase.instance[id] : null;
-                if (counts[id] > 0 && data != null && data.Category.Equals(_category))
-                    result.Add(new Item(id, counts[id]));
+                var data = ItemDatabase.instance[pair.Key];
+                if (pair.Value > 0 && data != null && data.Category == _category)
+                    result.Add(new Item(pair.Key, pair.Value));
             }
             return result;
         }
 
-        private static bool ChecksRoom(ProcessMethod _method)
-        {
-            return _method == ProcessMethod.Reject || _method == ProcessMethod.OnBubbleClick;
-        }
-
         public bool CanAddItems(IEnumerable<Item> _items, ProcessMethod _method)
         {
-            if (!ChecksRoom(_method))
+            if (_method != ProcessMethod.Reject && _method != ProcessMethod.OnBubbleClick)
                 return true;
 
             var added = 0;
             foreach (var item in _items)
             {
-                if (item != null && item.Count > 0 && IsStored(item.id))
+                if (item.Count > 0 && IsStored(item.id))
                     added += item.Count;
             }
             return added == 0 || totalCount() + added <= Size;
@@ -166,7 +103,7 @@ namespace Mimenia.SDK.Items
 
         public bool CanRemoveItem(Item _item)
         {
-            return _item == null || ItemCount(_item.id) >= _item.Count;
+            return ItemCount(_item.id) >= _item.Count;
         }
 
         public bool AddItem(int _id, int _count, GameObject _source, ProcessMethod _method = ProcessMethod.NoCheck, DisplayType _display = DisplayType.Default)
@@ -179,26 +116,22 @@ namespace Mimenia.SDK.Items
             return AddItems(new[] { _item }, _source, _method, _display);
         }
 
-        /// <summary>
-        /// Adds all items, or with Reject/OnBubbleClick nothing when the stored ones do not fit.
-        /// </summary>
+        // All or, with Reject/OnBubbleClick when the stored items do not fit, nothing.
         public bool AddItems(IEnumerable<Item> _items, GameObject _source, ProcessMethod _method = ProcessMethod.NoCheck, DisplayType _display = DisplayType.Default)
         {
             var list = new List<Item>();
             AddItemsToListWithoutDuplicates(_items, list);
-
             if (!CanAddItems(list, _method))
             {
-                if (_method == ProcessMethod.OnBubbleClick && Player.IsCurrent())
+                if (_method == ProcessMethod.OnBubbleClick)
                     UIExtendStorageInterface.Show();
                 return false;
             }
 
-            var display = _method == ProcessMethod.Silent ? DisplayType.NoEffects : _display;
             foreach (var item in list)
             {
                 if (item.Count > 0)
-                    Change(item.id, item.Count, _source, display);
+                    Change(item.id, item.Count, _source, _method == ProcessMethod.Silent ? DisplayType.NoEffects : _display);
             }
             return true;
         }
@@ -213,19 +146,13 @@ namespace Mimenia.SDK.Items
             return RemoveItems(new[] { _item }, _source, _reason);
         }
 
-        /// <summary>
-        /// Takes all items, or nothing when any of them is short.
-        /// </summary>
+        // All or, when any is short, nothing.
         public bool RemoveItems(IEnumerable<Item> _items, GameObject _source, string _reason)
         {
             var list = new List<Item>();
             AddItemsToListWithoutDuplicates(_items, list);
-
-            foreach (var item in list)
-            {
-                if (!CanRemoveItem(item))
-                    return false;
-            }
+            if (!list.TrueForAll(CanRemoveItem))
+                return false;
 
             foreach (var item in list)
             {
@@ -249,7 +176,7 @@ namespace Mimenia.SDK.Items
             else
                 PlayEffect(effect);
 
-            if (_delta > 0 && Player != null && ItemDatabase.instance != null && _id == ItemDatabase.instance.expId)
+            if (_delta > 0 && _id == ItemDatabase.instance.expId)
                 Player.CheckLevelUp();
         }
 
@@ -259,18 +186,12 @@ namespace Mimenia.SDK.Items
                 ItemUpdatedEventEnd(_effect.ID, _effect.Count, _effect.Object, _effect.Type, _effect.IsFirstItem);
         }
 
-        /// <summary>
-        /// Holds the effects of the following changes until EffectDelayEnd.
-        /// </summary>
         public void EffectDelayBegin()
         {
             if (heldEffects == null)
                 heldEffects = new EffectStack();
         }
 
-        /// <summary>
-        /// Stops holding and hands over the held effects (to play with EffectDelayExecute).
-        /// </summary>
         public EffectStack EffectDelayEnd()
         {
             var held = heldEffects ?? new EffectStack();
@@ -280,27 +201,15 @@ namespace Mimenia.SDK.Items
 
         public void EffectDelayExecute(EffectStack _effects)
         {
-            if (_effects == null)
-                return;
-
-            foreach (var effect in _effects.Stack)
-                PlayEffect(effect);
+            _effects.Stack.ForEach(PlayEffect);
         }
 
-        /// <summary>
-        /// Adds copies of _source into _list, adding up the counts of the same id.
-        /// </summary>
+        // Adds copies of _source to _list, summing the counts of one id.
         public static void AddItemsToListWithoutDuplicates(IEnumerable<Item> _source, List<Item> _list)
         {
-            if (_source == null)
-                return;
-
             foreach (var item in _source)
             {
-                if (item == null)
-                    continue;
-
-                var existing = _list.Find(x => x != null && x.id == item.id);
+                var existing = _list.Find(x => x.id == item.id);
                 if (existing != null)
                     existing.Count += item.Count;
                 else
@@ -308,14 +217,11 @@ namespace Mimenia.SDK.Items
             }
         }
 
-        /// <summary>
-        /// Grants a paid bank bundle to the current player. Only the billing path calls it, once
-        /// the store has confirmed the payment.
-        /// </summary>
+        // Grants a paid bank bundle; only the billing path calls it, after the store confirmed the payment.
         public static void purchase(string _productId)
         {
             var good = BankAssets.getBundle(_productId);
-            if (good == null || Player.Current == null)
+            if (good == null)
             {
                 Debug.LogError("Unknown bundle bought: " + _productId);
                 return;
@@ -332,36 +238,19 @@ namespace Mimenia.SDK.Items
             var items = new JsonObject();
             foreach (var pair in counts)
                 items[pair.Key.ToString()] = pair.Value;
-
-            var json = new JsonObject();
-            json["i"] = items;
-            if (size >= 0)
-                json["s"] = size;
-            return json;
-        }
-
-        public override void BeforeDeserialize()
-        {
-            counts.Clear();
-            size = -1;
-            heldEffects = null;
+            return new JsonObject { { "i", items }, { "s", Size } };
         }
 
         public override void Deserialize(JsonObject _data)
         {
             counts.Clear();
-            size = _data.Get("s", -1);
-
+            Size = _data.Get("s", Size);
             var items = _data.Get("i", (JsonObject)null);
             if (items == null)
                 return;
 
             foreach (var pair in items)
-            {
-                int id;
-                if (int.TryParse(pair.Key, out id))
-                    counts[id] = pair.Value.Cast(0);
-            }
+                counts[int.Parse(pair.Key)] = pair.Value.Cast(0);
         }
     }
 }

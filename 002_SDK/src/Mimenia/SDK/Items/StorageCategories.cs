@@ -4,15 +4,13 @@ using UnityEngine;
 
 namespace Mimenia.SDK.Items
 {
-    /// <summary>
-    /// One storage tab: its icon and title, and the entity and item categories it lists.
-    /// </summary>
+    // A storage tab: icon, title and the entity and item categories it lists.
     [Serializable]
     public class StorageCategories
     {
         public Sprite icon;
         public string name;
-        public EntityCategory[] EntityCategory = new EntityCategory[0];
-        public ItemCategory[] ItemCategory = new ItemCategory[0];
+        public EntityCategory[] EntityCategory;
+        public ItemCategory[] ItemCategory;
     }
 }

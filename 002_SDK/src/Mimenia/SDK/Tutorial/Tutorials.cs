@@ -25,6 +25,7 @@ namespace Mimenia.SDK.Tutorial
         [RuntimeInitializeOnLoadMethod]
         private static void Subscribe()
         {
+            progress.Clear();
             PlayerData.SerializationSubscribe<JsonObject>("tut", Serialize, Deserialize);
         }
 
