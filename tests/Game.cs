@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using Mimenia.SDK;
+using UnityEngine;
+
+/// <summary>Starts the game as the engine does (the start loads the save or the starting city).</summary>
+public static class Game
+{
+    /// <summary>A new player: an empty data folder, then the boot and one frame.</summary>
+    public static Player Start()
+    {
+        EngineHost.Shutdown();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        return Restart();
+    }
+
+    /// <summary>Quits (the game saves) and starts again on the same data folder.</summary>
+    public static Player Restart()
+    {
+        EngineHost.Shutdown();
+        EngineHost.Boot();
+        EngineHost.Frame();
+        return Player.Current;
+    }
+}
