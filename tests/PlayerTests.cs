@@ -22,6 +22,12 @@ public class PlayerTests
         return Db.entries.ToDictionary(x => x.id, x => _player.Items.ItemCount(x.id));
     }
 
+    // A tap on a window's button (named after its field), when the window is open.
+    private static bool Press(WindowBase _window, string _button)
+    {
+        return _window.IsOpened && EngineHost.Click(_window.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == _button).gameObject);
+    }
+
     [Fact]
     public void ItemsAreAddedAndRemovedAllOrNothing()
     {
@@ -111,7 +117,9 @@ public class PlayerTests
     [Fact]
     public void ASaveThenALoadRestoresItemsLevelAndEveryStoredPart()
     {
-        var player = Game.Start();
+        // A returning player: the first session's player object is gone.
+        Game.Start();
+        var player = Game.Restart();
         var items = player.Items;
         var sp = player.SpecialOfferData;
         var offer = sp.offers.Where(o => o.GetBundle() != null).OrderBy(o => o.LevelStart).First();
@@ -126,7 +134,12 @@ public class PlayerTests
         items.AddItem(Db.expId, Math.Max(0, DataManager.levelData.GetExpToLevel(offer.LevelStart) - items.Experience.Count), null);
         Assert.Equal(offer.LevelStart, player.level);
         Payment.Pay(new Item(Db.coinsId, items.Coins.Count - offer.CurrencyMaxValue), () => { });
-        Assert.True(sp.NextTime > 0);
+        // Its window shows soon after, once the level-up window is closed; buy-now (unpaid here) ends it.
+        EngineHost.Advance(6);
+        Press(GUIManager.Instance.GetWindow<Mimenia.SDK.GUI.Window.UILevelUpInterface>(), "okButton");
+        EngineHost.Run(2);
+        Assert.True(Press(GUIManager.Instance.GetWindow<UISuperOfferInterface>(), "buyNowButton"));
+        Assert.True(offer.isShown && sp.NextTime > Mimenia.SDK.Tools.Clocks.time + offer.offerTime);
 
         // Two taps on a clicker once it has grown.
         EngineHost.Run(30);

@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +14,16 @@ public class StartTests
         EngineHost.Run(30);
 
         Assert.True(player.Loaded);
-        Assert.Equal(500, player.Items.ItemCount(DataManager.items.coinsId));
         Assert.Empty(EngineHost.Exceptions);
+        var city = JSONHelper.Parse(Resources.Load<TextAsset>("City").text);
+        Assert.Equal(city.Get("itm", (JsonObject)null).Get("i", (JsonObject)null).Get(DataManager.items.coinsId.ToString(), 0), player.Items.ItemCount(DataManager.items.coinsId));
+        var cityIds = city.Get("ent", (JsonObject)null).Get("e", (JsonArray)null).Select(e => ((JsonObject)e).Get("eid", 0));
+        Assert.Equal(cityIds.OrderBy(id => id), player.Entities.GetEntities().Select(e => e.EntityData.id).OrderBy(id => id));
+        foreach (var type in new[] { typeof(EntityRepairable), typeof(EntityBoard), typeof(EntitySleds), typeof(EntitySanta),
+            typeof(EntitySnowman), typeof(EntityChristmasTree), typeof(EntityPort), typeof(EntityTradeZone), typeof(EntityTourist),
+            typeof(EntityCitizen), typeof(EntityClearable), typeof(EntityGarbage), typeof(EntityMovingProducer) })
+        {
+            Assert.Contains(player.Entities.GetEntities(), e => type.IsInstanceOfType(e));
+        }
     }
 }

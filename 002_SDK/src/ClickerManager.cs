@@ -51,7 +51,8 @@ public class ClickerManager : MonoBehaviour
         Instance = this;
         pool = PoolManager.Pools.Create("clickers");
         var particles = PoolManager.Pools.Create("particles");
-        particles.CreatePrefabPool(new PrefabPool(UnityEngine.Resources.Load<GameObject>("Particles/Puff").transform) { preloadAmount = 0 });
+        foreach (var particle in new[] { "Puff", "Confetti" })
+            particles.CreatePrefabPool(new PrefabPool(UnityEngine.Resources.Load<GameObject>("Particles/" + particle).transform) { preloadAmount = 0 });
         ClickerObject.OnCollect += OnCollected;
     }
 

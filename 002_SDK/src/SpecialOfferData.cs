@@ -84,7 +84,7 @@ public class SpecialOfferData : PlayerStored {
 	void Awake() {
 		Player.OnLevelUp += LevelUp;
 	}
-	void Destroy() { Player.OnLevelUp -= LevelUp; }
+	void OnDestroy() { Player.OnLevelUp -= LevelUp; }
 
 	void Start () {
 		LoadNetOffers ();

@@ -108,14 +108,10 @@ namespace Mimenia.SDK.Entities
             var defs = new List<ScriptableObject>(EntityData.Components);
             defs.AddRange(EntityConnections.CategoryComponentList(EntityData.Category));
             for (var t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
-                foreach (var a in CustomAttributeData.GetCustomAttributes(t))
-                    if (a.AttributeType == typeof(RequireComponent))
-                        foreach (var arg in a.ConstructorArguments)
-                        {
-                            var type = arg.Value as Type;
-                            if (type != null && typeof(EntityComponent).IsAssignableFrom(type) && !defs.Exists(type.IsInstanceOfType))
-                                defs.Add(CreateInstance(type));
-                        }
+                foreach (RequireComponent a in t.GetCustomAttributes(typeof(RequireComponent), false))
+                    foreach (var type in a.m_Types)
+                        if (typeof(EntityComponent).IsAssignableFrom(type) && !defs.Exists(type.IsInstanceOfType))
+                            defs.Add(CreateInstance(type));
             var types = new HashSet<Type>();
             foreach (var d in defs)
             {

@@ -11,6 +11,7 @@ namespace Mimenia.SDK.GUI
 	/// the cell type of each list the component owns ("cells": [{"field": "items", "type": "BankItem"}])
 	/// and the parts that carry more than their field's type ("parts": [{"field": "okButton",
 	/// "add": ["SpriteToggle"]}]); those children are made first, and the engine wires the field to them.
+	/// A part with a "parent" is then moved under a holder of that name, as a label inside its panel.
 	/// An array of parts is made as children, each with its own data ("arrays": [{"field": "buttons",
 	/// "type": "UISuperFriendlyButton", "items": ["{\"FBType\":1}"]}]).
 	/// </summary>
@@ -28,6 +29,7 @@ namespace Mimenia.SDK.GUI
 		{
 			public string field;
 			public string[] add;
+			public string parent;
 		}
 
 		[Serializable]
@@ -58,33 +60,43 @@ namespace Mimenia.SDK.GUI
 			var go = new GameObject(_name, typeof(RectTransform));
 			go.SetActive(false);
 			go.transform.SetParent(_parent, false);
+			var parts = new List<PartEntry>();
 			foreach (var type in TypeChain(_type))
 			{
 				var data = Data(type);
-				var parts = data != null ? JsonUtility.FromJson<CellData>(data).parts : null;
-				if (parts == null)
+				var typeParts = data != null ? JsonUtility.FromJson<CellData>(data).parts : null;
+				if (typeParts != null)
 				{
-					continue;
+					parts.AddRange(typeParts);
 				}
-				foreach (var part in parts)
+			}
+			foreach (var part in parts)
+			{
+				var child = go.transform.Find(part.field);
+				if (child == null)
 				{
-					var child = go.transform.Find(part.field);
-					if (child == null)
+					child = new GameObject(part.field, typeof(RectTransform)).transform;
+					child.SetParent(go.transform, false);
+				}
+				foreach (var add in part.add)
+				{
+					var addType = FindType(add);
+					if (child.GetComponent(addType) == null)
 					{
-						child = new GameObject(part.field, typeof(RectTransform)).transform;
-						child.SetParent(go.transform, false);
-					}
-					foreach (var add in part.add)
-					{
-						var addType = FindType(add);
-						if (child.GetComponent(addType) == null)
-						{
-							child.gameObject.AddComponent(addType);
-						}
+						child.gameObject.AddComponent(addType);
 					}
 				}
 			}
 			go.AddComponent(_type);
+			foreach (var part in parts)
+			{
+				if (!string.IsNullOrEmpty(part.parent))
+				{
+					var holder = new GameObject(part.parent, typeof(RectTransform)).transform;
+					holder.SetParent(go.transform, false);
+					go.transform.Find(part.field).SetParent(holder, false);
+				}
+			}
 			Apply(go);
 			return go;
 		}
