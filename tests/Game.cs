@@ -6,18 +6,47 @@ using UnityEngine;
 /// <summary>Starts the game as the engine does (the start loads the save or the starting city).</summary>
 public static class Game
 {
-    /// <summary>A new player: an empty data folder, then the boot and one frame.</summary>
-    public static Player Start()
+    // The save key of the first-run tutorial (Resources/Tutorials/FirstRun), which the start begins for a new player.
+    public const string FirstRun = "FirstRun";
+
+    private static RuntimePlatform? platform;
+
+    /// <summary>
+    /// A player new to the starting city who has already finished the first-run tutorial (its progress saved
+    /// as the game saves it), on the given platform (the machine's by default): the boot and one frame.
+    /// </summary>
+    public static Player Start(RuntimePlatform? _platform = null)
+    {
+        return Start(new JsonObject { { "r", 1 } }, _platform);
+    }
+
+    /// <summary>A brand-new player (no save): the start begins the first-run tutorial.</summary>
+    public static Player StartNew()
+    {
+        return Start(null, null);
+    }
+
+    /// <summary>The starting city saved with this progress of the first-run tutorial; null: no save at all.</summary>
+    public static Player Start(JsonObject _tutorial, RuntimePlatform? _platform)
     {
         EngineHost.Shutdown();
+        platform = _platform;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        if (_tutorial != null)
+        {
+            var save = JSONHelper.Parse(Resources.Load<TextAsset>("City").text);
+            save["tut"] = new JsonObject { { FirstRun, _tutorial } };
+            PlayerPrefs.SetString(Player.SaveKey, JSONHelper.ToJson(save));
+        }
         return Restart();
     }
 
-    /// <summary>Quits (the game saves) and starts again on the same data folder.</summary>
+    /// <summary>Quits (the game saves) and starts again on the same data folder and platform.</summary>
     public static Player Restart()
     {
         EngineHost.Shutdown();
+        if (platform.HasValue)
+            Application.platform = platform.Value;
         EngineHost.Boot();
         EngineHost.Frame();
         return Player.Current;

@@ -19,8 +19,8 @@ public class TutorialActionDestroy : TutorialAction
 
     protected override void Begin()
     {
-        // Without animation the targets are destroyed outright; with animation they are only
-        // scaled to zero and never passed to Destroy.
+        // Without animation the targets are destroyed outright; with animation they are scaled to
+        // zero first.
         if(!UseAnimation)
         {
             DestroyTargets();
@@ -59,8 +59,7 @@ public class TutorialActionDestroy : TutorialAction
             // action completes.
             Player.Current.StartCoroutine(routine(targetList));
 
-            // With WaitForAnimation set, Complete is never called on this path, so the step waits
-            // for an outside transition.
+            // With WaitForAnimation set, the step completes once the targets are destroyed.
             if (!WaitForAnimation)
                 Complete();
         } else Complete();
@@ -68,13 +67,17 @@ public class TutorialActionDestroy : TutorialAction
 
     IEnumerator routine(List<Transform> _targets)
     {
+        var kills = new List<Coroutine>();
         foreach (var t in _targets)
             if (t != null)
             {
-                Player.Current.StartCoroutine(KillIt(t));
+                kills.Add(Player.Current.StartCoroutine(KillIt(t)));
             }
 
-        yield return null;
+        foreach (var kill in kills)
+            yield return kill;
+        if (WaitForAnimation)
+            Complete();
     }
 
 
@@ -98,14 +101,20 @@ public class TutorialActionDestroy : TutorialAction
             Vector3.zero
         });
 
+        yield return new WaitForSeconds(0.5f);
         if (UsePuffEffect)
         {
-            yield return new WaitForSeconds(0.5f);
-
             // The position is taken before the tween starts, so the puff plays where the object
             // stood.
             ClickerObjectBase.PlayPuff(pos, "Puff");
         }
+
+        // Squashed, the target is destroyed: an entity through its view, another object itself.
+        var view = _target.GetComponent<EntityView>();
+        if (view != null && view.Entity != null)
+            view.Entity.Destroy(false, true);
+        else
+            UnityEngine.Object.Destroy(_target.gameObject);
     }
 
     void DestroyTargets()

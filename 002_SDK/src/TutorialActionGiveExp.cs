@@ -35,6 +35,11 @@ public class TutorialActionGiveExp : TutorialAction
         // animation.
         if (expRequired > 0)
         {
+            // Completes only when the slider finishes animating an item with the experience id;
+            // slider animations for other items are ignored. Subscribed before AddItem: a hidden
+            // bar ends its animation inside it.
+            if (WaitForAnim)
+                UIItemCountSlider.OnAnimationEnd += WaitForEnd;
             // NoFullCheck is passed so the experience is added even when a capacity check would
             // otherwise refuse it.
             Player.Current.Items.AddItem(ItemDatabase.instance.expId, expRequired, null, ProcessMethod.NoFullCheck);
@@ -44,11 +49,8 @@ public class TutorialActionGiveExp : TutorialAction
             return;
         }
 
-        // Completes only when the slider finishes animating an item with the experience id; slider
-        // animations for other items are ignored.
-        if (WaitForAnim)
-            UIItemCountSlider.OnAnimationEnd += WaitForEnd;
-        else Complete();
+        if (!WaitForAnim)
+            Complete();
     }
 
     void WaitForEnd(Item _i)

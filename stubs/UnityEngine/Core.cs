@@ -34,16 +34,21 @@ namespace UnityEngine
         public static void LogError(object message, Object context = null) => Console.WriteLine("[Error] " + message);
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
 
     public static class Application
     {
         static string s_DataPath;
+        static RuntimePlatform? s_Platform;
         static readonly List<string> s_OpenedURLs = new List<string>();
 
-        // The real machine's platform.
-        public static RuntimePlatform platform => RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer
-            : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        // The real machine's platform, unless a host or test has set one (until EngineHost.Shutdown).
+        public static RuntimePlatform platform
+        {
+            get => s_Platform ?? (RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer
+                : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer);
+            set => s_Platform = value;
+        }
         public static string bundleIdentifier { get; set; } = "com.mimenia.game";
 
         // Settable by the host; by default a folder under the temp dir.
@@ -57,7 +62,7 @@ namespace UnityEngine
         public static IReadOnlyList<string> openedURLs => s_OpenedURLs;
         public static void OpenURL(string url) { s_OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
 
-        internal static void Reset() => s_OpenedURLs.Clear();
+        internal static void Reset() { s_OpenedURLs.Clear(); s_Platform = null; }
     }
 
     // Values live in PlayerPrefs.json under Application.persistentDataPath, written on each change.

@@ -13,7 +13,7 @@ namespace UnityEngine
     // As Unity's: public and [SerializeField] fields (not [NonSerialized], not readonly), [Serializable] classes, lists,
     // arrays. An Object field is written as {"instanceID": n} (read back in the same run to the same object); a string
     // is loaded with Resources.Load(path, fieldType) (in a prefab file first a path in the prefab); a JSON object is a
-    // new ScriptableObject ("$type" may name a subclass).
+    // new ScriptableObject ("$type" may name a subclass, "name" gives its name as a sub-asset's).
     public static class JsonUtility
     {
         static readonly Dictionary<int, WeakReference<Object>> s_Written = new Dictionary<int, WeakReference<Object>>();
@@ -50,7 +50,7 @@ namespace UnityEngine
         {
             if (json["$type"] is JToken t)
                 type = EngineHost.FindType((string)t) is Type sub && type.IsAssignableFrom(sub) ? sub : throw new JsonException("Unknown \"$type\" " + t + " for " + type);
-            return Prefab.CreateScriptableObject(type == typeof(Object) ? typeof(ScriptableObject) : type, so => { so.name = name; Populate(json, so, null); });
+            return Prefab.CreateScriptableObject(type == typeof(Object) ? typeof(ScriptableObject) : type, so => { so.name = (string)json["name"] ?? name; Populate(json, so, null); });
         }
 
         class UnityResolver : DefaultContractResolver

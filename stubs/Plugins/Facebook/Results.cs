@@ -64,6 +64,20 @@ namespace Facebook.Unity
             return result;
         }
 
+        public static Result Data(List<object> data)
+        {
+            var result = new Result { ResultDictionary = new Dictionary<string, object>() };
+            result.ResultDictionary["data"] = data;
+            return result;
+        }
+
+        public static Result Payment(string requestId)
+        {
+            var result = new Result { ResultDictionary = new Dictionary<string, object>() };
+            result.ResultDictionary["request_id"] = requestId;
+            return result;
+        }
+
         public static Result Failure(string error, bool cancelled)
         {
             var result = new Result { Error = error, Cancelled = cancelled, ResultDictionary = new Dictionary<string, object>() };

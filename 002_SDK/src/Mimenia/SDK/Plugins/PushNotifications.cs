@@ -103,7 +103,7 @@ namespace Mimenia.SDK.Plugins
             mainstates.Sort(CompByTime);
             states.Clear();
             keylessCounter = 0;
-            // Ids start at 1. clearLocalNotifications cancels only ids 0 to 9.
+            // Ids start at 1.
             int pId = 1;
             long lastpush = 0;
             TimeState last = null;
@@ -116,7 +116,7 @@ namespace Mimenia.SDK.Plugins
                 {
                     if (SetNotif(last, pId))
                     {
-                        lastpush = state.TimeTillEvent;
+                        lastpush = last.TimeTillEvent;
                         pId++;
                     }
                 }
@@ -193,8 +193,8 @@ namespace Mimenia.SDK.Plugins
         }
         public void clearLocalNotifications()
         {
-
-            for (int i = 0; i < 10; i++)
+            // Every id a rebuild can give: one a day reminder, a job category or the port.
+            for (int i = 0; i <= 14 + Enum.GetNames(typeof(EntityCategory)).Length; i++)
                 LocalNotification.CancelNotification(i);
         }
 

@@ -1,13 +1,14 @@
 using System;
+using UnityEngine;
 
 namespace Mimenia.SDK.Tutorial
 {
     /// <summary>
-    /// One step of a tutorial stage. The stage calls Begin; the action calls Complete when it is
-    /// done, and End runs once when the step is left (completed or stopped).
+    /// One step of a tutorial stage, kept in the stage asset with its fields. The stage calls Begin;
+    /// the action calls Complete when it is done, and End runs once when the step is left
+    /// (completed or stopped).
     /// </summary>
-    [Serializable]
-    public abstract class TutorialAction
+    public abstract class TutorialAction : ScriptableObject
     {
         [NonSerialized] private bool running;
         [NonSerialized] private Action<TutorialAction> onComplete;

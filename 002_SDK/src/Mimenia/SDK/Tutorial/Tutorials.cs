@@ -22,7 +22,8 @@ namespace Mimenia.SDK.Tutorial
 
         private static readonly Dictionary<string, Progress> progress = new Dictionary<string, Progress>();
 
-        [RuntimeInitializeOnLoadMethod]
+        // Before the start loads the save.
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         private static void Subscribe()
         {
             progress.Clear();
@@ -35,6 +36,15 @@ namespace Mimenia.SDK.Tutorial
             if (!progress.TryGetValue(_tutorial.SavegameKey, out p))
                 progress[_tutorial.SavegameKey] = p = new Progress();
             return p;
+        }
+
+        /// <summary>
+        /// True once a run of the tutorial has reached its end, until a new run begins.
+        /// </summary>
+        public static bool IsFinished(Tutorial _tutorial)
+        {
+            Progress p;
+            return progress.TryGetValue(_tutorial.SavegameKey, out p) && p.Runs > 0 && p.Stage < 0;
         }
 
         /// <summary>
