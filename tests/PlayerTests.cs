@@ -129,7 +129,7 @@ public class PlayerTests
         // Coins above the offer's range hold it back at its level; spending into the range starts it.
         items.AddItems(price, null);
         items.AddItem(Db.coinsId, offer.CurrencyMaxValue + 1, null);
-        area.OnTap();
+        Assert.True(EngineHost.Click(area.gameObject));
         Assert.True(area.Unlocked);
         items.AddItem(Db.expId, Math.Max(0, DataManager.levelData.GetExpToLevel(offer.LevelStart) - items.Experience.Count), null);
         Assert.Equal(offer.LevelStart, player.level);
@@ -145,9 +145,9 @@ public class PlayerTests
         EngineHost.Run(30);
         var clicker = ClickerObject.Existing.First(c => c.Group != null);
         var group = clicker.Group.Index;
-        clicker.OnTap();
+        Assert.True(EngineHost.Click(clicker.gameObject));
         EngineHost.Run(30);
-        ClickerObject.Existing.First(c => c.Group != null && c.Group.Index == group).OnTap();
+        Assert.True(EngineHost.Click(ClickerObject.Existing.First(c => c.Group != null && c.Group.Index == group).gameObject));
         var clicks = player.Clickers.GetClicks(clicker.Group);
         Assert.Equal(2, clicks);
 

@@ -38,6 +38,7 @@ public class GameCamera : MonoBehaviour
     }
 
     private const float RayHeight = 100f;
+    private const float DragThreshold = 10f;
 
     public static GameCamera instance;
     public static event Action<Transform> OnClick;
@@ -66,6 +67,10 @@ public class GameCamera : MonoBehaviour
     private Vector3 moveFrom;
     private Vector3 moveTo;
     private Action onArrived;
+    private bool pressed;
+    private bool pressMoved;
+    private bool dragging;
+    private Vector3 pressPoint;
 
     private void Awake()
     {
@@ -180,10 +185,62 @@ public class GameCamera : MonoBehaviour
         transform.position = LookAt - transform.forward * distance;
     }
 
-    // Tap at a world point (ray from above): IClickables of the hit object or nearest parent, else its MapObject.
+    // A touch read from the input each frame: let go where it went down, a tap; moved on a draggable map object, a drag
+    // of that object to the ground point under the pointer, placed when let go.
+    private void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            pressed = true;
+            pressMoved = false;
+            pressPoint = Input.mousePosition;
+        }
+        if (!pressed)
+            return;
+
+        if (Input.GetMouseButton(0))
+        {
+            if (!pressMoved && Vector3.Distance(pressPoint, Input.mousePosition) > DragThreshold)
+            {
+                pressMoved = true;
+                dragging = BeginDrag(GetComponent<Camera>().ScreenPointToRay(pressPoint));
+            }
+            if (dragging)
+                Map.instance.DragTo(GroundPoint(Input.mousePosition));
+            return;
+        }
+
+        pressed = false;
+        if (dragging)
+        {
+            dragging = false;
+            Map.instance.EndDrag();
+        }
+        else if (!pressMoved)
+        {
+            Tap(GetComponent<Camera>().ScreenPointToRay(Input.mousePosition));
+        }
+    }
+
+    private Vector3 GroundPoint(Vector3 _screenPoint)
+    {
+        var ray = GetComponent<Camera>().ScreenPointToRay(_screenPoint);
+        return ray.origin - ray.direction * (ray.origin.y / ray.direction.y);
+    }
+
+    // Tap at a world point (ray from above).
     public bool Tap(Vector3 _point)
     {
-        var hit = RaycastAt(_point);
+        return Tap(new Ray(new Vector3(_point.x, _point.y + RayHeight, _point.z), Vector3.down));
+    }
+
+    // Tap along a ray: the first hit whose object or nearest parent is clickable (its IClickables, else its clickable
+    // MapObject) takes it; a hit that is not lets it go on.
+    public bool Tap(Ray _ray)
+    {
+        var hits = Physics.RaycastAll(_ray);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+        var hit = hits.Length > 0 ? hits[0].transform : null;
         if (dragObservers.Count > 0)
             return Release(hit);
 
@@ -196,41 +253,45 @@ public class GameCamera : MonoBehaviour
             return false;
         }
 
-        for (var node = hit; node != null; node = node.parent)
+        foreach (var each in hits)
         {
-            var clickables = new List<IClickable>();
-            foreach (var behaviour in node.GetComponents<MonoBehaviour>())
+            for (var node = each.transform; node != null; node = node.parent)
             {
-                if (behaviour is IClickable && behaviour.isActiveAndEnabled)
-                    clickables.Add((IClickable)behaviour);
-            }
-            var mapObject = node.GetComponent<MapObject>();
-            if (clickables.Count == 0 && mapObject == null)
-                continue;
-            if (!IsAllowed(Restrictions.NoClick, node))
-                return false;
+                var clickables = new List<IClickable>();
+                foreach (var behaviour in node.GetComponents<MonoBehaviour>())
+                {
+                    if (behaviour is IClickable && behaviour.isActiveAndEnabled)
+                        clickables.Add((IClickable)behaviour);
+                }
+                var mapObject = node.GetComponent<MapObject>();
+                if (clickables.Count == 0 && mapObject == null)
+                    continue;
+                if (clickables.Count == 0 && !mapObject.IsClickable)
+                    break;
+                if (!IsAllowed(Restrictions.NoClick, node))
+                    return false;
 
-            if (clickables.Count == 0)
-                mapObject.OnTap();
-            foreach (var clickable in clickables)
-                clickable.OnTap();
-            return true;
+                if (clickables.Count == 0)
+                    mapObject.OnTap();
+                foreach (var clickable in clickables)
+                    clickable.OnTap();
+                return true;
+            }
         }
         return false;
     }
 
-    // Drags the map object at _from to _to and lets it go; returns whether it moved.
-    public bool Drag(Vector3 _from, Vector3 _to)
+    // Picks up the map object along the ray when it may be dragged.
+    private bool BeginDrag(Ray _ray)
     {
         preClick.Execute();
-        var hit = RaycastAt(_from);
-        var mapObject = hit != null ? hit.GetComponentInParent<MapObject>() : null;
+        RaycastHit hit;
+        var mapObject = Physics.Raycast(_ray, out hit) ? hit.transform.GetComponentInParent<MapObject>() : null;
         if (mapObject == null || !IsAllowed(Restrictions.NoDrag, mapObject.transform) || !Map.instance.BeginDrag(mapObject))
             return false;
 
         OnDragStart.Execute(mapObject.transform);
-        Map.instance.DragTo(_to);
-        return Map.instance.EndDrag();
+        return true;
     }
 
     // Watches the running UI drag: _onDropped runs if it is let go over _target.
@@ -252,13 +313,6 @@ public class GameCamera : MonoBehaviour
         }
         dragObservers.Clear();
         return dropped;
-    }
-
-    private static Transform RaycastAt(Vector3 _point)
-    {
-        RaycastHit hit;
-        var ray = new Ray(new Vector3(_point.x, _point.y + RayHeight, _point.z), Vector3.down);
-        return Physics.Raycast(ray, out hit, RayHeight * 2f) ? hit.collider.transform : null;
     }
 
     // Allowed when the restriction does not hold or _node belongs to an allowed target entity.

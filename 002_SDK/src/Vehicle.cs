@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// A vehicle on Path whose last point is home. Send drives it away (path backwards, IsGoingBack), Summon home, where
+// A vehicle on Path (in its parent's space) whose last point is home. Send drives it away (path backwards, IsGoingBack), Summon home, where
 // it is available and raises onReturn. A sent vehicle comes back by itself after ReturnDelay s (negative: when summoned).
 public class Vehicle : MonoBehaviour
 {
@@ -28,6 +28,8 @@ public class Vehicle : MonoBehaviour
 	protected virtual void Awake()
 	{
 		if (collider == null) gameObject.AddComponent<BoxCollider>();
+		// the path lies in the view that holds the vehicle
+		Path.Origin = transform.parent;
 		// a new vehicle waits away from home until summoned
 		available = false;
 		if (Path.count > 0) transform.position = Path[0];

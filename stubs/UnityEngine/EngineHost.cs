@@ -89,7 +89,7 @@ namespace UnityEngine
             finally
             {
                 s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Destroys.Clear();
-                Time.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset();
+                Time.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset(); Input.Reset();
                 s_Booted = false;
             }
         }
@@ -99,27 +99,33 @@ namespace UnityEngine
 
         static void Broadcast(string message, params object[] args) { foreach (var mb in s_Behaviours.ToArray()) if (mb.m_Awoken && mb) CallMessage(mb, message, args); }
 
-        // Taps an object: pointer down, up and click go to the first handler on it or its parents. False when none handled it.
+        // Taps an object. A UI object: pointer down, up and click go to the first handler on it or its parents; false when
+        // none handled it. A world object: a touch on its screen point over two frames, which the game reads from Input;
+        // false when the object is not along the ray under that point.
         public static bool Click(GameObject go)
         {
             if (!go || !go.activeInHierarchy) return false;
+            if (!(go.transform is RectTransform)) return Touch(go);
             var data = Pointer(go, ScreenPoint(go));
             var down = Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             if (down) Send<IPointerUpHandler>(down, h => h.OnPointerUp(data));
             return Send<IPointerClickHandler>(go, h => h.OnPointerClick(data)) || down;
         }
 
-        // Drags an object: pointer down, begin drag, a drag step per path point and one at the drop point, pointer up,
-        // drop on the drop target (or on the world object under the last point), end drag. pointerCurrentRaycast
-        // holds the object under the pointer (the drop target at the end).
+        // Drags an object, a frame passing at each step as under a finger. A UI object: pointer down, begin drag, a drag
+        // step per path point and one at the drop point, pointer up, drop on the drop target (or on the world object
+        // under the last point), end drag; pointerCurrentRaycast holds the object under the pointer (the drop target at
+        // the end). A world object: a touch that goes down on it, moves along the path and comes up (dropTarget unused).
         public static bool Drag(GameObject source, GameObject dropTarget, params Vector2[] path)
         {
+            if (source && source.activeInHierarchy && !(source.transform is RectTransform)) return Touch(source, path);
             var drag = source && source.activeInHierarchy ? Handler<IDragHandler>(source) : null;
             if (!drag) return false;
             var data = Pointer(source, ScreenPoint(source));
             data.pointerDrag = drag;
             var down = Send<IPointerDownHandler>(source, h => h.OnPointerDown(data));
             Send<IBeginDragHandler>(drag, h => h.OnBeginDrag(data));
+            Frame();
             var points = path.ToList();
             if (dropTarget || points.Count == 0) points.Add(dropTarget ? ScreenPoint(dropTarget) : data.position);
             GameObject under = null;
@@ -129,11 +135,26 @@ namespace UnityEngine
                 under = i == points.Count - 1 && dropTarget ? dropTarget : PickWorld(points[i]);
                 data.pointerCurrentRaycast = new RaycastResult { gameObject = under };
                 Send<IDragHandler>(drag, h => h.OnDrag(data));
+                Frame();
             }
             if (down) Send<IPointerUpHandler>(down, h => h.OnPointerUp(data));
             if (under) Send<IDropHandler>(under, h => h.OnDrop(data));
             Send<IEndDragHandler>(drag, h => h.OnEndDrag(data));
             return true;
+        }
+
+        static bool Touch(GameObject go, params Vector2[] path)
+        {
+            var start = ScreenPoint(go);
+            var cam = Camera.main;
+            var reached = cam != null && Physics.RaycastAll(cam.ScreenPointToRay(start)).Any(h => h.transform.IsChildOf(go.transform));
+            Input.mousePosition = start;
+            Input.s_Held = true; Input.s_DownFrame = Time.frameCount + 1;
+            Frame();
+            foreach (var p in path) { Input.mousePosition = p; Frame(); }
+            Input.s_Held = false; Input.s_UpFrame = Time.frameCount + 1;
+            Frame();
+            return reached;
         }
 
         static PointerEventData Pointer(GameObject go, Vector2 pos)
@@ -142,11 +163,14 @@ namespace UnityEngine
             return new PointerEventData { position = pos, pressPosition = pos, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
         }
 
-        // A UI object's position is its screen point; a world object is seen through Camera.main.
-        static Vector2 ScreenPoint(GameObject go)
+        // A UI object's position is its screen point; a world object (the centre of its collider, else its position) is
+        // seen through Camera.main.
+        public static Vector2 ScreenPoint(GameObject go)
         {
             var cam = Camera.main;
-            return go.transform is RectTransform || cam == null ? go.transform.position : cam.WorldToScreenPoint(go.transform.position);
+            if (go.transform is RectTransform || cam == null) return go.transform.position;
+            var collider = go.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
+            return cam.WorldToScreenPoint(collider ? collider.bounds.center : go.transform.position);
         }
 
         static GameObject PickWorld(Vector2 screen)

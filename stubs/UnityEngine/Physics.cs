@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: colliders and Physics.Raycast against their bounds (no simulation).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -29,16 +30,23 @@ namespace UnityEngine
         }
     }
 
-    // Rays are tested against the bounds of the enabled colliders on active objects; the nearest hit wins.
+    // Rays are tested against the bounds of the enabled colliders on active objects; Raycast gives the nearest hit,
+    // RaycastAll every hit (in no order, as Unity gives them).
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
-            hitInfo = default;
-            foreach (Collider c in EngineHost.Components(typeof(Collider)))
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.IntersectRay(ray, out var d) && d <= maxDistance && (hitInfo.collider == null || d < hitInfo.distance))
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+            hitInfo = RaycastAll(ray, maxDistance, layerMask).OrderBy(h => h.distance).FirstOrDefault();
             return hitInfo.collider != null;
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -1)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in EngineHost.Components(typeof(Collider)))
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.IntersectRay(ray, out var d) && d <= maxDistance)
+                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
+            return hits.ToArray();
         }
     }
 }
