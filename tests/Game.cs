@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Mimenia.SDK;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>Starts the game as the engine does (the start loads the save or the starting city).</summary>
 public static class Game
@@ -39,6 +41,12 @@ public static class Game
             PlayerPrefs.SetString(Player.SaveKey, JSONHelper.ToJson(save));
         }
         return Restart();
+    }
+
+    /// <summary>The button named _name (after its field) under _root, active or not, to tap with EngineHost.Click.</summary>
+    public static GameObject Button(Component _root, string _name)
+    {
+        return _root.GetComponentsInChildren<Button>(true).First(b => b.name == _name).gameObject;
     }
 
     /// <summary>Quits (the game saves) and starts again on the same data folder and platform.</summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mimenia.SDK.Tools;
+using UnityEngine;
 
 namespace Mimenia.SDK.Plugins
 {
@@ -23,6 +24,13 @@ namespace Mimenia.SDK.Plugins
         public static readonly List<Event> Events = new List<Event>();
 
         private static string playerId = string.Empty;
+
+        // Each start of the game is a new session, with no player until one is loaded.
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+        private static void OnGameStart()
+        {
+            playerId = string.Empty;
+        }
 
         public static void Log(AnalyticsTag _tag, params object[] _args)
         {
