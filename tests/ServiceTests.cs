@@ -28,8 +28,11 @@ public class ServiceTests
 
         Assert.True(EngineHost.Click(Game.Button(bundle, "buyButton")));
         Assert.Equal(gems, player.Items.Gems.Count);
-        UnityPurchasing.ApproveNextPurchase();
-        FB.Canvas.ApproveNextPayment();
+        // Paid at the store of the platform.
+        if (_platform == RuntimePlatform.WebGLPlayer)
+            FB.Canvas.ApproveNextPayment();
+        else
+            UnityPurchasing.ApproveNextPurchase();
         Assert.True(EngineHost.Click(Game.Button(bundle, "buyButton")));
         Assert.Equal(gems + (_granted ? bundle.Good.amount : 0), player.Items.Gems.Count);
         Assert.Empty(EngineHost.Exceptions);
