@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using Mimenia.SDK;
+using Mimenia.SDK.GUI;
 using UnityEngine;
 
 /// <summary>Starts the game as the engine does (the start loads the save or the starting city).</summary>
@@ -21,5 +23,11 @@ public static class Game
         EngineHost.Boot();
         EngineHost.Frame();
         return Player.Current;
+    }
+
+    /// <summary>A tap on a window's button (named after its field), when the window is open.</summary>
+    public static bool Press(WindowBase _window, string _button)
+    {
+        return _window.IsOpened && EngineHost.Click(_window.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == _button).gameObject);
     }
 }

@@ -40,7 +40,7 @@ public class EntityBoardView : MonoBehaviour, IEntityView {
             // Slots beyond the current order count show no icon.
             var task = owner.Tasks != null ? owner.Tasks.Get(i) : null;
             if (task != null
-                && (task.state == QuestState.Active || task.state == QuestState.Complete)
+                && (task.state == QuestState.Active || task.state == QuestState.Complete || task.state == QuestState.Rejected)
                 && task.tasks.Count > 0) {
                 // A positive time means the order was rejected and is still waiting, which
                 // overrides the ready or active icon.

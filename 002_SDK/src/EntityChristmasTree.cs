@@ -104,10 +104,11 @@ public class EntityChristmasTree : EntityBase {
 		}
 
 		// The quest is created before the storage check, so rewards can be tested for fit; on
-		// rejection it stays added.
+		// rejection it is cancelled.
 		QuestInfo q = Player.Tasks.AddQuest(JoyGenerator);
 		var rewardItems = q.rewards.ToItems();
 		if (!Player.Items.CanAddItems(rewardItems, ProcessMethod.Reject)) {
+			Player.Tasks.QuestCancel(q);
 			UIExtendStorageInterface.Show();
 			return false;
 		}

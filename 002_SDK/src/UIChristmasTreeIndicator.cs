@@ -97,6 +97,7 @@ public class UIChristmasTreeIndicator : WindowBase
 
         // Any change to the joy item shows the indicator for 5 seconds; StopAllCoroutines cancels
         // a pending close so each change restarts the countdown.
+        if (tree != null) UpdateSlider();
         Open();
 
         StopAllCoroutines();

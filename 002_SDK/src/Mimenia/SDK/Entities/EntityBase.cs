@@ -214,7 +214,8 @@ namespace Mimenia.SDK.Entities
             foreach (var v in go.GetComponentsInChildren<IEntityView>(true)) v.Init(this, ViewData);
             OnViewEnable();
             OnThisEntityVisibility.Execute(ViewObject, true);
-            OnEntityVisibility.Execute(ViewObject, true);
+            // unless the entity's own handlers have hidden it again
+            if (ViewObject != null) OnEntityVisibility.Execute(ViewObject, true);
         }
 
         public void ViewObjectDestroy()

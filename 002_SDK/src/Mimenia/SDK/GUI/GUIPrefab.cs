@@ -12,6 +12,7 @@ namespace Mimenia.SDK.GUI
 	/// and the parts that carry more than their field's type ("parts": [{"field": "okButton",
 	/// "add": ["SpriteToggle"]}]); those children are made first, and the engine wires the field to them.
 	/// A part with a "parent" is then moved under a holder of that name, as a label inside its panel.
+	/// The components the engine makes for the fields (a panel inside a window) get their own parts too.
 	/// An array of parts is made as children, each with its own data ("arrays": [{"field": "buttons",
 	/// "type": "UISuperFriendlyButton", "items": ["{\"FBType\":1}"]}]).
 	/// </summary>
@@ -60,6 +61,26 @@ namespace Mimenia.SDK.GUI
 			var go = new GameObject(_name, typeof(RectTransform));
 			go.SetActive(false);
 			go.transform.SetParent(_parent, false);
+			var parts = Parts(_type);
+			AddParts(go.transform, parts);
+			go.AddComponent(_type);
+			// The components the engine made for the fields get the parts their own data names.
+			foreach (var nested in go.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				if (nested.gameObject != go)
+				{
+					var nestedParts = Parts(nested.GetType());
+					AddParts(nested.transform, nestedParts);
+					HoldParts(nested.transform, nestedParts);
+				}
+			}
+			HoldParts(go.transform, parts);
+			Apply(go);
+			return go;
+		}
+
+		private static List<PartEntry> Parts(Type _type)
+		{
 			var parts = new List<PartEntry>();
 			foreach (var type in TypeChain(_type))
 			{
@@ -70,13 +91,18 @@ namespace Mimenia.SDK.GUI
 					parts.AddRange(typeParts);
 				}
 			}
-			foreach (var part in parts)
+			return parts;
+		}
+
+		private static void AddParts(Transform _owner, List<PartEntry> _parts)
+		{
+			foreach (var part in _parts)
 			{
-				var child = go.transform.Find(part.field);
+				var child = _owner.Find(part.field);
 				if (child == null)
 				{
 					child = new GameObject(part.field, typeof(RectTransform)).transform;
-					child.SetParent(go.transform, false);
+					child.SetParent(_owner, false);
 				}
 				foreach (var add in part.add)
 				{
@@ -87,18 +113,19 @@ namespace Mimenia.SDK.GUI
 					}
 				}
 			}
-			go.AddComponent(_type);
-			foreach (var part in parts)
+		}
+
+		private static void HoldParts(Transform _owner, List<PartEntry> _parts)
+		{
+			foreach (var part in _parts)
 			{
 				if (!string.IsNullOrEmpty(part.parent))
 				{
 					var holder = new GameObject(part.parent, typeof(RectTransform)).transform;
-					holder.SetParent(go.transform, false);
-					go.transform.Find(part.field).SetParent(holder, false);
+					holder.SetParent(_owner, false);
+					_owner.Find(part.field).SetParent(holder, false);
 				}
 			}
-			Apply(go);
-			return go;
 		}
 
 		public static void Apply(GameObject _root)
