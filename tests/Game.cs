@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Mimenia.SDK;
+using Mimenia.SDK.GUI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -58,5 +59,11 @@ public static class Game
         EngineHost.Boot();
         EngineHost.Frame();
         return Player.Current;
+    }
+
+    /// <summary>A tap on a window's button (named after its field), when the window is open.</summary>
+    public static bool Press(WindowBase _window, string _button)
+    {
+        return _window.IsOpened && EngineHost.Click(_window.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == _button).gameObject);
     }
 }
