@@ -64,6 +64,6 @@ public static class Game
     /// <summary>A tap on a window's button (named after its field), when the window is open.</summary>
     public static bool Press(WindowBase _window, string _button)
     {
-        return _window.IsOpened && EngineHost.Click(_window.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == _button).gameObject);
+        return _window.IsOpened && EngineHost.Click(Button(_window, _button));
     }
 }

@@ -49,7 +49,7 @@ public class ServiceTests
         Assert.True(EngineHost.Click(Game.Button(hud, "friendsButton")));
         FB.TestSignIn("me");
         FB.TestSetFriends(Enumerable.Range(1, 10).Select(i => "f" + i).ToArray());
-        Assert.True(EngineHost.Click(Game.Button(GUIManager.Instance.GetWindow<UIFriendsInterface>(), "loginButton")));
+        Assert.True(Game.Press(GUIManager.Instance.GetWindow<UIFriendsInterface>(), "loginButton"));
 
         Assert.True(EngineHost.Click(Game.Button(hud, "fbButton")));
         var gift = GUIManager.Instance.GetWindow<UIGemsGift>();
