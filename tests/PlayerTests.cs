@@ -22,12 +22,6 @@ public class PlayerTests
         return Db.entries.ToDictionary(x => x.id, x => _player.Items.ItemCount(x.id));
     }
 
-    // A tap on a window's button (named after its field), when the window is open.
-    private static bool Press(WindowBase _window, string _button)
-    {
-        return _window.IsOpened && EngineHost.Click(_window.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == _button).gameObject);
-    }
-
     [Fact]
     public void ItemsAreAddedAndRemovedAllOrNothing()
     {
@@ -136,9 +130,9 @@ public class PlayerTests
         Payment.Pay(new Item(Db.coinsId, items.Coins.Count - offer.CurrencyMaxValue), () => { });
         // Its window shows soon after, once the level-up window is closed; buy-now (unpaid here) ends it.
         EngineHost.Advance(6);
-        Press(GUIManager.Instance.GetWindow<Mimenia.SDK.GUI.Window.UILevelUpInterface>(), "okButton");
+        Game.Press(GUIManager.Instance.GetWindow<Mimenia.SDK.GUI.Window.UILevelUpInterface>(), "okButton");
         EngineHost.Run(2);
-        Assert.True(Press(GUIManager.Instance.GetWindow<UISuperOfferInterface>(), "buyNowButton"));
+        Assert.True(Game.Press(GUIManager.Instance.GetWindow<UISuperOfferInterface>(), "buyNowButton"));
         Assert.True(offer.isShown && sp.NextTime > Mimenia.SDK.Tools.Clocks.time + offer.offerTime);
 
         // Two taps on a clicker once it has grown.

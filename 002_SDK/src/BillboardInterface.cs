@@ -7,8 +7,8 @@ using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Entities;
 
 /// <summary>
-/// Dialog for entering a new town name; the OK button only closes the window, and the input field
-/// text is not read.
+/// Dialog for entering a new town name; the OK button gives the city the input field's text and
+/// closes the window.
 /// </summary>
 public class BillboardInterface : WindowBase
 {
@@ -21,6 +21,8 @@ public class BillboardInterface : WindowBase
 
     private void RenameCity()
     {
+        Mimenia.SDK.Player.Current.GetComponent<Mimenia.SDK.CityBillboard>().Rename(inputField.text);
+        Statistics.CityRenamed();
         Close();
     }
 

@@ -17,9 +17,13 @@ public static class GameStart
         Object.Instantiate(Resources.Load<GameObject>("World"));
         var player = Object.Instantiate(Resources.Load<GameObject>("Player")).GetComponent<Player>();
         GUIManager.Create();
-        if (!player.LoadSaved())
+        // The save loads in the first frame, once the objects have started, as the scene's loader would.
+        GUIManager.Instance.CallTimeout(() =>
         {
-            player.Load(Resources.Load<TextAsset>("City").text);
-        }
+            if (!player.LoadSaved())
+            {
+                player.Load(Resources.Load<TextAsset>("City").text);
+            }
+        }, 0f);
     }
 }

@@ -117,7 +117,8 @@ public class SpecialOfferData : PlayerStored {
 			Offer = newOffer;
 			if (!Offer.CheckOffer ()) {
 				Player.Current.Items.ItemUpdatedEventEnd += Items_ItemUpdatedEventEnd;
-			}
+			} else
+				StartOffer ();
 			StopCoroutine(UpdateTime());
 			StartCoroutine(UpdateTime ());
 		}

@@ -153,17 +153,13 @@ public class UIMainInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// A negative count refreshes the currency labels; any other update is a chance to ask for a
-    /// rating.
+    /// Every update refreshes the currency labels; a gain is also a chance to ask for a rating.
     /// </summary>
     private void ItemUpdate(int pId, int pCount)
     {
-        if (pCount < 0)
-        {
-            crystalCountText.text = Player.Current.Items.Gems.Count.ToString();
-            coinsCountText.text = Player.Current.Items.Coins.Count.ToString();
-        }
-        else
+        crystalCountText.text = Player.Current.Items.Gems.Count.ToString();
+        coinsCountText.text = Player.Current.Items.Coins.Count.ToString();
+        if (pCount >= 0)
         {
             if (!_isLevelShow)
             {

@@ -23,7 +23,7 @@ public class UIVoteInterface : WindowBase {
 		// Closing by this button drops the callback, so no vote is recorded and no store link
 		// opens.
 		closeButton.onClick.AddListener(delegate {  onClose = null;  Close(); });
-		voteButton.onClick.AddListener(delegate { Close(); });
+		voteButton.onClick.AddListener(delegate { onClose.Execute(); Close(); });
         UITutorialInterface.onTutorialOpen += OnTutorialOpen;
     }
 
@@ -37,7 +37,6 @@ public class UIVoteInterface : WindowBase {
     }
 
     public override void OnClose() {
-        onClose.Execute();
         onClose = null;
         UITutorialInterface.onTutorialOpen -= OnTutorialOpen;
 
@@ -46,7 +45,7 @@ public class UIVoteInterface : WindowBase {
     }
 
     public void LoadData(Action Vote) {
-        // The callback is set after Open, so it runs on the later close.
+        // The callback is set after Open; only the vote button runs it.
         Open();
 		onClose = () => {
             Vote();

@@ -12,8 +12,8 @@ namespace UnityEngine
 {
     // As Unity's: public and [SerializeField] fields (not [NonSerialized], not readonly), [Serializable] classes, lists,
     // arrays. An Object field is written as {"instanceID": n} (read back in the same run to the same object); a string
-    // is loaded with Resources.Load(path, fieldType) (in a prefab file first a path in the prefab); a JSON object is a
-    // new ScriptableObject ("$type" may name a subclass).
+    // is loaded with Resources.Load(path, fieldType) (in a prefab file first a path in the prefab, when overwriting a
+    // component first a path under it); a JSON object is a new ScriptableObject ("$type" may name a subclass).
     public static class JsonUtility
     {
         static readonly Dictionary<int, WeakReference<Object>> s_Written = new Dictionary<int, WeakReference<Object>>();
@@ -36,7 +36,7 @@ namespace UnityEngine
         public static object FromJson(string json, Type type) =>
             typeof(ScriptableObject).IsAssignableFrom(type) ? CreateScriptableObject(JObject.Parse(json), type, "") : JsonConvert.DeserializeObject(json, type, s_Settings);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Populate(JObject.Parse(json), objectToOverwrite, null);
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Populate(JObject.Parse(json), objectToOverwrite, (objectToOverwrite as Component)?.transform);
 
         internal static void Populate(JObject json, object target, Transform prefabRoot)
         {

@@ -1,26 +1,32 @@
 // Stand-in for ClockStone Audio Toolkit's AudioController (global static class): plays nothing,
-// keeps which audio ids are playing.
+// keeps which audio ids are playing and the sound and music switches; while sound is muted no
+// sound plays, and while music is disabled no music plays (nothing here plays music).
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class AudioController
 {
     private static readonly HashSet<string> playing = new HashSet<string>();
+    private static bool soundMuted;
+    private static bool musicEnabled = true;
 
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
     private static void OnGameStart()
     {
         playing.Clear();
+        soundMuted = false;
+        musicEnabled = true;
     }
 
     public static void Play(string audioID)
     {
-        playing.Add(audioID);
+        if (!soundMuted)
+            playing.Add(audioID);
     }
 
     public static void Play(string audioID, Transform parentObj)
     {
-        playing.Add(audioID);
+        Play(audioID);
     }
 
     public static void Stop(string audioID)
@@ -31,5 +37,23 @@ public static class AudioController
     public static bool IsPlaying(string audioID)
     {
         return playing.Contains(audioID);
+    }
+
+    // Muting stops the sounds playing, as the toolkit's MuteSound does.
+    public static void MuteSound(bool b)
+    {
+        soundMuted = b;
+        if (b)
+            playing.Clear();
+    }
+
+    public static void EnableMusic(bool b)
+    {
+        musicEnabled = b;
+    }
+
+    public static bool IsMusicEnabled()
+    {
+        return musicEnabled;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's TweenAlpha (uGUI port): tweens the alpha of the object's Graphic (Image,
-// Text...).
+// Text...) on its CanvasRenderer, leaving the alpha of the Graphic's colour as it was set.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,9 +14,7 @@ public class TweenAlpha : UITweener
         Graphic graphic = GetComponent<Graphic>();
         if (graphic != null)
         {
-            Color color = graphic.color;
-            color.a = alpha;
-            graphic.color = color;
+            graphic.canvasRenderer.SetAlpha(alpha);
         }
     }
 }

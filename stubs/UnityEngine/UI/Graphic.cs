@@ -2,6 +2,14 @@
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    // The alpha a graphic is drawn with, on top of its colour's (uGUI's fades set it).
+    public sealed class CanvasRenderer : Component
+    {
+        float m_Alpha = 1f;
+        public void SetAlpha(float alpha) => m_Alpha = alpha;
+        public float GetAlpha() => m_Alpha;
+    }
 }
 
 namespace UnityEngine.UI
@@ -10,6 +18,7 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
     }
 
     public class Text : Graphic

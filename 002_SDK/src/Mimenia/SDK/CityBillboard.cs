@@ -2,7 +2,7 @@ using System;
 
 namespace Mimenia.SDK
 {
-    // The city's name; OnNameLoad gives the HUD the name of the city shown.
+    // The city's name, given in the rename window; OnNameLoad gives the HUD the name of the city shown.
     public class CityBillboard : PlayerStored
     {
         public const string NameShort = "cb";
@@ -20,6 +20,13 @@ namespace Mimenia.SDK
         public override void Deserialize(JsonObject _data)
         {
             CityName = _data.Get("n", string.Empty);
+            if (Player == Player.Active)
+                OnNameLoad.Execute(CityName);
+        }
+
+        public void Rename(string _name)
+        {
+            CityName = _name;
             if (Player == Player.Active)
                 OnNameLoad.Execute(CityName);
         }
