@@ -33,6 +33,7 @@ public static class Game
     public static Player Start(JsonObject _tutorial, RuntimePlatform? _platform)
     {
         EngineHost.Shutdown();
+        EngineHost.Exceptions.Clear();
         platform = _platform;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         if (_tutorial != null)
@@ -61,9 +62,20 @@ public static class Game
         return Player.Current;
     }
 
-    /// <summary>A tap on a window's button (named after its field), when the window is open.</summary>
-    public static bool Press(WindowBase _window, string _button)
+    public static T Window<T>() where T : WindowBase
     {
-        return _window.IsOpened && EngineHost.Click(Button(_window, _button));
+        return GUIManager.Instance.GetWindow<T>();
+    }
+
+    /// <summary>A tap on a button (named after its field) of a window or screen part; false when it is not shown.</summary>
+    public static bool Press(Component _owner, string _button)
+    {
+        return EngineHost.Click(Button(_owner, _button));
+    }
+
+    /// <summary>The text a label (named after its field) shows.</summary>
+    public static string Label(Component _owner, string _label)
+    {
+        return _owner.GetComponentsInChildren<Text>(true).First(t => t.name == _label).text;
     }
 }

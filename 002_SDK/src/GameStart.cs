@@ -24,13 +24,17 @@ public static class GameStart
         Object.Instantiate(Resources.Load<GameObject>("World"));
         var player = Object.Instantiate(Resources.Load<GameObject>("Player")).GetComponent<Player>();
         GUIManager.Create();
-        if (!player.LoadSaved())
+        // The save loads in the first frame, once the objects have started, as the scene's loader would.
+        GUIManager.Instance.CallTimeout(() =>
         {
-            player.Load(Resources.Load<TextAsset>("City").text);
-        }
-        // The first-run tutorial, for a new player, or from its stage when left unfinished.
-        var tutorial = Resources.Load<Tutorial>("Tutorials/FirstRun");
-        if (!Tutorials.IsFinished(tutorial))
-            tutorial.Begin();
+            if (!player.LoadSaved())
+            {
+                player.Load(Resources.Load<TextAsset>("City").text);
+            }
+            // The first-run tutorial, for a new player, or from its stage when left unfinished.
+            var tutorial = Resources.Load<Tutorial>("Tutorials/FirstRun");
+            if (!Tutorials.IsFinished(tutorial))
+                tutorial.Begin();
+        }, 0f);
     }
 }
