@@ -62,6 +62,24 @@ public static class Game
         return Player.Current;
     }
 
+    /// <summary>
+    /// Taps a clicker (a tree, a cow...) that _which picks, once one is in sight (a tap on it meets nothing before it),
+    /// waiting while new ones grow in.
+    /// </summary>
+    public static ClickerObject TapClicker(Func<ClickerObject, bool> _which)
+    {
+        RaycastHit hit;
+        ClickerObject clicker = null;
+        for (int s = 0; clicker == null && s < 60; s++)
+        {
+            EngineHost.Advance(1);
+            clicker = ClickerObject.Existing.FirstOrDefault(c => _which(c)
+                && Physics.Raycast(Camera.main.ScreenPointToRay(EngineHost.ScreenPoint(c.gameObject)), out hit) && hit.transform.IsChildOf(c.transform));
+        }
+        Xunit.Assert.True(EngineHost.Click(clicker.gameObject));
+        return clicker;
+    }
+
     public static T Window<T>() where T : WindowBase
     {
         return GUIManager.Instance.GetWindow<T>();

@@ -135,10 +135,9 @@ public class OrderTests
         Assert.Empty(sleds.Rewards);
         Assert.Equal(coins + Coins(order), player.Items.Coins.Count);
         Assert.False(Orders.IsOpened);
-        EngineHost.Advance(3);
+        // Santa walks, now and then stopping a while.
         var start = santa.ViewObjectPosition;
-        EngineHost.Advance(1);
-        Assert.NotEqual(start, santa.ViewObjectPosition);
+        Assert.Contains(Enumerable.Range(0, 20), i => { EngineHost.Advance(0.5f); return santa.ViewObjectPosition != start; });
         Assert.NotNull(santa.Quest);
         Assert.Empty(EngineHost.Exceptions);
     }

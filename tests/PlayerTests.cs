@@ -135,13 +135,10 @@ public class PlayerTests
         Assert.True(Game.Press(GUIManager.Instance.GetWindow<UISuperOfferInterface>(), "buyNowButton"));
         Assert.True(offer.isShown && sp.NextTime > Mimenia.SDK.Tools.Clocks.time + offer.offerTime);
 
-        // Two taps on a clicker once it has grown.
-        EngineHost.Run(30);
-        var clicker = ClickerObject.Existing.First(c => c.Group != null);
+        // Two taps on clickers of a group.
+        var clicker = Game.TapClicker(c => c.Group != null);
         var group = clicker.Group.Index;
-        Assert.True(EngineHost.Click(clicker.gameObject));
-        EngineHost.Run(30);
-        Assert.True(EngineHost.Click(ClickerObject.Existing.First(c => c.Group != null && c.Group.Index == group).gameObject));
+        Game.TapClicker(c => c.Group != null && c.Group.Index == group);
         var clicks = player.Clickers.GetClicks(clicker.Group);
         Assert.Equal(2, clicks);
 

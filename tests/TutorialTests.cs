@@ -17,27 +17,11 @@ public class TutorialTests
         get { return DataManager.items.entries.First(x => x.name == "wood").id; }
     }
 
-    // A wood tree in sight: a tap on it meets nothing before it.
-    private static ClickerObject WoodInSight()
-    {
-        RaycastHit hit;
-        return ClickerObject.Existing.FirstOrDefault(c => c.Info.ItemId == Wood
-            && Physics.Raycast(Camera.main.ScreenPointToRay(EngineHost.ScreenPoint(c.gameObject)), out hit) && hit.transform.IsChildOf(c.transform));
-    }
-
     // Taps wood trees on the map, one after another, each once one is in sight (new ones grow in).
     private static void TapWood(int _count)
     {
         for (int i = 0; i < _count; i++)
-        {
-            ClickerObject tree = null;
-            for (int s = 0; tree == null && s < 60; s++)
-            {
-                EngineHost.Advance(1);
-                tree = WoodInSight();
-            }
-            Assert.True(EngineHost.Click(tree.gameObject));
-        }
+            Game.TapClicker(c => c.Info.ItemId == Wood);
     }
 
     [Fact]

@@ -163,14 +163,22 @@ namespace UnityEngine
             return new PointerEventData { position = pos, pressPosition = pos, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
         }
 
-        // A UI object's position is its screen point; a world object (the centre of its collider, else its position) is
-        // seen through Camera.main.
+        // A UI object's position is its screen point. A world object is seen through Camera.main: the centre of its
+        // collider (else its position), or where a point of the collider is in view when something nearer hides the centre.
         public static Vector2 ScreenPoint(GameObject go)
         {
             var cam = Camera.main;
             if (go.transform is RectTransform || cam == null) return go.transform.position;
             var collider = go.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
-            return cam.WorldToScreenPoint(collider ? collider.bounds.center : go.transform.position);
+            if (!collider) return cam.WorldToScreenPoint(go.transform.position);
+            var b = collider.bounds;
+            Vector2 center = cam.WorldToScreenPoint(b.center);
+            for (int i = 0; i < 125; i++)
+            {
+                Vector2 p = i == 0 ? center : cam.WorldToScreenPoint(b.min + Vector3.Scale(b.size, new Vector3(i % 5 * 0.2f + 0.1f, i / 5 % 5 * 0.2f + 0.1f, i / 25 * 0.2f + 0.1f)));
+                if (Physics.Raycast(cam.ScreenPointToRay(p), out var hit) && hit.transform.IsChildOf(go.transform)) return p;
+            }
+            return center;
         }
 
         static GameObject PickWorld(Vector2 screen)
