@@ -22,12 +22,6 @@ public class PlayerTests
         return Db.entries.ToDictionary(x => x.id, x => _player.Items.ItemCount(x.id));
     }
 
-    // A tap on a window's button (named after its field), when the window is open.
-    private static bool Press(WindowBase _window, string _button)
-    {
-        return _window.IsOpened && EngineHost.Click(_window.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == _button).gameObject);
-    }
-
     [Fact]
     public void ItemsAreAddedAndRemovedAllOrNothing()
     {
@@ -136,18 +130,19 @@ public class PlayerTests
         Payment.Pay(new Item(Db.coinsId, items.Coins.Count - offer.CurrencyMaxValue), () => { });
         // Its window shows soon after, once the level-up window is closed; buy-now (unpaid here) ends it.
         EngineHost.Advance(6);
-        Press(GUIManager.Instance.GetWindow<Mimenia.SDK.GUI.Window.UILevelUpInterface>(), "okButton");
+        Game.Press(GUIManager.Instance.GetWindow<Mimenia.SDK.GUI.Window.UILevelUpInterface>(), "okButton");
         EngineHost.Run(2);
-        Assert.True(Press(GUIManager.Instance.GetWindow<UISuperOfferInterface>(), "buyNowButton"));
+        Assert.True(Game.Press(GUIManager.Instance.GetWindow<UISuperOfferInterface>(), "buyNowButton"));
         Assert.True(offer.isShown && sp.NextTime > Mimenia.SDK.Tools.Clocks.time + offer.offerTime);
 
-        // Two taps on a clicker once it has grown.
+        // Two taps on clickers of a group once grown (ones a tap finds, not behind a building).
         EngineHost.Run(30);
-        var clicker = ClickerObject.Existing.First(c => c.Group != null);
+        var found = ClickerObject.Existing.FindAll(c => c.Group != null && Game.Finds(c.gameObject, EngineHost.ScreenPoint(c.gameObject), true));
+        var clicker = found.Find(c => found.FindAll(o => o.Group == c.Group).Count > 1);
         var group = clicker.Group.Index;
-        Assert.True(EngineHost.Click(clicker.gameObject));
+        Assert.True(Game.Tap(clicker.gameObject));
         EngineHost.Run(30);
-        Assert.True(EngineHost.Click(ClickerObject.Existing.First(c => c.Group != null && c.Group.Index == group).gameObject));
+        Assert.True(Game.Tap(found.Find(c => c != clicker && c.Group == clicker.Group).gameObject));
         var clicks = player.Clickers.GetClicks(clicker.Group);
         Assert.Equal(2, clicks);
 

@@ -27,6 +27,7 @@ public class DeskShipController : MonoBehaviour
 		if (port.NextArriveTime > 0)
 		{
 			HideBoxes(); 
+			StartCoroutine(SetTime());
 		}
 	}
 

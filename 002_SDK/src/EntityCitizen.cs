@@ -16,6 +16,7 @@ public class EntityCitizen : EntityNPC
 
 	private Vector3? home;
 	private Coroutine onStopRoutine;
+	private bool destroying;
 
 	public TaskData MainGenerator => TaskDatabase.instance[mainGenerator];
 
@@ -24,13 +25,13 @@ public class EntityCitizen : EntityNPC
 	protected override void Init()
 	{
 		base.Init();
-		IsTemporary = true;
 		Player.OnAfterLoaded += OnPlayerLoaded;
 	}
 
 	public override void Destroy(bool _isClearing = false, bool _removeViewObject = true)
 	{
 		Player.OnAfterLoaded -= OnPlayerLoaded;
+		destroying = true;
 		base.Destroy(_isClearing, _removeViewObject);
 	}
 
@@ -48,6 +49,13 @@ public class EntityCitizen : EntityNPC
 	public void TakeQuest()
 	{
 		if (Quest == null && CanTakeQuest()) GiveQuest(Player.Tasks.AddQuest(MainGenerator));
+	}
+
+	// after a hand-in or a reject the next quest comes at once (not when destroyed)
+	protected override void CompleteQuest()
+	{
+		base.CompleteQuest();
+		if (!destroying && Player.Loaded) TakeQuest();
 	}
 
 	// replaces the quest, cancelling the old one; null takes it away

@@ -483,6 +483,7 @@ public class EntityPort : EntityBase, ISender
             if (_data.ContainsKey("q"))
             BaseQuest.Deserialize( JSONHelper.Get( _data, "q", null as JsonObject ) );
             BaseQuest.type = QuestType.Boat;
+            Player.Current.Tasks.AddQuest( BaseQuest );
         }
     }
 

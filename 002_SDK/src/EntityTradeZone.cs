@@ -46,11 +46,11 @@ public class EntityTradeZone : EntityBase, ITouristTarget
 	}
 
 	/// <summary>
-	/// The preferred item is ignored; every task comes from the "tasks" filter generator.
+	/// Every task comes from the "tasks" filter generator, asking for the preferred item first.
 	/// </summary>
 	public QuestInfo GetTask(ItemData _preferedItem = null)
 	{
-		return Player.Tasks.AddQuest(generator);
+		return Player.Tasks.AddQuest(generator, _preferedItem);
 	}
 
 	public Vector3 GetTargetPosition()

@@ -297,7 +297,7 @@ public partial class UIMobsInterface : WindowBase
             if (clickerProducers.Length > 0)
             {
                 var group = ClickerManager.Instance.temps.Find(x => clickerProducers.Contains(x.Index));
-                StartCoroutine(ClickerManager.Instance.ShowAppearTimer(group));
+                ClickerManager.Instance.StartCoroutine(ClickerManager.Instance.ShowAppearTimer(group));
             }
             else
             {

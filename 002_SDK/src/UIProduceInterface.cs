@@ -192,7 +192,8 @@ public class UIProduceInterface : WindowBase
 	}
 
 	/// <summary>
-	/// A drop on the entity starts one job of the dragged recipe, once per drag.
+	/// A drop on the entity starts one job of the dragged item, once per drag: the product of a
+	/// recipe, or the feed a wandering producer's tile shows (UIClickers).
 	/// </summary>
 	protected virtual bool DragHandle(GameObject _mouseObject, int _reciepeId)
 	{
@@ -201,12 +202,12 @@ public class UIProduceInterface : WindowBase
 		{
 			return false;
 		}
-		var recipe = targetJob.Settings.GetRecipe(_reciepeId);
-		if (recipe == null)
+		var item = ItemDatabase.instance[_reciepeId];
+		if (item == null)
 		{
 			return false;
 		}
 		dragDone = true;
-		return producer.StartJob(recipe);
+		return producer.StartJob(item);
 	}
 }

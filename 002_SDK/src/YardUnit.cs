@@ -7,7 +7,7 @@ using UnityEngine;
 /// Walks only inside its own yard: it has no avoidance partners and takes size and speed from the
 /// entity data.
 /// </summary>
-public class YardUnit : Unit
+public class YardUnit : Unit, IClickable
 {
     public GameObject AutomaticWalkTarget;
 

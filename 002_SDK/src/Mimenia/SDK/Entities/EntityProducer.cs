@@ -11,7 +11,7 @@ namespace Mimenia.SDK.Entities
         protected ComponentJobQueueData jobs;
         protected ComponentMapObjectData map;
         protected ComponentAnimatorData anim;
-        protected bool UseAnimator = true; // set before base.Init
+        protected bool UseAnimator = true; // set before base.Init; false: the subclass drives the animator
 
         public event Action<EntityProducer> OnReady;
         public event Action<EntityProducer> OnCollect;
@@ -21,10 +21,10 @@ namespace Mimenia.SDK.Entities
             base.Init();
             jobs = GetData<ComponentJobQueueData>();
             map = GetData<ComponentMapObjectData>();
-            if (UseAnimator) anim = GetData<ComponentAnimatorData>();
+            anim = GetData<ComponentAnimatorData>();
             jobs.OnJobDone += _job =>
             {
-                if (anim != null) anim.SetBool("IsReady", true);
+                if (UseAnimator && anim != null) anim.SetBool("IsReady", true);
                 OnReady.Execute(this);
             };
             map.OnSelectFirst += _isCurrent => _isCurrent && jobs.GotDrop() && TryCollect();
@@ -33,7 +33,7 @@ namespace Mimenia.SDK.Entities
         public bool TryCollect()
         {
             if (!jobs.GotDrop() || !jobs.ClaimDropAll()) return false;
-            if (anim != null) anim.SetBool("IsReady", false);
+            if (UseAnimator && anim != null) anim.SetBool("IsReady", false);
             OnCollect.Execute(this);
             return true;
         }

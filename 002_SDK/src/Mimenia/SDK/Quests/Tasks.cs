@@ -32,13 +32,14 @@ namespace Mimenia.SDK.Quests
         }
 
         /// <summary>
-        /// Makes a new quest from a generator and registers it.
+        /// Makes a new quest from a generator and registers it; a generated one asks for
+        /// _preferred first when the generator may ask for it.
         /// </summary>
-        public QuestInfo AddQuest(TaskData _generator)
+        public QuestInfo AddQuest(TaskData _generator, ItemData _preferred = null)
         {
             if (_generator == null) return null;
             QuestData premade = NextPremade(_generator);
-            QuestInfo quest = premade != null ? new QuestInfo(premade) : Generate(_generator);
+            QuestInfo quest = premade != null ? new QuestInfo(premade) : Generate(_generator, _preferred);
             quest.type = _generator.Category;
             quest.generator = _generator.id;
             return AddQuest(quest);
@@ -74,7 +75,7 @@ namespace Mimenia.SDK.Quests
             if (_quest.premade >= 0) premadeDone.Add(_quest.premade);
         }
 
-        private QuestInfo Generate(TaskData _generator)
+        private QuestInfo Generate(TaskData _generator, ItemData _preferred)
         {
             TaskDatabase.CategorySettings settings = TaskDatabase.instance.Settings.Find(s => s.Category == _generator.Category)
                 ?? new TaskDatabase.CategorySettings();
@@ -92,7 +93,7 @@ namespace Mimenia.SDK.Quests
             double[] currency = new double[settings.CurrencyRewards.Count];
             double price = 0;
 
-            foreach (var pick in Pick(_generator.RequestList, settings.TaskWeightFormula, fullSize, settings.TaskPositionsMax.EvaluateToInt(L, R), level))
+            foreach (var pick in Pick(_generator.RequestList, settings.TaskWeightFormula, fullSize, settings.TaskPositionsMax.EvaluateToInt(L, R), level, _preferred))
             {
                 ItemData item = pick.Data;
                 var P = new Expression.Arg("P", item.BasicPrice);
@@ -142,16 +143,23 @@ namespace Mimenia.SDK.Quests
         }
 
         /// <summary>
-        /// Picks distinct unlocked items by weight, at least one, at most _positions, while their
-        /// sizes fit in _space.
+        /// Picks distinct unlocked items by weight (_first, when unlocked, before them), at least one,
+        /// at most _positions, while their sizes fit in _space.
         /// </summary>
-        private List<QuestItemList.Entry> Pick(QuestItemList _list, Expression _weight, double _space, int _positions, int _level)
+        private List<QuestItemList.Entry> Pick(QuestItemList _list, Expression _weight, double _space, int _positions, int _level, ItemData _first = null)
         {
             var result = new List<QuestItemList.Entry>();
             if (_list == null) return result;
 
             var candidates = _list.Items.FindAll(e => e != null && e.Data != null && e.Data.Level <= _level);
             double used = 0;
+            var first = _first != null ? candidates.Find(e => e.Id == _first.id) : null;
+            if (first != null)
+            {
+                result.Add(first);
+                used += first.Size;
+                candidates.Remove(first);
+            }
             while (result.Count < Math.Max(1, _positions) && candidates.Count > 0)
             {
                 double[] weights = new double[candidates.Count];
