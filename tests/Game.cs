@@ -51,10 +51,11 @@ public static class Game
         return _root.GetComponentsInChildren<Button>(true).First(b => b.name == _name).gameObject;
     }
 
-    /// <summary>Quits (the game saves) and starts again on the same data folder and platform.</summary>
+    /// <summary>Quits (the game saves) and starts again on the same data folder and platform, chance seeded alike each time.</summary>
     public static Player Restart()
     {
         EngineHost.Shutdown();
+        UnityEngine.Random.InitState(1);
         if (platform.HasValue)
             Application.platform = platform.Value;
         EngineHost.Boot();
@@ -63,18 +64,16 @@ public static class Game
     }
 
     /// <summary>
-    /// Taps a clicker (a tree, a cow...) that _which picks, once one is in sight (a tap on it meets nothing before it),
+    /// Taps a clicker (a tree, a cow...) that _which picks, once a tap finds one,
     /// waiting while new ones grow in.
     /// </summary>
     public static ClickerObject TapClicker(Func<ClickerObject, bool> _which)
     {
-        RaycastHit hit;
         ClickerObject clicker = null;
         for (int s = 0; clicker == null && s < 60; s++)
         {
             EngineHost.Advance(1);
-            clicker = ClickerObject.Existing.FirstOrDefault(c => _which(c)
-                && Physics.Raycast(Camera.main.ScreenPointToRay(EngineHost.ScreenPoint(c.gameObject)), out hit) && hit.transform.IsChildOf(c.transform));
+            clicker = ClickerObject.Existing.FirstOrDefault(c => _which(c) && Finds(c.gameObject, EngineHost.ScreenPoint(c.gameObject), true));
         }
         Xunit.Assert.True(EngineHost.Click(clicker.gameObject));
         return clicker;
@@ -95,5 +94,31 @@ public static class Game
     public static string Label(Component _owner, string _label)
     {
         return _owner.GetComponentsInChildren<Text>(true).First(t => t.name == _label).text;
+    }
+
+    /// <summary>Taps a world object once a tap there finds it, as a player waits for a walker in front to pass.</summary>
+    public static bool Tap(GameObject _target)
+    {
+        Wait(() => Finds(_target, EngineHost.ScreenPoint(_target), true));
+        return EngineHost.Click(_target);
+    }
+
+    /// <summary>Steps the clock until the condition holds (20 s at most).</summary>
+    public static void Wait(Func<bool> _until)
+    {
+        for (var i = 0; i < 80 && !_until(); i++)
+            EngineHost.Advance(0.25f);
+    }
+
+    /// <summary>
+    /// Whether a tap (past unclickable map objects), else the nearest hit, at the screen point is the object; for a tap,
+    /// clear of other things along the ray (the ground aside) by more than a walker's step.
+    /// </summary>
+    public static bool Finds(GameObject _target, Vector2 _point, bool _tap)
+    {
+        var hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(_point)).OrderBy(h => h.distance)
+            .Where(h => !_tap || !(h.transform.GetComponentInParent<MapObject>() is MapObject m) || m.IsClickable).ToArray();
+        return hits.Length > 0 && hits[0].transform.IsChildOf(_target.transform) && (!_tap || hits.All(h => h.transform.IsChildOf(_target.transform)
+            || h.transform.GetComponent<Area>() != null || h.distance > hits[0].distance + 0.3f));
     }
 }

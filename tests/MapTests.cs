@@ -12,7 +12,7 @@ public class MapTests
     {
         var stump = _player.Entities.GetEntities().OfType<EntityClearable>().First();
         var view = stump.ViewGameObject;
-        Assert.True(EngineHost.Click(view));
+        Assert.True(Game.Tap(view));
         var tool = GUIManager.Instance.GetWindow<UIClearableObject>().GetComponentsInChildren<DragItemPrefab>().First();
         var path = view.GetComponentsInChildren<ClearableObjectItem>(true)
             .SelectMany(p => Enumerable.Repeat(EngineHost.ScreenPoint(p.gameObject), _framesPerPart)).ToArray();
@@ -56,7 +56,7 @@ public class MapTests
         Assert.Equal(position.SetY(0f), item.transform.position.SetY(0f));
         var dropped = item.Item;
         int count = player.Items.ItemCount(dropped.id);
-        Assert.True(EngineHost.Click(item.gameObject));
+        Assert.True(Game.Tap(item.gameObject));
         Assert.Equal(count + dropped.Count, player.Items.ItemCount(dropped.id));
         Assert.Empty(ItemObject.Items);
 

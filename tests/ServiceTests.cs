@@ -88,8 +88,8 @@ public class ServiceTests
         var player = Game.Start(RuntimePlatform.Android);
         // The goat is fed: its job ends within the hour.
         var goat = player.Entities.GetEntities().OfType<EntityMovingProducer>().First();
-        Assert.True(EngineHost.Click(goat.ViewGameObject));
-        var feed = GUIManager.Instance.GetWindow<UIFactory>().GetComponentsInChildren<DragItemPrefab>().First();
+        Assert.True(Game.Tap(goat.ViewGameObject));
+        var feed = GUIManager.Instance.GetWindow<UIClickers>().GetComponentsInChildren<DragItemPrefab>().First();
         Assert.True(EngineHost.Drag(feed.gameObject, null, EngineHost.ScreenPoint(goat.ViewGameObject)));
 
         // The goat's reminder, then one a day for 13 days, each with its text and the game's name.

@@ -20,7 +20,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random s_Rng = new System.Random();
+        static System.Random s_Rng = new System.Random();
+        public static void InitState(int seed) => s_Rng = new System.Random(seed);
         public static float value => (float)s_Rng.NextDouble();
         public static float Range(float min, float max) => min + value * (max - min);
         public static int Range(int min, int max) => max <= min ? min : s_Rng.Next(min, max);
