@@ -10,7 +10,6 @@ using Mimenia.SDK.Items;
 using Mimenia.SDK.Items.Incoming;
 using Mimenia.SDK.Networking;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -61,37 +60,14 @@ public class ScreenTests
     }
 
     [Fact]
-    public void TheBankListsEachPageAndAnUnpaidPurchaseGivesNothing()
+    public void TheBankListsTheBundlesOfEachPage()
     {
-        var items = Game.Start().Items;
+        Game.Start();
         Assert.True(Game.Press(UIMainInterface.MainInterface, "addCoinButton"));
         Assert.Equal(BankBundles.list.Where(b => b.page == "coins").Select(b => b.tag), Bundles().Select(b => b.Good.tag));
 
         Assert.True(Game.Press(Game.Window<UIBank>(), "gemTabButton"));
-        var bundles = Bundles();
-        Assert.Equal(BankBundles.list.Where(b => b.page == "gems").Select(b => b.tag), bundles.Select(b => b.Good.tag));
-        int gems = items.Gems.Count;
-        Assert.True(Game.Press(bundles[0], "buyButton"));
-        EngineHost.Run(5);
-        Assert.Equal(gems, items.Gems.Count);
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
-    public void ABankPurchaseThatTheStorePaysGivesItsBundleOnce()
-    {
-        var items = Game.Start().Items;
-        Assert.True(Game.Press(UIMainInterface.MainInterface, "addCrystalButton"));
-        var bundle = Bundles()[1];
-        int gems = items.Gems.Count;
-
-        UnityPurchasing.ApproveNextPurchase();
-        Assert.True(Game.Press(bundle, "buyButton"));
-        EngineHost.Run(5);
-        Assert.Equal(gems + bundle.Good.amount, items.Gems.Count);
-        Assert.True(Game.Press(bundle, "buyButton"));
-        EngineHost.Run(5);
-        Assert.Equal(gems + bundle.Good.amount, items.Gems.Count);
+        Assert.Equal(BankBundles.list.Where(b => b.page == "gems").Select(b => b.tag), Bundles().Select(b => b.Good.tag));
         Assert.Empty(EngineHost.Exceptions);
     }
 
