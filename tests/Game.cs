@@ -103,6 +103,15 @@ public static class Game
         return EngineHost.Click(_target);
     }
 
+    /// <summary>Taps a customer (Santa, a tourist, a citizen) and hands its quest in by dragging the first needed item out of its window.</summary>
+    public static void HandIn(EntityNPC _customer)
+    {
+        var window = Window<UIMobsInterface>();
+        Xunit.Assert.True(Tap(_customer.ViewGameObject) && window.IsOpened);
+        var tile = window.GetComponentsInChildren<DragItemPrefab>().First();
+        Xunit.Assert.True(EngineHost.Drag(tile.gameObject, null, EngineHost.ScreenPoint(tile.gameObject) + new Vector2(0f, 100f)));
+    }
+
     /// <summary>Steps the clock until the condition holds (20 s at most).</summary>
     public static void Wait(Func<bool> _until)
     {

@@ -27,14 +27,6 @@ public class OrderTests
         _player.Items.AddItem(11, 20, null);
     }
 
-    // Taps a walking townsperson and drags its quest's item out of the window, which hands the quest in.
-    private static void HandIn(EntityNPC _npc)
-    {
-        Assert.True(EngineHost.Click(_npc.ViewGameObject));
-        var item = GUIManager.Instance.GetWindow<UIMobsInterface>().GetComponentsInChildren<DragItemPrefab>().First();
-        Assert.True(EngineHost.Drag(item.gameObject, null, new Vector2(100f, 100f)));
-    }
-
     [Fact]
     public void AnOrderIsSentDeletedAndSpedUpOnTheBoard()
     {
@@ -151,7 +143,7 @@ public class OrderTests
         var wanted = santa.Quest.tasks[0].itemID;
         GiveGoods(player);
 
-        HandIn(santa);
+        Game.HandIn(santa);
         Assert.Equal(new[] { wanted }, snowman.ItemsAcquired);
         Assert.NotEqual(wanted, santa.Quest.tasks[0].itemID);
 
@@ -228,7 +220,7 @@ public class OrderTests
         var player = Game.Start();
         var santa = player.Entities.GetEntity<EntitySanta>();
         GiveGoods(player);
-        HandIn(santa);
+        Game.HandIn(santa);
 
         // Santa's next quest starts from the goods held, its giver unlocked.
         var task = santa.Quest.tasks[0];

@@ -28,14 +28,6 @@ public class TownTests
         return _player.Entities.GetEntities<EntityCitizen>().Find(c => c.GetType() == typeof(EntityCitizen));
     }
 
-    // Taps a customer and hands its quest in by dragging the first needed item out of the window.
-    private static void HandIn(EntityNPC _customer, UIMobsInterface _window)
-    {
-        Assert.True(Game.Tap(_customer.ViewGameObject) && _window.IsOpened);
-        var tile = _window.GetComponentsInChildren<DragItemPrefab>().First();
-        Assert.True(EngineHost.Drag(tile.gameObject, null, EngineHost.ScreenPoint(tile.gameObject) + new Vector2(0f, 100f)));
-    }
-
     [Fact]
     public void CustomersAreServedAndCitizensTakeTheirNextQuest()
     {
@@ -50,7 +42,7 @@ public class TownTests
         var quest = tourist.Quest;
         player.Items.AddItems(quest.tasks.ToItems(), null);
         int coins = player.Items.Coins.Count;
-        HandIn(tourist, window);
+        Game.HandIn(tourist);
         Assert.False(window.IsOpened);
         Assert.Equal(QuestState.Complete, quest.state);
         Assert.Equal(coins + quest.rewards.Find(r => r.itemID == Db.coinsId).itemCount, player.Items.Coins.Count);
@@ -63,7 +55,7 @@ public class TownTests
         quest = citizen.Quest;
         Assert.Contains(quest, player.Tasks.ActiveQuests);
         player.Items.AddItems(quest.tasks.ToItems(), null);
-        HandIn(citizen, window);
+        Game.HandIn(citizen);
         Assert.Equal(QuestState.Complete, quest.state);
         Assert.Contains(citizen.Quest, player.Tasks.ActiveQuests);
 
