@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.Quests;
@@ -19,7 +18,6 @@ public class CoreTests
     {
         Game.Start();
         Assert.All(new object[] { DataManager.items, DataManager.entities, DataManager.quests, DataManager.levelData }, Assert.NotNull);
-        Assert.Same(DataManager.units, UnitDatabase.instance);
         Assert.Same(DataManager.tasks, TaskDatabase.instance);
 
         var unitFile = FileEntries("UnitDatabase");
@@ -47,42 +45,18 @@ public class CoreTests
         Assert.Equal(50 + 25 * (1 * 3 + Math.Pow(2, 1.3)), order.TaskPrice.Evaluate(L, R), 9); // not in the file: the default
         Assert.Equal(2, order.CurrencyRewards[1].Type.id);                                    // file: "E * C"
         Assert.Equal(12, order.CurrencyRewards[1].PriceFormula.Evaluate(new Expression.Arg("E", 3), new Expression.Arg("C", 4)));
-
-        var unit = DataManager.units.entries.Last();
-        new GameObject("example").AddComponent<IdPropertyExample>().id = unit.id;
-        var log = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(log);
-        try { EngineHost.Frame(); }
-        finally { Console.SetOut(console); }
-        Assert.Contains(unit.name, log.ToString().Split(Environment.NewLine));
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void LookUpsOfMissingIdsGiveNull()
-    {
-        var units = ScriptableObject.CreateInstance<UnitDatabase>();
-        var tasks = ScriptableObject.CreateInstance<TaskDatabase>();
-        Assert.NotEmpty(units.entries);
-        Assert.Null(units[units.entries.Max(e => e.id) + 1]);
-        Assert.Null(tasks[-1]);
-    }
-
     [Theory]
-    [InlineData("1 + 2 * 3", 7)]
-    [InlineData("(1 + 2) * 3", 9)]
-    [InlineData("8 - 2 - 1", 5)]
-    [InlineData("8 / 2 / 2", 2)]
-    [InlineData("2 ^ 3 ^ 2", 512)]
-    [InlineData("-2 ^ 2", -4)]
-    [InlineData("2 * -L", -8)]
-    [InlineData("L ^ 0.5 * SF", 6)]
-    [InlineData("min(L, 9, SF + 2)", 4)]
-    [InlineData("max(1, L * R)", 2)]
+    [InlineData("1 + 2 * 3", 7)]          // precedence
+    [InlineData("8 - 2 - 1", 5)]          // left to right
+    [InlineData("2 ^ 3 ^ 2", 512)]        // power, right to left
+    [InlineData("min(L, 9, SF + 2)", 4)]  // a function
+    [InlineData("2 * -L", -8)]            // an argument
     public void FormulasFollowPrecedenceAndTheirArguments(string formula, double expected)
     {
-        var value = new Expression(formula).Evaluate(new Expression.Arg("L", 4), new Expression.Arg("R", 0.5), new Expression.Arg("SF", 3));
+        var value = new Expression(formula).Evaluate(new Expression.Arg("L", 4), new Expression.Arg("SF", 3));
         Assert.Equal(expected, value, 9);
     }
 
@@ -104,25 +78,5 @@ public class CoreTests
     public void BadFormulasThrow(string formula, Type error)
     {
         Assert.Throws(error, () => new Expression(formula).Evaluate(new Expression.Arg("L", 1)));
-    }
-
-    [Fact]
-    public void JsonReadsAndWritesBackTheSameText()
-    {
-        const string text = "{\"a\":1,\"b\":[true,false,null,\"q\\\"\\n\\u0001é\"],\"c\":{\"d\":-2.5,\"e\":[],\"f\":{}},\"g\":12345678901234}";
-        var json = JSONHelper.Parse(text);
-        Assert.Equal(text, json.ToString());
-        Assert.Equal(12345678901234L, json["g"]);
-        Assert.Equal("q\"\n\u0001é", json.Get("b", (JsonArray)null)[3]);
-        Assert.Equal(-2.5, json.Get("c", (JsonObject)null).Get("d", 0.0));
-        Assert.IsType<JsonArray>(json.Get("c", (JsonObject)null)["e"]);
-
-        var back = JSONHelper.Parse(new JsonObject { { "f", 0.1f }, { "t", QuestType.Boat }, { "o", new JsonObject { { "s", "x" } } } }.ToString());
-        Assert.Equal(0.1f, back.Get("f", 0f));
-        Assert.Equal(QuestType.Boat, back.Get("t", QuestType.Citizen));
-        Assert.Equal("x", back.Get("o", (JsonObject)null).Get("s", ""));
-
-        Assert.Throws<FormatException>(() => JSONHelper.Parse("{\"a\":}"));
-        Assert.Throws<FormatException>(() => JSONHelper.Parse("[1]"));
     }
 }

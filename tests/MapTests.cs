@@ -2,6 +2,7 @@ using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
 using UnityEngine;
 using Xunit;
 
@@ -62,6 +63,44 @@ public class MapTests
 
         player = Game.Restart();
         Assert.Empty(ItemObject.Items);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Taps the debris and drops its window's tool on it.
+    private static EntityGarbage DropToolOnDebris(Player _player)
+    {
+        var debris = _player.Entities.GetEntity<EntityGarbage>();
+        Assert.True(Game.Tap(debris.ViewGameObject));
+        var tool = Game.Window<UIGarbageInterface>().GetComponentsInChildren<DragItemPrefab>().Single();
+        Assert.True(EngineHost.Drag(tool.gameObject, null, EngineHost.ScreenPoint(debris.ViewGameObject)));
+        return debris;
+    }
+
+    [Fact]
+    public void TheToolDroppedOnDebrisClearsItAndAMissingToolIsBoughtFirst()
+    {
+        // A saw held is used up; the debris goes and gives its coins.
+        var player = Game.Start();
+        var saw = player.Entities.GetEntity<EntityGarbage>().ItemRequired.id;
+        int coins = player.Items.Coins.Count;
+        player.Items.AddItem(saw, 1, null);
+        var debris = DropToolOnDebris(player);
+        int reward = debris.Rewards.Single(r => r.id == DataManager.items.coinsId).count;
+        Assert.DoesNotContain(debris, player.Entities.GetEntities());
+        Assert.Equal(0, player.Items.ItemCount(saw));
+        Assert.Equal(coins + reward, player.Items.Coins.Count);
+
+        // With none, the drop offers a saw for gems and clears the debris once it is bought.
+        player = Game.Start();
+        int gems = player.Items.Gems.Count;
+        debris = DropToolOnDebris(player);
+        Assert.Contains(debris, player.Entities.GetEntities());
+        var need = Game.Window<UINeedBuyItem>();
+        Assert.True(Game.Press(need.GetComponentsInChildren<BuyItemPrefab>().Single(), "buyItemButton"));
+        Assert.True(Game.Press(need, "okButton"));
+        Assert.Equal(gems - Payment.GetHardPrice(new Item(saw, 1)), player.Items.Gems.Count);
+        Assert.DoesNotContain(debris, player.Entities.GetEntities());
+        Assert.Equal(coins + reward, player.Items.Coins.Count);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

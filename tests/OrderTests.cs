@@ -51,9 +51,9 @@ public class OrderTests
         Assert.Same(next, board.Tasks[0]);
         Assert.Equal(QuestState.Rejected, next.state);
         EngineHost.Advance(1);
-        int gems = player.Items.Gems.Count;
+        int gems = player.Items.Gems.Count, price = Mimenia.SDK.Tools.GamePricing.SpeedUpPrice(next.time);
         Assert.True(Game.Press(Orders, "speedUpButton"));
-        Assert.True(player.Items.Gems.Count < gems);
+        Assert.Equal(gems - price, player.Items.Gems.Count);
         Assert.Equal(QuestState.Active, board.Tasks[0].state);
 
         var orders = board.Tasks.Select(t => t.Serialize().ToString()).ToArray();
@@ -164,10 +164,13 @@ public class OrderTests
         Assert.True(indicator.IsOpened);
         Assert.Equal(tree.JoyCurrent + "/" + tree.JoyNeeded, indicator.Slider.GetComponentInChildren<UnityEngine.UI.Text>(true).text);
 
+        // The presents are the stored rewards of the quest the tap adds.
         int quests = player.Tasks.ActiveQuests.Count, stored = player.Items.totalCount();
+        QuestInfo presents = null;
+        player.Tasks.OnUpdate += () => presents = presents ?? player.Tasks.ActiveQuests.Last();
         Assert.True(EngineHost.Click(tree.ViewGameObject));
         Assert.Equal(0, tree.JoyCurrent);
-        Assert.True(player.Items.totalCount() > stored);
+        Assert.Equal(stored + presents.rewards.Where(r => player.Items.IsStored(r.itemID)).Sum(r => r.itemCount), player.Items.totalCount());
         Assert.Equal(quests, player.Tasks.ActiveQuests.Count);
 
         // Not ready, a tap opens the tree's window; a garland dragged onto the tree raises its level.
@@ -193,8 +196,10 @@ public class OrderTests
         player.Items.AddItem(10, free, null);
         int quests = player.Tasks.ActiveQuests.Count;
 
-        // The tap finds no room: the presents always hold a stored item.
+        // The tap finds no room (the presents always hold a stored item) and shows the storage prompt, not the tree's window.
         Assert.True(EngineHost.Click(tree.ViewGameObject));
+        Assert.True(Game.Window<UIExtendStorageInterface>().IsOpened);
+        Assert.False(Game.Window<UIChristmasTree>().IsOpened);
         Assert.Equal(tree.JoyNeeded, tree.JoyCurrent);
         Assert.Equal(quests, player.Tasks.ActiveQuests.Count);
         Assert.Empty(EngineHost.Exceptions);
@@ -212,6 +217,7 @@ public class OrderTests
         Assert.Same(desk.IconReady, desk.Icons[0].sprite);
         player.Items.RemoveItem(quest.tasks[0].itemID, 1);
         Assert.Same(desk.IconActive, desk.Icons[0].sprite);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]

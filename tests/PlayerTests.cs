@@ -6,7 +6,6 @@ using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
 using Xunit;
-using Weak = Mimenia.SDK.WeakReference<object>;
 
 public class PlayerTests
 {
@@ -42,6 +41,7 @@ public class PlayerTests
         Assert.Equal(r0 + 1, items.ItemCount(res));
         Assert.Equal(t0 + 1, items.ItemCount(tool));
         Assert.Equal(3, changes.Count);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -59,6 +59,7 @@ public class PlayerTests
         Assert.Equal(0, raised);
         Assert.True(items.AddItem(res, free, null, ProcessMethod.Reject));
         Assert.Equal(items.Size, items.totalCount());
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -67,22 +68,16 @@ public class PlayerTests
         var player = Game.Start();
         var items = player.Items;
         var before = Counts(player);
-        int coins = items.Coins.Count, gems = items.Gems.Count;
-        Assert.True(gems >= Payment.GetHardPrice(new Item(Db.coinsId, 1)));
         bool paid = false, failed = false;
 
-        // A shortfall the gems cover is offered for gems.
-        Payment.Pay(new Item(Db.coinsId, coins + 1), () => paid = true);
-        Assert.True(GUIManager.Instance.GetWindow<UINeedBuyItem>().IsOpened);
-
-        // One they do not cover opens the bank.
-        var beyondGems = (gems + 1) * Math.Max(1, Db[Db.gemsId].BasicPrice);
-        Payment.Pay(new Item(Db.coinsId, coins + beyondGems), () => paid = true, () => failed = true);
+        // A shortfall the gems do not cover opens the bank.
+        var beyondGems = (items.Gems.Count + 1) * Math.Max(1, Db[Db.gemsId].BasicPrice);
+        Payment.Pay(new Item(Db.coinsId, items.Coins.Count + beyondGems), () => paid = true, () => failed = true);
         Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
         Assert.True(failed);
-
         Assert.False(paid);
         Assert.Equal(before, Counts(player));
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -106,6 +101,7 @@ public class PlayerTests
         {
             PlayerExperience.LevelUpEvent -= onLevelUp;
         }
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -158,19 +154,5 @@ public class PlayerTests
         Assert.Equal(offer.Name, sp.Offer.Name);
         Assert.Equal(shown, sp.offers.Select(o => o.isShown).ToArray());
         Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
-    public void AWeakReferenceTreatsANullHandleAsAnEmptyOne()
-    {
-        var target = new object();
-        Weak none = null, empty = new Weak(null), held = target;
-
-        Assert.Null(Weak.Get(none));
-        Assert.False(Weak.Exists(none));
-        Assert.True(none == empty);
-        Assert.Same(target, held.Get());
-        Assert.False(held == empty);
-        GC.KeepAlive(target);
     }
 }

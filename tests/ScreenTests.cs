@@ -55,7 +55,7 @@ public class ScreenTests
         Assert.True(Game.Press(bonus, "collectButton"));
         Assert.Equal((coins + reward.Count).ToString(), Game.Label(hud, "coinsCountText"));
         Assert.Equal(items.Gems.Count.ToString(), Game.Label(hud, "crystalCountText"));
-        Assert.NotNull(hud.goHomeButton.ShopImage.sprite);
+        Assert.Equal("shop", hud.goHomeButton.ShopImage.sprite.name);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -143,6 +143,22 @@ public class ScreenTests
         Assert.True(EngineHost.Click(Backdrop()));
         Assert.False(dialog.IsOpened);
         Assert.Equal((1, 1), (yes, no));
+
+        // Two queued while the bank is open show in turn once it closes, each with its own text and button.
+        int[] pressed = { 0, 0 };
+        Assert.True(Game.Press(UIMainInterface.MainInterface, "addCoinButton"));
+        UIDialog.ShowQueued("First", "Text", new UIDialog.ButtonInfo("OK", () => pressed[0]++));
+        UIDialog.ShowQueued("Second", "Text", new UIDialog.ButtonInfo("OK", () => pressed[1]++));
+        Assert.True(Game.Press(Game.Window<UIBank>(), "closeButton"));
+        foreach (var title in new[] { "First", "Second" })
+        {
+            EngineHost.Frame();
+            Assert.Equal(title, Game.Window<UIDialog>().TitleText.text);
+            Assert.True(EngineHost.Click(Game.Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.gameObject));
+        }
+        EngineHost.Frame();
+        Assert.False(Game.Window<UIDialog>().IsOpened);
+        Assert.Equal(new[] { 1, 1 }, pressed);
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -115,5 +115,6 @@ public class ServiceTests
         Assert.Contains(events, e => e.Tag == AnalyticsTag.LOADING_END);
         Assert.Contains(events, e => e.Tag == AnalyticsTag.TUTORIAL_STAGE_BEGIN && (string)e.Args[0] == Game.FirstRun);
         Assert.Contains(events, e => e.Tag == AnalyticsTag.TUTORIAL_STAGE_BEGIN && (string)e.Args[0] == "tut_wood");
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

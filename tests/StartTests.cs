@@ -1,7 +1,7 @@
-using System;
 using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
+using Mimenia.SDK.Tutorial;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +10,10 @@ public class StartTests
     [Fact]
     public void TheStartLoadsTheStartingCityForANewPlayer()
     {
-        var player = Game.Start();
+        var player = Game.StartNew();
         EngineHost.Run(30);
 
         Assert.True(player.Loaded);
-        Assert.Empty(EngineHost.Exceptions);
         var city = JSONHelper.Parse(Resources.Load<TextAsset>("City").text);
         Assert.Equal(city.Get("itm", (JsonObject)null).Get("i", (JsonObject)null).Get(DataManager.items.coinsId.ToString(), 0), player.Items.ItemCount(DataManager.items.coinsId));
         var cityIds = city.Get("ent", (JsonObject)null).Get("e", (JsonArray)null).Select(e => ((JsonObject)e).Get("eid", 0));
@@ -25,5 +24,8 @@ public class StartTests
         {
             Assert.Contains(player.Entities.GetEntities(), e => type.IsInstanceOfType(e));
         }
+        // The new player's first-run tutorial has begun.
+        Assert.True(Resources.Load<Tutorial>("Tutorials/" + Game.FirstRun).IsRunning);
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -82,6 +82,7 @@ public class TownTests
                 player.Tasks.QuestCancel(quest);
             }
         }
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -166,9 +167,10 @@ public class TownTests
         Assert.Equal(gems - price, player.Items.Gems.Count);
         EngineHost.Advance(7);
         Assert.True(port.Ship.available);
+        rewards = port.Requests.SelectMany(r => r.Rewards).Where(r => r.id == Db.coinsId).Sum(r => r.Count);
         coins = player.Items.Coins.Count;
         Assert.True(Game.Tap(port.ViewGameObject));
-        Assert.True(player.Items.Coins.Count > coins);
+        Assert.Equal(coins + rewards, player.Items.Coins.Count);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -324,13 +326,13 @@ public class TownTests
         var yard = house.GetData<ComponentMapObjectData>().mapObject;
         var animal = house.ViewGameObject.GetComponentInChildren<YardUnit>();
 
-        // It walks about without leaving the yard.
+        // It walks about on the ground without leaving the yard.
         var start = animal.transform.position;
         for (int i = 0; i < 20; i++)
         {
             EngineHost.Advance(0.5f);
             var p = animal.transform.position;
-            Assert.True(Mathf.Abs(p.x - yard.BoundingBox.center.x) <= 1f && Mathf.Abs(p.z - yard.BoundingBox.center.z) <= 1f);
+            Assert.True(Mathf.Abs(p.x - yard.BoundingBox.center.x) <= 1f && Mathf.Abs(p.z - yard.BoundingBox.center.z) <= 1f && p.y == start.y);
         }
         Assert.NotEqual(start, animal.transform.position);
 
@@ -371,6 +373,25 @@ public class TownTests
         Assert.False(first);
         Assert.Equal(0, Door());
         Assert.Single(Pieces(), p => p.GetComponent<SpriteRenderer>().sprite.name == "door");
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ViewsShowTheirEntityAndANoticeFloatsUpBeforeAnyWindowOpens()
+    {
+        var player = Game.Start();
+        // The house shows its sprite, the tourist its skeleton (data "skel": Spine/Tourist).
+        var house = player.Entities.GetEntities().Find(e => e.EntityData.name == "house").ViewGameObject;
+        Assert.Equal("house", house.GetComponent<HouseView>().GetComponentInChildren<SpriteRenderer>().sprite.name);
+        Assert.Equal("Tourist", player.Entities.GetEntity<EntityTourist>().ViewGameObject.GetComponent<SkeletonHandle>().Skeleton.skeletonDataAsset.name);
+
+        // A tap on the port while the ship is away floats a notice, which fades out within a second and a half.
+        var notice = SoaringText.instance.GetComponentInChildren<Text>(true);
+        Assert.True(Game.Tap(player.Entities.GetEntity<EntityPort>().ViewGameObject));
+        Assert.True(notice.gameObject.activeSelf);
+        Assert.Equal(Language.Get("ship_back"), notice.text);
+        EngineHost.Advance(1.5f);
+        Assert.False(notice.gameObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -36,7 +36,15 @@ public class TutorialTests
         var player = Game.Restart();
         Assert.True(FirstRun().IsRunning);
         int level = player.level;
-        TapWood(1);
+        var last = Game.TapClicker(c => c.Info.ItemId == Wood);
+
+        // The level-up of its last stage leaves the tapped clicker's group full: no tap used, three others out.
+        Assert.Equal(0, player.Clickers.GetClicks(last.Group));
+        Assert.Equal(3, ClickerObject.Existing.Count(c => c != last && c.Group == last.Group));
+
+        // Left while the stage fills the exp bar, it ends after a restart without a second level.
+        Assert.True(FirstRun().IsRunning);
+        player = Game.Restart();
         EngineHost.Advance(1);
 
         // Its last stage gives the next level and frees the map.
@@ -58,6 +66,7 @@ public class TutorialTests
         Assert.Equal(2, player.level);
         Assert.Equal(0, player.Items.ItemCount(Wood));
         Assert.False(FirstRun().IsRunning);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]

@@ -53,12 +53,6 @@ public class ClickerManager : MonoBehaviour
         var particles = PoolManager.Pools.Create("particles");
         foreach (var particle in new[] { "Puff", "Confetti" })
             particles.CreatePrefabPool(new PrefabPool(UnityEngine.Resources.Load<GameObject>("Particles/" + particle).transform) { preloadAmount = 0 });
-        ClickerObject.OnCollect += OnCollected;
-    }
-
-    private void OnDestroy()
-    {
-        ClickerObject.OnCollect -= OnCollected;
     }
 
     public T FindGroup<T>(int _index) where T : ClickerGroup
@@ -90,17 +84,25 @@ public class ClickerManager : MonoBehaviour
         Fill((PrefabGroup)_group);
     }
 
-    // Refused when the group has no taps left or the item does not fit; else gives it and counts the tap.
+    // Refused when the group has no taps left or the item does not fit (the storage prompt shows). Else the tap is
+    // counted and the object leaves its group (refilled after the group's delay) before the item is given, as the
+    // gain's level-up refills every group.
     public bool DoClick(ClickerObject _object)
     {
         var player = Player.Current;
-        var info = _object.Info;
-        if (TapsLeft(_object.Group) <= 0
-            || !player.Items.AddItem(info.ItemId, info.Count, _object.gameObject, ProcessMethod.OnBubbleClick, DisplayType.Drop))
+        var gain = new[] { new Item(_object.Info.ItemId, _object.Info.Count) };
+        if (TapsLeft(_object.Group) <= 0)
             return false;
+        if (!player.Items.CanAddItems(gain, ProcessMethod.OnBubbleClick))
+        {
+            UIExtendStorageInterface.Show();
+            return false;
+        }
 
         player.Clickers.AddClick(_object.Group);
-        return true;
+        if (spawned.Remove(_object))
+            this.CallTimeout(() => ActivateAuto(_object.Group), _object.Group.RespawnDelay);
+        return player.Items.AddItems(gain, _object.gameObject, ProcessMethod.OnBubbleClick, DisplayType.Drop);
     }
 
     // Shows one of the group's objects, or when the next comes back (then shows it once it appears).
@@ -157,11 +159,5 @@ public class ClickerManager : MonoBehaviour
         var obj = pool.Spawn(prefab.transform, point, Quaternion.identity).GetComponent<ClickerObject>();
         spawned.Add(obj);
         obj.Init(_group, info, _area, _area.Bounds);
-    }
-
-    private void OnCollected(ClickerObject _object)
-    {
-        if (spawned.Remove(_object))
-            this.CallTimeout(() => ActivateAuto(_object.Group), _object.Group.RespawnDelay);
     }
 }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using UnityEngine;
 
 // Map data of an entity. A tap ends in OnObjectSelect: OnSelectFirst handlers (argument: the entity's player is the
-// current one) run until one returns true; otherwise the entity's window opens and OnSelectSecond is raised.
+// current one) run until one returns true; otherwise the entity's window opens (unless a handler opened a window)
+// and OnSelectSecond is raised.
 public class ComponentMapObjectData : EntityComponentData
 {
     private readonly Dictionary<object, KeyValuePair<bool, int>> clickable = new Dictionary<object, KeyValuePair<bool, int>>();
@@ -62,11 +64,15 @@ public class ComponentMapObjectData : EntityComponentData
         if (!IsClickable) return;
         var isCurrent = Entity.Player.IsCurrent();
         if (FocusOnTap && Entity.ViewObject != null) GameCamera.instance.ShowObject(Entity.ViewObjectTransform);
-        if (OnSelectFirst != null)
-            foreach (Func<bool, bool> handler in OnSelectFirst.GetInvocationList())
-                if (handler(isCurrent)) return;
+        // A handler that opened a window (a storage prompt) keeps it: the entity's window does not open over it.
+        var opened = false;
+        Action<WindowBase> onOpened = _window => opened = true;
+        GUIManager.OnWindowOpened += onOpened;
+        var handled = OnSelectFirst != null && OnSelectFirst.GetInvocationList().Any(handler => ((Func<bool, bool>)handler)(isCurrent));
+        GUIManager.OnWindowOpened -= onOpened;
+        if (handled) return;
         var type = string.IsNullOrEmpty(settings.Interface) ? null : Array.Find(typeof(WindowBase).Assembly.GetTypes(), t => t.Name == settings.Interface);
-        if (type != null) GUIManager.Instance.GetWindow(type).Open(Entity);
+        if (type != null && !opened) GUIManager.Instance.GetWindow(type).Open(Entity);
         OnSelectSecond.Execute(isCurrent);
     }
 

@@ -5,7 +5,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.Tutorial;
 using UnityEngine;
 
-// The town camera (pan, follow, zoom), world input (Tap, Drag) and the tutorials' input restrictions per owner.
+// The town camera (pan, follow, zoom), world input (Tap, BeginDrag) and the tutorials' input restrictions per owner.
 [RequireComponent(typeof(Camera))]
 public class GameCamera : MonoBehaviour
 {

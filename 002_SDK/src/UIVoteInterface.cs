@@ -20,8 +20,7 @@ public class UIVoteInterface : WindowBase {
 
     public override void OnOpen() {
 
-		// Closing by this button drops the callback, so no vote is recorded and no store link
-		// opens.
+		// Only the vote button records the vote and opens the store link.
 		closeButton.onClick.AddListener(delegate {  onClose = null;  Close(); });
 		voteButton.onClick.AddListener(delegate { onClose.Execute(); Close(); });
         UITutorialInterface.onTutorialOpen += OnTutorialOpen;

@@ -126,7 +126,7 @@ public class Unit : MonoBehaviour
 
 	public void MoveAroundGlobal(Vector3 _center, Vector2 _size)
 	{
-		StartWander(() => _center + new Vector3(_size.x * 0.5f, 0f, _size.y * 0.5f).RandomXZ(-1f, 1f));
+		StartWander(() => _center.SetY(Trans.position.y) + new Vector3(_size.x * 0.5f, 0f, _size.y * 0.5f).RandomXZ(-1f, 1f));
 	}
 
 	private void StartWander(Func<Vector3> _next)

@@ -94,12 +94,11 @@ namespace UnityEngine
     // button 0 from the frame it goes down to the frame it comes up.
     public static class Input
     {
-        internal static int s_DownFrame = -1, s_UpFrame = -1;
+        internal static int s_DownFrame = -1;
         internal static bool s_Held;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == s_DownFrame;
         public static bool GetMouseButton(int button) => button == 0 && s_Held;
-        public static bool GetMouseButtonUp(int button) => button == 0 && Time.frameCount == s_UpFrame;
-        internal static void Reset() { s_DownFrame = s_UpFrame = -1; s_Held = false; }
+        internal static void Reset() { s_DownFrame = -1; s_Held = false; }
     }
 }

@@ -152,7 +152,7 @@ namespace UnityEngine
             Input.s_Held = true; Input.s_DownFrame = Time.frameCount + 1;
             Frame();
             foreach (var p in path) { Input.mousePosition = p; Frame(); }
-            Input.s_Held = false; Input.s_UpFrame = Time.frameCount + 1;
+            Input.s_Held = false;
             Frame();
             return reached;
         }

@@ -39,12 +39,9 @@ public static class AudioController
         return playing.Contains(audioID);
     }
 
-    // Muting stops the sounds playing, as the toolkit's MuteSound does.
     public static void MuteSound(bool b)
     {
         soundMuted = b;
-        if (b)
-            playing.Clear();
     }
 
     public static void EnableMusic(bool b)

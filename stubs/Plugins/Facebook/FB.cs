@@ -44,13 +44,13 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = new AccessToken(userId);
         }
 
-        /// <summary>Test-only: the signed-in user's friends who play the game (id and name each).</summary>
+        /// <summary>Test-only: the signed-in user's friends who play the game (an id each, no name).</summary>
         public static void TestSetFriends(params string[] userIds)
         {
             friends.Clear();
             foreach (string id in userIds)
             {
-                friends.Add(new Dictionary<string, object> { { "id", id }, { "name", "Friend " + id } });
+                friends.Add(new Dictionary<string, object> { { "id", id } });
             }
         }
 
@@ -80,7 +80,7 @@ namespace Facebook.Unity
                 callback(Result.Data(new List<object>(friends)));
                 return;
             }
-            callback(Result.Failure(IsLoggedIn ? "Graph API is not reachable" : "An active access token must be used", false));
+            callback(Result.Failure(IsLoggedIn ? "Graph API is not reachable" : "Not signed in", false));
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
@@ -101,7 +101,7 @@ namespace Facebook.Unity
                 approvedPayments++;
             }
 
-            /// <summary>A paid order answers with its request_id echoed, as Facebook's payment dialog does.</summary>
+            /// <summary>A paid order answers with its request_id echoed.</summary>
             public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null, string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
             {
                 bool paid = approvedPayments > 0;

@@ -1,7 +1,7 @@
-// Stand-in for Unity IAP's UnityPurchasing: a billing stand-in. Initialize reports the products the
-// builder added (with the placeholder metadata Unity's own fake store gives); a purchase answers
-// unpaid (OnPurchaseFailed, UserCancelled) unless a test's own call to ApproveNextPurchase has set it
-// to pay, in which case the listener's ProcessPurchase gets the product with a receipt.
+// Stand-in for UnityPurchasing: a billing stand-in. Initialize reports the products the builder
+// added (each titled with its id, with no description); a purchase answers unpaid (OnPurchaseFailed,
+// UserCancelled) unless a test calls UnityPurchasing.ApproveNextPurchase(), in which case the
+// listener's ProcessPurchase gets the product with a receipt.
 using System;
 using System.Collections.Generic;
 
@@ -33,7 +33,7 @@ namespace UnityEngine.Purchasing
             var products = new List<Product>();
             foreach (ProductDefinition definition in builder.products)
             {
-                products.Add(new Product(definition, new ProductMetadata("$0.01", "Fake title for " + definition.id, "Fake description", "USD", 0.01m)));
+                products.Add(new Product(definition, new ProductMetadata("$0.01", definition.id, "", "USD", 0.01m)));
             }
             var store = new Store(listener, products.ToArray());
             listener.OnInitialized(store, store);

@@ -44,7 +44,8 @@ namespace Mimenia.SDK.GUI
 			back.SetActive(false);
 
 			CreatePart(typeof(UIMainInterface));
-			CreatePart(typeof(SoaringText));
+			// The notice's text starts hidden, as the prefab holds it; Init shows it.
+			CreatePart(typeof(SoaringText)).transform.Find("text").gameObject.SetActive(false);
 			CreatePart(typeof(UIRoadEditInterface)).SetActive(false);
 			CreatePart(typeof(UIConfirmBuyEntity)).SetActive(false);
 
@@ -71,11 +72,14 @@ namespace Mimenia.SDK.GUI
 		/// A window wakes once (active) and then waits closed; a window whose waking fails is logged
 		/// and kept, as Unity keeps an object whose Awake threw.
 		/// </summary>
-		private WindowBase CreateWindow(Type _type)
+		private WindowBase CreateWindow(Type _type, bool _register = true)
 		{
 			var go = GUIPrefab.Create(_type, transform, _type.Name);
 			var window = (WindowBase)go.GetComponent(_type);
-			windows[_type] = window;
+			if (_register)
+			{
+				windows[_type] = window;
+			}
 			try
 			{
 				go.SetActive(true);
@@ -138,10 +142,22 @@ namespace Mimenia.SDK.GUI
 			{
 				return window;
 			}
+			if (window.IsOpened || queued.Contains(window))
+			{
+				// The shown or waiting one keeps what its caller set: this call waits in a window of its own,
+				// which takes the type's place when it opens.
+				window = (T)CreateWindow(typeof(T), false);
+			}
 			queued.Add(window);
 			Action open = () =>
 			{
 				queued.Remove(window);
+				var replaced = windows[typeof(T)];
+				if (replaced != window && !replaced.IsOpened && !queued.Contains(replaced))
+				{
+					Destroy(replaced.gameObject);
+				}
+				windows[typeof(T)] = window;
 				window.Open();
 			};
 			if (_first)

@@ -22,8 +22,7 @@ namespace Mimenia.SDK.Tutorial
 
         private static readonly Dictionary<string, Progress> progress = new Dictionary<string, Progress>();
 
-        // Before the start loads the save.
-        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+        [RuntimeInitializeOnLoadMethod]
         private static void Subscribe()
         {
             progress.Clear();
