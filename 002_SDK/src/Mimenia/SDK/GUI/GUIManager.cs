@@ -138,12 +138,12 @@ namespace Mimenia.SDK.GUI
 				window.Open();
 				return window;
 			}
-			if (_unique && (window.IsOpened || queued.Contains(window)))
-			{
-				return window;
-			}
 			if (window.IsOpened || queued.Contains(window))
 			{
+				if (_unique)
+				{
+					return window;
+				}
 				// The shown or waiting one keeps what its caller set: this call waits in a window of its own,
 				// which takes the type's place when it opens.
 				window = (T)CreateWindow(typeof(T), false);
