@@ -283,6 +283,27 @@ public class TownTests
     }
 
     [Fact]
+    public void EveryClickerThatAppearsIsReachedByATap()
+    {
+        var player = Game.Start();
+        // For an hour each clicker is tapped as it appears, groups refilling as their taps come back.
+        int taps = 0;
+        for (var end = Time.time + 60 * 60; Time.time < end; EngineHost.Advance(10, 0.5f))
+        {
+            ClickerObject clicker;
+            while ((clicker = ClickerObject.Existing.Find(c => c.GetComponent<Collider>().enabled)) != null)
+            {
+                var count = player.Items.ItemCount(clicker.Info.ItemId) + clicker.Info.Count;
+                Game.Tap(clicker.gameObject);
+                Assert.Equal(count, player.Items.ItemCount(clicker.Info.ItemId));
+                taps++;
+            }
+        }
+        Assert.Equal(37, taps);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void AreasAreBoughtInOrderOncePopulationAllows()
     {
         var player = Game.Start();

@@ -150,14 +150,22 @@ public class ClickerManager : MonoBehaviour
         if (info.Icon == null)
             info.Icon = new Item(info.ItemId).Data.icon;
 
-        // A few tries for a point no building stands on.
+        // A few tries for a point no building stands on or hides from the camera.
         var point = _area.GetRandomPoint(true);
-        for (var i = 0; i < 10 && !MapSimple.Instance.IsFree(point, Vector3.zero); i++)
+        for (var i = 0; i < 10 && !(MapSimple.Instance.IsFree(point, Vector3.zero) && InView(point)); i++)
             point = _area.GetRandomPoint(true);
 
         var prefab = UnityEngine.Resources.Load<GameObject>(info.Prefab);
         var obj = pool.Spawn(prefab.transform, point, Quaternion.identity).GetComponent<ClickerObject>();
         spawned.Add(obj);
         obj.Init(_group, info, _area, _area.Bounds);
+    }
+
+    // Nothing but the ground along the camera's ray to the point, where a clicker's collider is centred.
+    private static bool InView(Vector3 _point)
+    {
+        var camera = Camera.main;
+        var ray = camera.ScreenPointToRay(camera.WorldToScreenPoint(_point));
+        return !Array.Exists(Physics.RaycastAll(ray, Vector3.Distance(ray.origin, _point)), h => h.transform.GetComponent<Area>() == null);
     }
 }

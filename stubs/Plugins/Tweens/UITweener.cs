@@ -31,17 +31,20 @@ public abstract class UITweener : MonoBehaviour
     protected virtual void Update()
     {
         float time = Time.time;
+        float delta = Time.deltaTime;
         if (!started)
         {
+            // No time of the frame before the start counts.
             started = true;
             startTime = time + delay;
+            delta = 0f;
         }
         if (time < startTime)
         {
             return;
         }
 
-        float step = duration > 0f ? Time.deltaTime / duration : 1f;
+        float step = duration > 0f ? delta / duration : 1f;
         factor += forward ? step : -step;
         if (duration <= 0f || (forward ? factor >= 1f : factor <= 0f))
         {
