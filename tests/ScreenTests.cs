@@ -83,12 +83,14 @@ public class ScreenTests
         EngineHost.Advance(6);
         Assert.True(Game.Press(Game.Window<UISuperOfferInterface>(), "closeButton"));
 
-        // After a restart the HUD button counts down and opens it; buying (unpaid here) ends it.
+        // After a restart the HUD button counts down and opens it, where the bar counts down too;
+        // buying (unpaid here) ends it.
         player = Game.Restart();
         var button = UIMainInterface.MainInterface.SpecialOfferButton.gameObject;
         EngineHost.Advance(2);
         Assert.StartsWith("59:", Game.Label(UIMainInterface.MainInterface, "specialOfferTime"));
         Assert.True(EngineHost.Click(button));
+        Assert.StartsWith("59m", Game.Label(Game.Window<UISuperOfferInterface>(), "countText"));
         int coins = player.Items.Coins.Count;
         Assert.True(Game.Press(Game.Window<UISuperOfferInterface>(), "buyNowButton"));
         Assert.Equal(coins, player.Items.Coins.Count);

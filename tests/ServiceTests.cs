@@ -53,11 +53,15 @@ public class ServiceTests
 
         Assert.True(EngineHost.Click(Game.Button(hud, "fbButton")));
         var gift = GUIManager.Instance.GetWindow<UIGemsGift>();
+        var quest = GUIManager.Instance.GetWindow<UISuperFriendly>();
+        var backdrop = GUIManager.Instance.GetComponentInChildren<WindowBackground>(true).transform;
         int gems = player.Items.Gems.Count;
-        foreach (var step in GUIManager.Instance.GetWindow<UISuperFriendly>().buttons)
+        foreach (var step in quest.buttons)
         {
+            // Each gift opens over the quest window; taken, the backdrop is right behind the quest again.
             Assert.True(EngineHost.Click(step.button.gameObject));
             Assert.True(EngineHost.Click(gift.GetRewardButton.gameObject));
+            Assert.Equal(quest.transform.GetSiblingIndex() - 1, backdrop.GetSiblingIndex());
         }
         Assert.Equal(gems + 3 + 5 + 10, player.Items.Gems.Count);
         Assert.False(Game.Button(hud, "fbButton").activeSelf);

@@ -64,6 +64,16 @@ public class TownTests
         player = Game.Restart();
         Assert.Equal(saved, Citizen(player).Quest.Serialize().ToString());
         Assert.Contains(Citizen(player).Quest, player.Tasks.ActiveQuests);
+
+        // Told to leave, a tourist holding a quest walks out to the exit before it is gone.
+        player = Game.Start();
+        tourist = player.Entities.GetEntity<EntityTourist>();
+        Game.Wait(() => tourist.IsWaitingForQuest);
+        TouristSpawner.Instance.MaxTourists = 0;
+        EngineHost.Advance(15);
+        Assert.Contains(tourist, player.Entities.GetEntities<EntityTourist>());
+        EngineHost.Advance(15);
+        Assert.DoesNotContain(tourist, player.Entities.GetEntities<EntityTourist>());
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -220,9 +230,10 @@ public class TownTests
         Assert.Equal(2, jobs.GetJobs().Count);
         Assert.Equal(4, player.Items.ItemCount(Milk));
 
-        // The next slot is bought for gems and takes another job.
+        // The next slot, right after the one waiting, is bought for gems and takes another job.
         var panel = window.GetComponentInChildren<TaskPanel>();
         var buy = panel.GetComponentsInChildren<Button>().Single(b => b.name == "OpenClotButton");
+        Assert.Equal(1, buy.GetComponentInParent<TaskItem>().index);
         int gems = player.Items.Gems.Count;
         Assert.Equal("5", buy.transform.parent.Find("priceText").GetComponent<Text>().text);
         Assert.True(EngineHost.Click(buy.gameObject));
@@ -259,6 +270,7 @@ public class TownTests
         EngineHost.Advance(1);
         var fir = ClickerObject.Existing.OfType<ClickerObjectAnimated>().Single();
         Assert.True(area.Contains(fir.transform.position));
+        fir.Group.RestoreSpeed = 0.5f;
         Assert.True(Game.Tap(fir.gameObject));
         Assert.Equal(wood + 2, player.Items.ItemCount(Wood));
 
@@ -274,6 +286,10 @@ public class TownTests
             EngineHost.Advance(21);
         }
         Assert.Null(Cow());
+
+        // A fir's tap, with taps back in half a minute, is back at the first check after it.
+        EngineHost.Advance(20);
+        Assert.Equal(0, player.Clickers.GetClicks(fir.Group));
 
         // A used tap comes back after the group's restore time, and a cow with it.
         EngineHost.Advance(6 * 60, 0.5f);

@@ -70,7 +70,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void StepsThatWaitForAnAnimationEndWithIt()
+    public void StepsThatWaitForAnAnimationOrAWalkEndWithIt()
     {
         var player = Game.Start();
         var stump = player.Entities.GetEntities().OfType<EntityClearable>().First();
@@ -87,6 +87,13 @@ public class TutorialTests
         Assert.True(tutorial.IsRunning);
         EngineHost.Advance(1);
         Assert.DoesNotContain(stump, player.Entities.GetEntities());
+        Assert.False(tutorial.IsRunning);
+
+        // A step that waits for its targets' walk ends at once when none of them can walk.
+        var storage = player.Entities.GetEntities().Find(e => e.EntityData.name == "Storage");
+        tutorial = JsonUtility.FromJson<Tutorial>(("{'savegameKey':'walk','Stages':[{'Entities':[" + storage.EntityData.id
+            + "],'Actions':[{'$type':'TutorialActionMovePath','Path':{'Points':[{'x':1,'y':0,'z':1}]}}]}]}").Replace('\'', '"'));
+        tutorial.Begin();
         Assert.False(tutorial.IsRunning);
         Assert.Empty(EngineHost.Exceptions);
     }

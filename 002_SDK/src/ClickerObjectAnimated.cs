@@ -46,15 +46,15 @@ public class ClickerObjectAnimated : ClickerObject
     {
         base.OnInit();
 
-        // An empty SpawnAnims means the Animator plays no spawn animation.
+        // An empty SpawnAnims means no spawn animation plays.
         if (mechanim != null && SpawnAnims != string.Empty)
         {
             mechanim.Play(SpawnAnims);
         }
 
-        if (spine != null)
+        if (spine != null && SpawnAnims != string.Empty)
         {
-            spine.AnimationName = "SpawnAnims";
+            spine.AnimationName = SpawnAnims;
         }
     }
 

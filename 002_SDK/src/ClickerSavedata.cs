@@ -58,7 +58,7 @@ public class ClickerSavedata : PlayerStored
         public void FreeClick()
         {
             Clicks--;
-            NextDecrease += (int)Group.RestoreSpeed * 60f;
+            NextDecrease += Group.RestoreSpeed * 60f;
         }
     }
 
@@ -116,7 +116,7 @@ public class ClickerSavedata : PlayerStored
         else
         {
             // The timer starts with the first tap; later taps do not push it back.
-            var info = new ClickInfo(_group, Time.time + (int)_group.RestoreSpeed * 60f);
+            var info = new ClickInfo(_group, Time.time + _group.RestoreSpeed * 60f);
             clicksDict.Add(_group, info);
             clicksList.Add(info);
         }
@@ -147,8 +147,9 @@ public class ClickerSavedata : PlayerStored
             var click = clicksList[i];
             var decreased = false;
 
-            // Catches up on several restores when a lot of time has passed.
-            while (time >= click.NextDecrease)
+            // Catches up on several restores when a lot of time has passed; with no RestoreSpeed
+            // taps don't come back with time.
+            while (click.Group.RestoreSpeed > 0 && time >= click.NextDecrease)
             {
                 decreased = true;
                 click.FreeClick();
@@ -229,12 +230,12 @@ public class ClickerSavedata : PlayerStored
             if (group == null)
                 continue;
 
-            var restoreSpeed = (int)group.RestoreSpeed;
-            var clicks = restoreSpeed > 0 ? item.Get("c", 0) - Math.Max(1, (int)diff.TotalMinutes / restoreSpeed) : 0;
+            var restoreSpeed = group.RestoreSpeed;
+            var clicks = restoreSpeed > 0 ? item.Get("c", 0) - Math.Max(1, (int)(diff.TotalMinutes / restoreSpeed)) : 0;
 
             if (clicks > 0)
             {
-                var click = new ClickInfo(group, clicks, Time.time + (int)group.RestoreSpeed * 60f);
+                var click = new ClickInfo(group, clicks, Time.time + group.RestoreSpeed * 60f);
                 clicksDict.Add(group, click);
                 clicksList.Add(click);
             }

@@ -13,6 +13,7 @@ public class DeskShipController : MonoBehaviour
 	public Text TimeText;
 	private EntityPort port;
 	private bool speedUp = false;
+	private Coroutine loading;
 
 	[Tooltip("Первая награда")]
 	public List<Item> FirstReward = new List<Item>();
@@ -122,8 +123,8 @@ public class DeskShipController : MonoBehaviour
 			return;
 		}
 
-		this.StopCoroutine(this.LoadBoxes());
-		this.StartCoroutine(this.LoadBoxes());
+		this.StopCoroutine(ref this.loading);
+		this.loading = this.StartCoroutine(this.LoadBoxes());
 	}
 
 	private IEnumerator LoadBoxes()

@@ -247,9 +247,9 @@ public class EntityPort : EntityBase, ISender
         NextArriveTime = Clocks.time + Cooldown;
         Ship.ReturnTime = NextArriveTime;
         Ship.Send(null);
-        OnShipSend.Invoke();
+        OnShipSend.Execute();
         StartWaitTimer();
-        Ship.StartCoroutine(PlaySound());
+        soundRoutine = Ship.StartCoroutine(PlaySound());
        return true;
     }
     /// <summary>
@@ -266,12 +266,13 @@ public class EntityPort : EntityBase, ISender
             Ship.SpeedUp(ShipReturn);
         
         StopWaitTimer();
-        Ship.StopCoroutine(PlaySound());
+        Ship.StopCoroutine(ref soundRoutine);
         AudioController.Stop("car_engine");
         return true;
     }
 
     Coroutine waitRoutine;
+    Coroutine soundRoutine;
     private void StopWaitTimer()
     {
         if (waitRoutine != null && ViewObject!=null)

@@ -123,7 +123,8 @@ public class EntityTourist : EntityNPC
 		{
 			currentTarget.OnTaskChanged -= OnTaskChanged;
 			TargetConnections.Remove(currentTarget);
-			freeTargets.Add(currentTarget);
+			if (allTargets.Contains(currentTarget))
+				freeTargets.Add(currentTarget);
 			currentTarget = null;
 		}
 	}
@@ -145,13 +146,15 @@ public class EntityTourist : EntityNPC
 		
 		if (old != null)
 		{
-			freeTargets.Add(old);
+			if (allTargets.Contains(old))
+				freeTargets.Add(old);
 			TargetConnections.Remove(old);
 		}
 
 		// Another tourist owns this target, so this one waits rather than sharing it.
 		if (currentTarget == null || TargetConnections.ContainsKey(_target))
 		{
+			currentTarget = null;
 			StartTimer();
 			return;
 		}
@@ -211,8 +214,11 @@ public class EntityTourist : EntityNPC
 			Player.Tasks.QuestCancel(Quest);
 
 		Quest = currentTarget.GetTask(preferedItem);
-		Player.Tasks.AddQuest(Quest);
-		onQuestRemind.Execute(this, Quest);
+		if (Quest != null)
+		{
+			Player.Tasks.AddQuest(Quest);
+			onQuestRemind.Execute(this, Quest);
+		}
 	}
 
 	private void StartTimer()
@@ -364,6 +370,8 @@ public class EntityTourist : EntityNPC
 			// Marked temporary so the entity is not kept while it walks to the exit.
 			IsTemporary = true;
 			CurrentEntityState = EntityState.ATTACK;
+			// The rejection's walk around would take it elsewhere, so it is stopped.
+			ViewObject.StopCoroutine(ref animRoutine);
 			unit.Move(TouristSpawner.Instance.ExitPoint);
 		}
 	}
@@ -640,6 +648,8 @@ public class EntityTourist : EntityNPC
 			Player.Tasks.AddQuest(Quest);
 			freeTargets.Remove(currentTarget);
 			TargetConnections.Replace(currentTarget, this);
+			currentTarget.OnTaskChanged -= OnTaskChanged;
+			currentTarget.OnTaskChanged += OnTaskChanged;
 
 			if (other != null)
 			{

@@ -79,7 +79,7 @@ public class MainSlider : MonoBehaviour
         // A zero or negative time skips the loop and jumps straight to the target.
         while (t < _time)
         {
-            value = _easeFunction.Invoke(startValue, _value, t);
+            value = _easeFunction.Invoke(startValue, _value, t / _time);
             t += Time.deltaTime;
             yield return null;
         }

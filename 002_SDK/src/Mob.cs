@@ -11,6 +11,7 @@ public class Mob : TownUnit
     [HideInInspector] public int index;
 
     private BoxCollider collider;
+    private System.Action<byte> onMenuDragStart;
     [QuestGiver(QuestType.Citizen)] public int giverId;
 
     public QuestInfo quest
@@ -47,7 +48,7 @@ public class Mob : TownUnit
     {
         // Every mob subscribes, so the id filter keeps only the mob whose index matches the
         // dragged menu.
-        UIEventManager.onMobMenuDragStart += delegate(byte id)
+        UIEventManager.onMobMenuDragStart += onMenuDragStart = delegate(byte id)
         {
             if (id != index) return;
             GameCamera.StartDragOverObserving(this, gameObject, delegate
@@ -60,5 +61,10 @@ public class Mob : TownUnit
                 UIEventManager.onMobMenuDragEnd();
             });
         };
+    }
+
+    private void OnDestroy()
+    {
+        UIEventManager.onMobMenuDragStart -= onMenuDragStart;
     }
 }

@@ -48,9 +48,8 @@ public class SoaringText : MonoBehaviour
             text.text = string.Format(Language.Get(needLevelKey), level);
             this.duration = duration;
 
-            // StopCoroutine with a new iterator does not stop the earlier one, so an older wait
-            // can still fire.
-            StopCoroutine(WaitStart());
+            // Only the wait runs here, so stopping all coroutines stops an older wait.
+            StopAllCoroutines();
             StartCoroutine(WaitStart());
         }
     }
@@ -68,7 +67,7 @@ public class SoaringText : MonoBehaviour
             text.color = Color.white;
             text.text = pText;
 
-            StopCoroutine(WaitStart());
+            StopAllCoroutines();
             StartCoroutine(WaitStart());
         }
     }
@@ -98,7 +97,7 @@ public class SoaringText : MonoBehaviour
         text.gameObject.SetActive(false);
         scaleTweener.enabled = false;
         colorTweener.enabled = false;
-        StopCoroutine(WaitStart());
+        StopAllCoroutines();
     }
 
 

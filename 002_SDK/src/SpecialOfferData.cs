@@ -78,6 +78,7 @@ public class SpecialOfferData : PlayerStored {
 	int exExp;
 	float dt = 0f;
 	double lastNetLoad;
+	Coroutine timer;
 	public OfferType Offer { get; set;}
 	public override string GetNameShort() { return NameShort; }
 	public override string GetNameFull() { return NameFull; }
@@ -119,8 +120,8 @@ public class SpecialOfferData : PlayerStored {
 				Player.Current.Items.ItemUpdatedEventEnd += Items_ItemUpdatedEventEnd;
 			} else
 				StartOffer ();
-			StopCoroutine(UpdateTime());
-			StartCoroutine(UpdateTime ());
+			this.StopCoroutine(ref timer);
+			timer = StartCoroutine(UpdateTime ());
 		}
 	}
 
@@ -133,7 +134,7 @@ public class SpecialOfferData : PlayerStored {
 					if (active) {
 						StopOffer ();
 						OfferType newOffer = CheckGroup ();
-						if (newOffer != Offer) {
+						if (newOffer != null && newOffer != Offer) {
 							Offer = newOffer;
 							NextTime = -1;
 							if (!Offer.CheckOffer ()) {
@@ -164,7 +165,8 @@ public class SpecialOfferData : PlayerStored {
         if (NextTime < Clocks.time && !active && Offer.CheckOffer()) {
             Player.Current.Items.ItemUpdatedEventEnd -= Items_ItemUpdatedEventEnd;
             StartOffer();
-            StartCoroutine(UpdateTime());
+            this.StopCoroutine(ref timer);
+            timer = StartCoroutine(UpdateTime());
         }
     }
 
@@ -223,7 +225,8 @@ public class SpecialOfferData : PlayerStored {
 			StartOffer (NextTime);
 		}
 
-		StartCoroutine (UpdateTime ());
+		this.StopCoroutine(ref timer);
+		timer = StartCoroutine (UpdateTime ());
 	}
 
 	public void ShowOffer() {

@@ -24,6 +24,7 @@ public class TaskPanel : MonoBehaviour
     public Text boostPrice;
 
 	private ComponentJobQueueData _jobData;
+	private Coroutine timer;
 
 	public void Refresh ()
 	{
@@ -76,11 +77,12 @@ public class TaskPanel : MonoBehaviour
 
             if (gameObject.activeInHierarchy && _jobData != null)
             {
-                StartCoroutine(UpdateTimer());
+                this.StopCoroutine(ref timer);
+                timer = StartCoroutine(UpdateTimer());
             }
             else
             {
-                StopCoroutine(UpdateTimer());
+                this.StopCoroutine(ref timer);
             }
 		}
 		else
@@ -134,11 +136,11 @@ public class TaskPanel : MonoBehaviour
 
 	private void InitSlotUp()
 	{
-        // The bought slot is placed at list index GetQueueSlots() + 1, so with 3 slots it lands at
-        // index 4.
+        // The slot to buy follows the list's GetQueueSlots() - 1 slots, so with 3 slots it lands at
+        // index 2.
         var nextIndex = _jobData.GetQueueSlots() + 1;
 		var price = _jobData.SlotPrice(nextIndex);
-        var curItem = (TaskItem)SlotItemsList.getElement(nextIndex);
+        var curItem = (TaskItem)SlotItemsList.getElement(nextIndex - 2);
         curItem.Init(BuySlot, price);
 	}
 

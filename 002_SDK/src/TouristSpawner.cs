@@ -48,7 +48,8 @@ public class TouristSpawner : MonoBehaviour
 	{
 		var player = Player.Current;
 		if (player == null || !player.Loaded) return;
-		var tourists = player.Entities.GetEntities<EntityTourist>();
+		// A tourist already leaving (temporary) is neither counted nor told again to leave.
+		var tourists = player.Entities.GetEntities<EntityTourist>().FindAll(t => !t.IsTemporary);
 		if (tourists.Count > MaxTourists)
 		{
 			tourists[tourists.Count - 1].Leave();

@@ -164,6 +164,8 @@ public class TownUnit : Unit
 
     public override void MoveAround(UnitPath _pathData, BoxCollider _firstPoint = null)
     {
+        // With neither path data nor a first point there is nowhere to walk.
+        if (_firstPoint == null && (_pathData == null || _pathData.IsEmtpy())) return;
         IsMoving = true;
         navAgent.MoveToPoint(_firstPoint != null
             ? _firstPoint.GetRandomPoint()

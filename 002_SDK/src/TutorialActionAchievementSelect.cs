@@ -71,7 +71,8 @@ public class TutorialActionAchievementSelect : TutorialAction
     private void CheckVisible()
     {
         // Lines are pooled, so while the line is hidden the step waits for an item show, and while
-        // shown it waits for an item hide.
+        // shown it waits for an item hide. Once the window is closed there is nothing to show.
+        if (wnd == null) return;
         var line = achievement.done ? wnd.GetLine(achievement, false) : null;
         if (line != null)
         {
@@ -94,6 +95,11 @@ public class TutorialActionAchievementSelect : TutorialAction
                 wnd.achievementsPool.OnItemHide -= CheckVisible;
                 wnd.achievementsPool.OnItemShow += CheckVisible;
                 selectedLine = null;
+            }
+            else
+            {
+                wnd.achievementsPool.OnItemShow -= CheckVisible;
+                wnd.achievementsPool.OnItemShow += CheckVisible;
             }
     }
 

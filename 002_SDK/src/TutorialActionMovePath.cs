@@ -35,8 +35,8 @@ public class TutorialActionMovePath : TutorialAction
         foreach (var t in Owner.Targets)
             if (Move(t.ViewGameObject) && FirstTargetOnly)
             {
-                // When waiting, Complete comes from StopChecker; if no unit was moved and
-                // WaitForComplete is set, nothing completes the step.
+                // When waiting, Complete comes from StopChecker; with no unit moved the step
+                // completes at once.
                 if (!WaitForComplete)
                     Complete();
 
@@ -52,7 +52,7 @@ public class TutorialActionMovePath : TutorialAction
                 return;
             }
 
-        if (!WaitForComplete)
+        if (!WaitForComplete || waitList.Count == 0)
             Complete();
     }
 

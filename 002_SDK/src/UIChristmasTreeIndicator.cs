@@ -16,17 +16,19 @@ public class UIChristmasTreeIndicator : WindowBase
     [Id(typeof (ItemDatabase))] public int JoyItemId;
 
     private EntityChristmasTree tree;
+    private PlayerItems items;
 
     protected override void Awake()
     {
         base.Awake();
 
-        Player.Current.Items.ItemsUpdatedEvent += ItemsChanged;
+        items = Player.Current.Items;
+        items.ItemsUpdatedEvent += ItemsChanged;
 
         tree = Player.Current.Entities.GetEntity<EntityChristmasTree>();
 
-        // With no tree yet, the indicator waits for the first visible tree.
-        if (tree == null)
+        // With no tree shown yet, the indicator waits for the first visible tree.
+        if (tree == null || tree.ViewObject == null)
         {
             EntityBase.OnEntityVisibility += FindTree;
         }
@@ -77,10 +79,12 @@ public class UIChristmasTreeIndicator : WindowBase
     private void OnDestroy()
     {
         EntityBase.OnEntityVisibility -= FindTree;
+        items.ItemsUpdatedEvent -= ItemsChanged;
         
         if (tree != null)
         {
             tree.OnRequrementsUpdated -= UpdateSlider;
+            tree.OnThisEntityDestroy -= OnTreeDestroyed;
         }
     }
 

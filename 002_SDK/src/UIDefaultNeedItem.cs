@@ -13,8 +13,8 @@ public class UIDefaultNeedItem : UINeedItem
     public Text buttonText;
 
     /// <summary>
-    /// Listeners are only added here, so calling Set again on the same window adds another handler
-    /// to each button.
+    /// The buttons' earlier handlers are replaced, so calling Set again on the same window leaves
+    /// one handler on each button.
     /// </summary>
     public void Set(IList<Item> items, Payment.EventHandler onPayAccepted, Payment.EventHandler onPayDeclined, string titleTag, string textTag, string buttonTextTag)
     {
@@ -24,6 +24,9 @@ public class UIDefaultNeedItem : UINeedItem
         buttonText.text = Language.Get(buttonTextTag);
 
 
+        okButton.onClick.RemoveAllListeners();
+        closeButton.onClick.RemoveAllListeners();
+        closeButton.onClick.AddListener(Close);
         // Closes before paying, so the payment flow can open its own windows.
         okButton.onClick.AddListener(()=>
         {

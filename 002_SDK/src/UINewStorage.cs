@@ -104,7 +104,7 @@ public class UINewStorage : WindowBase {
         }
         if (itemsCollection != null)
         {
-            StartCoroutine(LoadItemCoroutine(itemsCollection));
+            StartCoroutine(LoadItemCoroutine(itemsCollection, new HashSet<EntityData>(entities).Count));
         }
     }
 
@@ -115,18 +115,18 @@ public class UINewStorage : WindowBase {
 	}
 
     /// <summary>
-    /// Element i is only filled when the item count is above zero, so zero-count items leave gaps
-    /// in the list. The delay shrinks as the list grows; the whole pass takes about a tenth of
-    /// AnimationTime.
+    /// Items follow the _first entity rows. Element _first + i is only filled when the item count
+    /// is above zero, so zero-count items leave gaps in the list. The delay shrinks as the list
+    /// grows; the whole pass takes about a tenth of AnimationTime.
     /// </summary>
-    IEnumerator LoadItemCoroutine(IList<Item> itemsArray)
+    IEnumerator LoadItemCoroutine(IList<Item> itemsArray, int _first)
     {
         int i = 0;
         while (i < itemsArray.Count)
         {
             Item item = itemsArray[i];
             if (item.Count > 0)
-                (items.getElement (i) as ClickableItemPrefab).Init(item.id, item.Count.ToString());
+                (items.getElement (_first + i) as ClickableItemPrefab).Init(item.id, item.Count.ToString());
             i++;
             yield return new WaitForSeconds(AnimationTime / (itemsArray.Count * 10f));
         }

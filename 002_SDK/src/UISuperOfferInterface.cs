@@ -52,8 +52,8 @@ public class UISuperOfferInterface : WindowBase {
 		closeButton.onClick.AddListener (() => {
 			Close ();
 		});
-		// The slider shows elapsed time: offerTime minus the seconds left.
-		slider.SetWithoutAnimation((int)(offerData.Offer.offerTime - (offerData.NextTime - Clocks.time)), offerData.Offer.offerTime);
+		// The slider shows the seconds left of offerTime.
+		slider.SetWithoutAnimation((int)(offerData.NextTime - Clocks.time), offerData.Offer.offerTime);
 		StartCoroutine (UpdateTime ());
 		virtualGood g = offerData.Offer.GetBundle ();
 		saleValueText.text = g.amount.ToString ();

@@ -373,8 +373,7 @@ public class UITutorialInterface : WindowBase
         tempObj.transform.SetParent(mobParent.transform);
         tempObj.transform.localPosition = Vector3.zero;
         tempObj.transform.localScale = Vector3.one;
-        // An all-zero quaternion is not a valid rotation.
-        tempObj.transform.rotation = new Quaternion(0, 0, 0, 0);
+        tempObj.transform.rotation = Quaternion.identity;
 
         tempObj.SetActive(true);
         allMobs.Add(tempObj);
@@ -427,9 +426,11 @@ public class UITutorialInterface : WindowBase
 
     private IEnumerator UpdateClickerAnimation(SkeletonAnimation spine, List<StringHashed> idleAnimationStates)
 	{
+		// With no idle states nothing plays, as in UpdateAnimation.
+		if (idleAnimationStates.Count == 0)
+			yield break;
 		while(true)
 		{
-			// Throws if the list is empty, since Range(0, 0) returns 0.
 			spine.AnimationName = idleAnimationStates[UnityEngine.Random.Range(0, idleAnimationStates.Count)];
 			yield return new WaitForSeconds( 1.5f);
 

@@ -102,6 +102,7 @@ namespace Mimenia.SDK
                 countText.enabled = true;
             }
             ReceiptDragEnd();
+            isDrug = false;
         }
 
         /// <summary>
@@ -178,6 +179,7 @@ namespace Mimenia.SDK
             showCount = _showCount;
 
             base.Init(id, count, need, _showCount);
+            countText.enabled = _showCount;
         }
 
         public void Init(Sprite basket, EntityCategory category, bool _showCount = false, bool _active = true,

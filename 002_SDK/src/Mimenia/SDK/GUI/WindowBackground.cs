@@ -79,8 +79,10 @@ namespace Mimenia.SDK.GUI
 			alphaTweener.PlayForward ();
 
 			Instance.transform.SetParent (windowTransform.parent);
-			// Placing the backdrop just before the window draws it behind that window.
-			Instance.transform.SetSiblingIndex (windowTransform.GetSiblingIndex () - 1);
+			// Placing the backdrop just before the window draws it behind that window; one less
+			// when the backdrop stands before it, since it leaves its place first.
+			int index = windowTransform.GetSiblingIndex ();
+			Instance.transform.SetSiblingIndex (Instance.transform.GetSiblingIndex () < index ? index - 1 : index);
 		}
 
 		public static void Show(bool show, WindowBase window)
@@ -165,6 +167,7 @@ namespace Mimenia.SDK.GUI
 				{
 					Instance = rs [0];
 					Instance.backImage = Instance.gameObject.GetComponent<Image> ();
+					Instance.alphaTweener = Instance.GetComponent<TweenAlpha> ();
 				}
 				else
 				{

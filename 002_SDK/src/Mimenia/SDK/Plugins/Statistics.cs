@@ -239,7 +239,8 @@ namespace Mimenia.SDK.Plugins
         public static void SetBDate(string pVal)
         {
             string buff = string.Empty;
-            foreach (char c in pVal)
+            // A closing space ends a year that stands last.
+            foreach (char c in pVal + " ")
             {
                 if (c >= '0' && c <= '9')
                     buff += c;
@@ -293,6 +294,7 @@ namespace Mimenia.SDK.Plugins
         private void OnTutorialStageBegin(Tutorial.Tutorial pTutorial, int pCnt)
         {
             TutorialStage((pTutorial.SavegameKey) + (pCnt > 1 ? pCnt.ToString() : string.Empty), true);
+            pTutorial.OnStartEvent -= OnTutorialStepStart;
             pTutorial.OnStartEvent += OnTutorialStepStart;
         }
         private void OnTutorialStepStart(ITutorialStageController pController)

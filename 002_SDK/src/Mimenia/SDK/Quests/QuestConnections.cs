@@ -98,10 +98,12 @@ namespace Mimenia.SDK.Quests
         /// </summary>
         public static int GetTaskProgress(QuestTask task)
         {
-            // Get and sell tasks start from the player's current count of the item; all other
-            // tasks start at 0.
+            // Get and sell tasks start from the player's current count of the item, entity-get
+            // tasks from the count of that entity; all other tasks start at 0.
             if (task.type == QuestTaskType.Items_Sell || task.type == QuestTaskType.Items_Get)
                 return SDK.Player.Current.Items.ItemCount(task.itemID);
+            if (task.type == QuestTaskType.Entity_Get)
+                return SDK.Player.Current.Entities.GetEntities(EntityDatabase.instance[task.itemID]).Count;
 
 
             return 0;
