@@ -54,9 +54,9 @@ public class ClearableObject : MonoBehaviour, IEntityView {
 
     private void OnStateChanged(ClearableObjectItem _item, ClearableObjectItem.ClearState _previousState, ClearableObjectItem.ClearState _clearState) {
         // Treats ClearingEnd and Cleared alike, so only crossing that boundary changes the count.
-        var isClearing = _previousState >= ClearableObjectItem.ClearState.ClearingEnd;
+        var wasCleared = _previousState >= ClearableObjectItem.ClearState.ClearingEnd;
         var isCleared = _clearState >= ClearableObjectItem.ClearState.ClearingEnd;
-        if (isClearing == isCleared) return;
+        if (wasCleared == isCleared) return;
         clearedItems += isCleared ? 1 : -1;
         _item.Collider.enabled = !isCleared;
         // Clearing every part ends the drag early without waiting for release.
