@@ -37,7 +37,7 @@ public class BoatBubble : GUIItem
 	{
 		this.ItemImage.sprite = this._myItem.Data.icon;
 
-		int needed = (int) this._myItem.Count;
+		int needed = this._myItem.Count;
 		int inv = Player.Current.Items.ItemCount(this._myItem.id);
 		// Counts are shown as owned/needed, for example 3/5, in the bad colour until enough items
 		// are owned.
