@@ -152,8 +152,8 @@ public class DeskShipController : MonoBehaviour
 		foreach (var box in this.boatBoxes)
 		{
 			// Boxes without a matching request get null and so hide themselves.
-			var id = i < requests.Length ? requests[i] : null;
-			box.Init(id);
+			var request = i < requests.Length ? requests[i] : null;
+			box.Init(request);
 			++i;
 		}
 	}
