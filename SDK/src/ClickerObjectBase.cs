@@ -114,8 +114,8 @@ public class ClickerObjectBase : MonoBehaviour
     /// </summary>
     public static Transform PlayPuff(Vector3 _position, string _effectName = "Puff")
     {
-        var puff = PoolManager.Pools["particles"];
-        var t = puff.Spawn(_effectName);
+        var pool = PoolManager.Pools["particles"];
+        var t = pool.Spawn(_effectName);
         t.transform.position = _position;
 
         foreach (var part in t.GetComponentsInChildren<ParticleSystem>(true))
@@ -123,7 +123,7 @@ public class ClickerObjectBase : MonoBehaviour
             part.Play();
         }
 
-        puff.Despawn(t, 4f);
+        pool.Despawn(t, 4f);
 
         return t;
     }
