@@ -93,9 +93,7 @@ public class ClickerSavedata : PlayerStored
         if (!clicksDict.ContainsKey(group))
             return -1f;
 
-        var diff = Math.Ceiling(clicksDict[group].NextDecrease / 60d) * 60f;
-
-        return (float)diff;
+        return (float)(Math.Ceiling(clicksDict[group].NextDecrease / 60d) * 60f);
     }
 
     public override void BeforeDeserialize()
