@@ -240,7 +240,7 @@ public class ClickerSavedata : PlayerStored
         }
     }
 
-    private static void Subscribe(Mimenia.SDK.Player _player, bool _b)
+    private static void Subscribe(Mimenia.SDK.Player _player, bool _firstLoad)
     {
         // Removing first avoids duplicate handlers. Activate unsubscribes itself, so it runs once
         // after areas are applied.
