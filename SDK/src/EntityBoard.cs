@@ -95,7 +95,7 @@ public class EntityBoard : EntityBase {
     /// <summary>
     /// Нажатие на доску
     /// </summary>
-    protected virtual bool Clicked(bool _b) {
+    protected virtual bool Clicked(bool _isCurrent) {
         return TakeRewards();
     }
 
@@ -135,7 +135,7 @@ public class EntityBoard : EntityBase {
         GenerateTasks(false);
     }
 
-    private void OnClickOwner(bool _b) {
+    private void OnClickOwner(bool _isCurrent) {
         map.OnObjectSelect();
     }
 
