@@ -54,7 +54,7 @@ public class EntityChristmasTree : EntityBase {
 		jobs = GetData<ComponentJobQueueData>();
 	}
 
-	private bool OnTap(bool _b) {
+	private bool OnTap(bool _isCurrent) {
 		return TryTakeReward();
 	}
 
