@@ -21,7 +21,7 @@ public class EntitySnowman : EntityCitizen {
 		GetData<ComponentMapObjectData>().OnSelectFirst += OnTap;
 	}
 
-	private bool OnTap(bool _b) {
+	private bool OnTap(bool _isCurrent) {
 		// In UPGRADE a tap goes to Santa, or points to the sleds when Santa has no view yet.
 		if (CurrentEntityState == EntityState.UPGRADE) {
 			EntitySanta santa = Player.Entities.GetEntity<EntitySanta>();
