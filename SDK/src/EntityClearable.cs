@@ -44,9 +44,9 @@ public class EntityClearable : EntityBase {
     /// On success the grants go in unchecked, spawned items are scattered, and the view is removed
     /// after 3 seconds so the clear animation can play.
     /// </summary>
-    void DestroyOnClear(bool _b) {
-        OnClearEnd.Execute(_b);
-        if (_b) {
+    void DestroyOnClear(bool _isCleared) {
+        OnClearEnd.Execute(_isCleared);
+        if (_isCleared) {
             Player.Items.AddItems(ItemLight.AsItems(GiveOnClear), ViewGameObject, ProcessMethod.NoCheck, DisplayType.Normal);
             foreach (var spawn in SpawnOnClear) {
                 // Spreads spawns up to half a unit around the obstacle on X and Z.
