@@ -102,10 +102,10 @@ public class EntitySleds : EntityBoard
         }
     }
 
-    private void DisableSanta(EntityView _entityView, bool _b)
+    private void DisableSanta(EntityView _entityView, bool _isVisible)
     {
         // While rewards are still pending, a Santa that turns visible is hidden again.
-        if (_b && Rewards.Count > 0)
+        if (_isVisible && Rewards.Count > 0)
         {
             santa.ViewObjectDestroy();
         }
