@@ -42,7 +42,7 @@ public class EntityTourist : EntityNPC
 
 		// Lists are cleared before a load so targets of the previous player don't survive into the
 		// new one.
-		Player.OnBeforeLoad += (_player, _b) =>
+		Player.OnBeforeLoad += (_player, _firstLoad) =>
 		{
 			freeTargets.Clear();
 			allTargets.Clear();
@@ -99,9 +99,9 @@ public class EntityTourist : EntityNPC
 	/// When the flag is true the target stays listed; only a false flag drops it from all three
 	/// collections.
 	/// </summary>
-	private static void OnDestroyed(EntityBase _entityBase, bool _b)
+	private static void OnDestroyed(EntityBase _entityBase, bool _isClearing)
 	{
-		if (_b) return;
+		if (_isClearing) return;
 
 		ITouristTarget target = _entityBase as ITouristTarget;
 
@@ -594,7 +594,7 @@ public class EntityTourist : EntityNPC
 		}
 	}
 
-	private void OnLoaded(Player _player, bool _b)
+	private void OnLoaded(Player _player, bool _firstLoad)
 	{
 		if (_player != Player) return;
 
