@@ -74,19 +74,19 @@ public class EntityTradeZone : EntityBase, ITouristTarget
 		}
 	}
 
-	public IEnumerator TaskComplete(EntityTourist _target)
+	public IEnumerator TaskComplete(EntityTourist _tourist)
 	{
-		_target.CurrentEntityState = EntityState.IDLE;
-		ComponentAnimatorData targetAnimData = _target.GetData<ComponentAnimatorData>();
-		targetAnimData.SwitchToState(Random.value < 0.5f ? "Joy1" : "Joy2");
+		_tourist.CurrentEntityState = EntityState.IDLE;
+		ComponentAnimatorData touristAnimData = _tourist.GetData<ComponentAnimatorData>();
+		touristAnimData.SwitchToState(Random.value < 0.5f ? "Joy1" : "Joy2");
 
 		yield return null;
 
 		// Waits for the current clip to end plus two more loops of the joy animation, then 3 more
 		// seconds after returning to NONE.
-		yield return new WaitForSeconds(targetAnimData.TimeTillAnimationEnd + targetAnimData.AnimationLength * 2);
+		yield return new WaitForSeconds(touristAnimData.TimeTillAnimationEnd + touristAnimData.AnimationLength * 2);
 
-		_target.CurrentEntityState = EntityState.NONE;
+		_tourist.CurrentEntityState = EntityState.NONE;
 
 		yield return new WaitForSeconds(3);
 	}
