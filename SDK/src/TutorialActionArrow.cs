@@ -29,10 +29,10 @@ public class TutorialActionArrow : TutorialAction
         }
         break;
       case Mode.FirstUI:
-        foreach (GameObject _entityBase in Owner.UITargets)
+        foreach (GameObject _ui in Owner.UITargets)
         {
-          if (_entityBase == null) continue;
-          FloatingGUI.ArrowShow(Root, _entityBase.transform, Side, ArrowRotation);
+          if (_ui == null) continue;
+          FloatingGUI.ArrowShow(Root, _ui.transform, Side, ArrowRotation);
           break;
         }
         break;
