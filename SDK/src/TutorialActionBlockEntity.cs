@@ -64,10 +64,10 @@ public class TutorialActionBlockEntity : TutorialAction
     {
         _tutorialStageController.OnStopEvent -= OnStop;
 
-        var owner = Maps.GetOrDefault(_tutorialStageController);
-        if (owner != null)
+        var list = Maps.GetOrDefault(_tutorialStageController);
+        if (list != null)
         {
-            foreach (ComponentMapObjectData data in owner)
+            foreach (ComponentMapObjectData data in list)
             {
                 // Resets only the values this stage set.
                 data.IsClickableReset(_tutorialStageController);
