@@ -88,16 +88,16 @@ public class TutorialActionDestroy : TutorialAction
 
         // The sign of the x scale is kept so a mirrored object squashes without flipping; -0.3
         // gives -1.
-        float xRot = _target.localScale.x > 0 ? 1 : -1;
+        float xSign = _target.localScale.x > 0 ? 1 : -1;
 
         Vector3 pos = _target.position;
 
         TweenScaleMulti.Begin(_target.gameObject, 0.5f, _target.localScale, new Vector3[] {
-            new Vector3(xRot, 1, 1),
-            new Vector3(xRot * 1.2f, 0.9f, 1.2f),
-            new Vector3(xRot * 1.15f, 0.95f, 1.15f),
-            new Vector3(xRot * 1.1f, 1.1f, 1.1f),
-            new Vector3(xRot, 1f, 1f),
+            new Vector3(xSign, 1, 1),
+            new Vector3(xSign * 1.2f, 0.9f, 1.2f),
+            new Vector3(xSign * 1.15f, 0.95f, 1.15f),
+            new Vector3(xSign * 1.1f, 1.1f, 1.1f),
+            new Vector3(xSign, 1f, 1f),
             Vector3.zero
         });
 
