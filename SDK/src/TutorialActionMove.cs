@@ -29,10 +29,10 @@ public class TutorialActionMove : TutorialAction
 
         foreach (var t in Owner.Targets)
         {
-            TutorialActionMoveReactor tar = t as TutorialActionMoveReactor;
+            TutorialActionMoveReactor reactor = t as TutorialActionMoveReactor;
             // Entities that react are told before moving, and TutorialMoveEnd is called for them
             // when the unit stops.
-            if (tar != null) tar.TutorialMoveBegin();
+            if (reactor != null) reactor.TutorialMoveBegin();
 
             // With FirstTargetOnly, a target counts only if it has a Unit; targets without one are
             // skipped.
@@ -99,9 +99,9 @@ public class TutorialActionMove : TutorialAction
         var view = _caller.GetComponent<EntityView>();
         if(view != null)
         {
-            TutorialActionMoveReactor action = view.Entity as TutorialActionMoveReactor;
+            TutorialActionMoveReactor reactor = view.Entity as TutorialActionMoveReactor;
 
-            if (action != null) action.TutorialMoveEnd();
+            if (reactor != null) reactor.TutorialMoveEnd();
         }
 
         // Completes only after every moved unit has stopped, and only when the stop came from the
