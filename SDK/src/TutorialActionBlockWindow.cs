@@ -66,7 +66,7 @@ public class TutorialActionBlockWindow : TutorialAction
         return false;
     }
 
-    private static void TutorialsOnOnEnd(Tutorial _tutorial, int _i)
+    private static void TutorialsOnOnEnd(Tutorial _tutorial, int _runs)
     {
         // Only the tutorial that set the block removes it.
         if (BlockOwner != null && ReferenceEquals(BlockOwner, _tutorial) && wnds != null)
