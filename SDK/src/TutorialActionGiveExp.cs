@@ -53,9 +53,9 @@ public class TutorialActionGiveExp : TutorialAction
             Complete();
     }
 
-    void WaitForEnd(Item _i)
+    void WaitForEnd(Item _item)
     {
-        if(_i.id == ItemDatabase.instance.expId)
+        if(_item.id == ItemDatabase.instance.expId)
         {
             Complete();
         }
