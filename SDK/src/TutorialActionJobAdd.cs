@@ -38,16 +38,16 @@ public class TutorialActionJobAdd : TutorialAction
                     {
                         // A null job is only logged, with every target name to help find the
                         // failing object; the loop carries on.
-                        string repo = "Error adding job for object " + t.name + " at " + Owner + ", " + Root + ". Full list: ";
+                        string report = "Error adding job for object " + t.name + " at " + Owner + ", " + Root + ". Full list: ";
 
                         for (int i = 0; i < Owner.Targets.Count; i++)
                         {
-                            if (i > 0) repo += ", ";
+                            if (i > 0) report += ", ";
 
-                            repo += Owner.Targets[i].name;
+                            report += Owner.Targets[i].name;
                         }
 
-                        Debug.LogError(repo);
+                        Debug.LogError(report);
                     }
                 }
 
