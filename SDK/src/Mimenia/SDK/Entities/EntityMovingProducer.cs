@@ -61,7 +61,7 @@ namespace Mimenia.SDK.Entities
 
 			// Collecting is attempted only on the first select; the expression result is what the
 			// map gets back.
-			map.OnSelectFirst += _b => _b && TryCollect();
+			map.OnSelectFirst += _isCurrent => _isCurrent && TryCollect();
 			map.IsDynamic = true;
 			map.FocusOnTap = false;
 			map.IsDraggable = false;
