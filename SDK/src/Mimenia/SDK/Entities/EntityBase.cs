@@ -108,8 +108,8 @@ namespace Mimenia.SDK.Entities
             var defs = new List<ScriptableObject>(EntityData.Components);
             defs.AddRange(EntityConnections.CategoryComponentList(EntityData.Category));
             for (var t = GetType(); t != typeof(ScriptableObject); t = t.BaseType)
-                foreach (RequireComponent a in t.GetCustomAttributes(typeof(RequireComponent), false))
-                    foreach (var type in a.m_Types)
+                foreach (RequireComponent attribute in t.GetCustomAttributes(typeof(RequireComponent), false))
+                    foreach (var type in attribute.m_Types)
                         if (typeof(EntityComponent).IsAssignableFrom(type) && !defs.Exists(type.IsInstanceOfType))
                             defs.Add(CreateInstance(type));
             var types = new HashSet<Type>();
