@@ -54,7 +54,7 @@ namespace Mimenia.SDK
         /// </summary>
         protected virtual void CheckEnough()
         {
-            int needCount = (int) myItem.Count;
+            int needCount = myItem.Count;
             int playerCount = Player.Current.Items.ItemCount(myItem.id);
 
             var isEnough = needCount <= playerCount;

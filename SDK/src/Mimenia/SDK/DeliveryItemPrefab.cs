@@ -35,8 +35,7 @@ namespace Mimenia.SDK
         {
             Item = component;
 
-            // Count is truncated to int, so a fractional need rounds down before the comparison.
-            int needCount = (int) component.Count;
+            int needCount = component.Count;
             int playerCount = Player.Current.Items.ItemCount(component.id);
 
             Mark.SetActive(playerCount >= needCount);

@@ -44,7 +44,7 @@ namespace Mimenia.SDK.Entities
         public EntityJob AddJob(ItemCraftData _recipe)
         {
             if (_recipe == null || IsFull) return null;
-            var job = new EntityJob(_recipe.Item.id, (int)_recipe.Item.Count, _recipe.Time);
+            var job = new EntityJob(_recipe.Item.id, _recipe.Item.Count, _recipe.Time);
             if (jobs.Count == 0) job.endingTime = Clocks.time + job.Duration;
             jobs.Add(job);
             return job;
