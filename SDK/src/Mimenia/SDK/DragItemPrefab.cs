@@ -101,7 +101,7 @@ namespace Mimenia.SDK
             {
                 countText.enabled = true;
             }
-            ReceiptDragEnd();
+            RecipeDragEnd();
             isDrug = false;
         }
 
@@ -109,7 +109,7 @@ namespace Mimenia.SDK
         /// Returns the icon to its slot and rescale, then raises drag-end before after-drag-end, in
         /// that order.
         /// </summary>
-        protected void ReceiptDragEnd()
+        protected void RecipeDragEnd()
         {
             image.transform.SetParent(myTransform);
             image.transform.localPosition = Vector3.zero;
