@@ -307,7 +307,7 @@ namespace Mimenia.SDK.Plugins
             TutorialStage((pTutorial.SavegameKey) + (pCnt > 1 ? pCnt.ToString() : string.Empty), false);
         }
 
-        private void PlayerOnOnAfterLoaded(Player _player, bool _b)
+        private void PlayerOnOnAfterLoaded(Player _player, bool _firstLoad)
         {
             Player.OnAfterLoaded -= PlayerOnOnAfterLoaded;
             GameLoaded();
