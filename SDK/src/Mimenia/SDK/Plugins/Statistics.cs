@@ -224,9 +224,9 @@ namespace Mimenia.SDK.Plugins
             {
                 if (pEvent.Contains(":"))
                 {
-                    string[] ee = pEvent.Split(new char[] { ':' });
-                    pEvent = ee[0].Trim();
-                    pEntity = ee[1].Trim();
+                    string[] parts = pEvent.Split(new char[] { ':' });
+                    pEvent = parts[0].Trim();
+                    pEntity = parts[1].Trim();
                 }
             }
             Tapjoy.TrackEvent(pCategory, pEvent + "_" + pEntity, string.Empty, string.Empty, "Level", Player.Current.level, paramString, paramValue ?? 0, paramString2, paramValue2 ?? 0);
