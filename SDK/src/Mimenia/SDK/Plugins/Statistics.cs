@@ -209,9 +209,9 @@ namespace Mimenia.SDK.Plugins
         public static void TrackPurchase(virtualGood pGood)
         {
             Items.Item itm = new Items.Item(pGood.id);
-            float tmp = 0;
-            float.TryParse(pGood.price, out tmp);
-            Tapjoy.TrackPurchase(pGood.tag, "USD", tmp);
+            float price = 0;
+            float.TryParse(pGood.price, out price);
+            Tapjoy.TrackPurchase(pGood.tag, "USD", price);
             Tapjoy.TrackEvent("Monetization", "Purchase",
                 UIBank.statisticTag.ToString(), pGood.tag, "Level",
                 Player.Current.level);
