@@ -21,7 +21,7 @@ namespace Mimenia.SDK.GUI
 		private Image backImage;
 		private TweenAlpha alphaTweener;
 
-		public delegate void MapClickHandler(Vector2 worldPoint);
+		public delegate void MapClickHandler(Vector2 screenPoint);
 		public event MapClickHandler MapClick;
 
 		void Awake()
