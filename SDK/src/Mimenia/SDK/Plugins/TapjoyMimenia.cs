@@ -62,7 +62,7 @@ namespace Mimenia.SDK.Plugins
         /// Seconds between banner attempts: 300.
         /// </summary>
         private static float timer = 60f * 5;
-        private static float deltatime = 60f * 5;
+        private static float bannerInterval = 60f * 5;
         void Update()
         {
             if (timer < -15f) return;
@@ -86,7 +86,7 @@ namespace Mimenia.SDK.Plugins
 
         public static void ShowBanner()
         {
-            timer = deltatime;
+            timer = bannerInterval;
             if (banner == null)
             {
                 banner = TJPlacement.CreatePlacement("Banner");
@@ -127,9 +127,9 @@ namespace Mimenia.SDK.Plugins
             }
         }
 
-        void OnApplicationPause(bool p)
+        void OnApplicationPause(bool paused)
         {
-            if (!p)
+            if (!paused)
             {
                 // Cancels a pending lateAsk so only one delayed balance query runs. This also
                 // stops any other coroutine on this component.
