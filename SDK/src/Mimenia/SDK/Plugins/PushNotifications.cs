@@ -177,9 +177,9 @@ namespace Mimenia.SDK.Plugins
             return Math.Sign(x.TimeTillEvent - y.TimeTillEvent);
         }
 
-        private void OnApplicationPause(bool p)
+        private void OnApplicationPause(bool _paused)
         {
-            if (!p)
+            if (!_paused)
                 clearLocalNotifications();
             else
                 GenPushes();
