@@ -39,14 +39,14 @@ public static class AudioController
         return playing.Contains(audioID);
     }
 
-    public static void MuteSound(bool b)
+    public static void MuteSound(bool mute)
     {
-        soundMuted = b;
+        soundMuted = mute;
     }
 
-    public static void EnableMusic(bool b)
+    public static void EnableMusic(bool enable)
     {
-        musicEnabled = b;
+        musicEnabled = enable;
     }
 
     public static bool IsMusicEnabled()
