@@ -129,7 +129,7 @@ public class TownTests
     private static void PayBoxes(Player _player, EntityPort _port)
     {
         foreach (var request in _port.Requests)
-            _player.Items.AddItem(request.Item.id, (int)request.Item.Count, null);
+            _player.Items.AddItem(request.Item.id, request.Item.Count, null);
         foreach (var box in _port.ViewGameObject.GetComponentsInChildren<BoatBoxes>())
         {
             for (int i = 0; i < 2 && !box.TargetRequest.IsComplete; i++)
