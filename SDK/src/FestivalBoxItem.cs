@@ -42,7 +42,7 @@ public class FestivalBoxItem : GUIItem, IPointerClickHandler {
 		priceText.transform.parent.gameObject.SetActive(true);
 		// Price is 90% of base price times count, rounded, and never below 1 or the count itself.
 		// Example: BasicPrice 10, Count 3 gives 27; BasicPrice 0, Count 5 gives 5.
-		var price = Mathf.Max(1, Mathf.RoundToInt(item.Data.BasicPrice * 0.9f * (int)item.Count), (int)item.Count);
+		var price = Mathf.Max(1, Mathf.RoundToInt(item.Data.BasicPrice * 0.9f * item.Count), item.Count);
 		priceText.text = price.ToString();
 
 		emptyText.enabled = false;

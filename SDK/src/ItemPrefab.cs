@@ -15,7 +15,7 @@ public class ItemPrefab : GUIItem {
 	public virtual void Init(Item component) {
 		
 		image.sprite = ItemDatabase.instance[component.id].icon;
-		var count = (int)component.Count;
+		var count = component.Count;
 		var need = Mimenia.SDK.Player.Current.Items.ItemCount(component.id);
 		// Green when the player owns at least the required count.
 		if(need >= count)

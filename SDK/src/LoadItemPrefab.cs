@@ -35,7 +35,7 @@ public class LoadItemPrefab : BuyItemPrefab {
 			LoadedItem = key;
 			return;
 		}
-		int count = (int)myItem.Count;
+		int count = myItem.Count;
 		var need = Mimenia.SDK.Player.Current.Items.ItemCount(myItem.id);
 
 		// With enough items the task is marked loaded and the check runs again. It ends in the
