@@ -16,14 +16,14 @@ public class ItemPrefab : GUIItem {
 		
 		image.sprite = ItemDatabase.instance[component.id].icon;
 		var count = component.Count;
-		var need = Mimenia.SDK.Player.Current.Items.ItemCount(component.id);
+		var owned = Mimenia.SDK.Player.Current.Items.ItemCount(component.id);
 		// Green when the player owns at least the required count.
-		if(need >= count)
+		if(owned >= count)
 			countText.color = GoodColor;
 		else
 			countText.color = BadColor;
 		// Shows required first, then owned.
-		countText.text = count + "/" + need;
+		countText.text = count + "/" + owned;
 	}
 
 	public virtual void Init(int id, string count) {

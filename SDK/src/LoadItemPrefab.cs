@@ -36,11 +36,11 @@ public class LoadItemPrefab : BuyItemPrefab {
 			return;
 		}
 		int count = myItem.Count;
-		var need = Mimenia.SDK.Player.Current.Items.ItemCount(myItem.id);
+		var owned = Mimenia.SDK.Player.Current.Items.ItemCount(myItem.id);
 
 		// With enough items the task is marked loaded and the check runs again. It ends in the
 		// first branch only if SetTaskLoad moved the state off active.
-		bool cKey = count <= need;
+		bool cKey = count <= owned;
 		if(cKey) {
 			myQuest.Quest.SetTaskLoad(myQuest);
 			CheckEnough();
@@ -51,9 +51,9 @@ public class LoadItemPrefab : BuyItemPrefab {
 		loadItemButton.gameObject.SetActive(false);
 		okImage.enabled = false;
 		countText.color = BadColor;
-		countText.text = need + "/" + count;
+		countText.text = owned + "/" + count;
 		// Gem price covers only the shortfall. Example: 10 needed and 4 owned prices 6 items.
-		gemPrice = Payment.GetHardPrice(new Item(myItem.id, count - need));
+		gemPrice = Payment.GetHardPrice(new Item(myItem.id, count - owned));
 		price.text = gemPrice.ToString();
 	}
 
