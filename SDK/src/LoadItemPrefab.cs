@@ -31,8 +31,7 @@ public class LoadItemPrefab : BuyItemPrefab {
 		if(myQuest.State != OtherQuestState.active) {
 			countText.color = GoodColor;
 			countText.text = myItem.Count + "/" + myItem.Count;
-			bool key = myQuest.State == OtherQuestState.done;
-			LoadedItem = key;
+			LoadedItem = myQuest.State == OtherQuestState.done;
 			return;
 		}
 		int count = myItem.Count;
@@ -40,8 +39,7 @@ public class LoadItemPrefab : BuyItemPrefab {
 
 		// With enough items the task is marked loaded and the check runs again. It ends in the
 		// first branch only if SetTaskLoad moved the state off active.
-		bool cKey = count <= owned;
-		if(cKey) {
+		if(count <= owned) {
 			myQuest.Quest.SetTaskLoad(myQuest);
 			CheckEnough();
 			return;

@@ -46,9 +46,7 @@ public class ReceipeItem : DragItemPrefab {
 					 _entity.EntityData.Category == EntityCategory.Farm ||
 					_entity.EntityData.Category == EntityCategory.Clicker) && _active;
 
-		bool key = showCount;
-		bool hint = showHint;
-		base.Init(basket, _entity.EntityData.Category, key, _active, itemId, hint);
+		base.Init(basket, _entity.EntityData.Category, showCount, _active, itemId, showHint);
 		countText.color = Color.white;
 	}
 
