@@ -45,19 +45,19 @@ public class ShopItemDescriptionPrefab : ItemPrefab {
 	}
 
 	/// <summary>
-	/// Passing plus as true shows the bare number, and false adds a leading "+".
+	/// Passing noPlus as true shows the bare number, and false adds a leading "+".
 	/// </summary>
-	public void Init(int count, bool plus = false) {
+	public void Init(int count, bool noPlus = false) {
 		image.enabled = true;
 		image.sprite = ShopWindow.GetPriceSprite(SpritesEnum.People);
 		maxText.enabled = true;
-		countText.text = plus ? count.ToString() : "+" + count;
+		countText.text = noPlus ? count.ToString() : "+" + count;
 	}
 
-	internal void Init(Icons icon, int showBonus) {
+	internal void Init(Icons icon, int bonus) {
 		image.enabled = true;
 		image.sprite = icon.GetSprite();
-		countText.text = "+" + showBonus + "%";
+		countText.text = "+" + bonus + "%";
 		maxText.enabled = false;
 	}
 }
