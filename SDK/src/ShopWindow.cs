@@ -84,10 +84,10 @@ public class ShopSubCategoryItem : MonoBehaviour
     /// <summary>
     /// The argument is true to show and false to hide, applied to both the item and its mask.
     /// </summary>
-    public void ElementsActive(bool hide)
+    public void ElementsActive(bool active)
     {
-        gameObject.SetActive(hide);
-        mask.gameObject.SetActive(hide);
+        gameObject.SetActive(active);
+        mask.gameObject.SetActive(active);
     }
 
     void OnClickPrev()
