@@ -200,8 +200,8 @@ public partial class ShopItem : GUIItem, IPooledScrollPanelItem, IPointerClickHa
                 // level goes into any {0} placeholder.
                 string[] messagesBuffer = message.Split(new[] { ',' });
                 message = string.Empty;
-                foreach (var b in messagesBuffer)
-                    message += b.Localize() + " ";
+                foreach (var key in messagesBuffer)
+                    message += key.Localize() + " ";
             }
 
             descriptionText.enabled = true;
