@@ -193,7 +193,7 @@ public class ItemObject : ClickerObjectBase, IClickable
 
         foreach (JsonObject item in _data)
         {
-            var itemObject = Create(
+            Create(
                         new Item(item.Get("i", (JsonObject)null)),
                         item.Get("p", (JsonObject)null).DeserializeAsVector3()
                     );
