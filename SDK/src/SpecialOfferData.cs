@@ -29,12 +29,12 @@ public class OfferType {
 
 	public bool CheckOffer() {
 		if (CheckCurrency) {
-			virtualGood g = GetBundle();
-			if (g.id == Player.Current.Items.Coins.id) {
+			virtualGood bundle = GetBundle();
+			if (bundle.id == Player.Current.Items.Coins.id) {
 				if (Player.Current.Items.Coins.Count < CurrencyMinValue || Player.Current.Items.Coins.Count > CurrencyMaxValue)
 					return false;
 			}
-			if (g.id == Player.Current.Items.Gems.id) {
+			if (bundle.id == Player.Current.Items.Gems.id) {
 				if (Player.Current.Items.Gems.Count < CurrencyMinValue || Player.Current.Items.Gems.Count > CurrencyMaxValue)
 					return false;
 			}
@@ -63,7 +63,7 @@ public class OfferType {
 			offerTime = 60 * 60;
 	}
 
-	public string Tag { get { virtualGood g = GetBundle (); if (g != null) return g.tag; return "null"; } }
+	public string Tag { get { virtualGood bundle = GetBundle (); if (bundle != null) return bundle.tag; return "null"; } }
 }
 
 public class SpecialOfferData : PlayerStored {
