@@ -22,9 +22,9 @@ public class ReceipeItem : DragItemPrefab {
 	/// <summary>
 	/// The lock shows exactly when the tile is discolored.
 	/// </summary>
-	protected override void Discolor(bool key) {
-		lockImage.enabled = !key;	
-		base.Discolor(key);
+	protected override void Discolor(bool _isActive) {
+		lockImage.enabled = !_isActive;	
+		base.Discolor(_isActive);
 	}
 
 	protected override void SetStartPosition() {
