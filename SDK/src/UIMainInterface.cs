@@ -365,14 +365,14 @@ public class UIMainInterface : MonoBehaviour
         action.Execute();
     }
 
-    void Deserialize(Player arg1, JsonObject _jsonObject)
+    void Deserialize(Player _player, JsonObject _jsonObject)
     {
 
         _isVote = _jsonObject.Get("v", false);
         _isLevelShow = _jsonObject.Get("l", false);
     }
 
-    JsonObject Serialize(Player arg1)
+    JsonObject Serialize(Player _player)
     {
         JsonObject node = new JsonObject();
 
