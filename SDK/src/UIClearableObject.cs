@@ -19,8 +19,8 @@ public class UIClearableObject : UIFeedBase {
     }
 
 
-    void OnCleared(bool _b) {
-        if (_b) {
+    void OnCleared(bool _isComplete) {
+        if (_isComplete) {
             // Target is cleared first so OnClose does not unsubscribe from an entity that is
             // already destroyed.
             target = null;
