@@ -48,9 +48,9 @@ public class UIChristmasTreeIndicator : WindowBase
         }
     }
 
-    private void FindTree(EntityView _entityView, bool _b)
+    private void FindTree(EntityView _entityView, bool _isVisible)
     {
-        if (!_b) return;
+        if (!_isVisible) return;
         if (_entityView == null || _entityView.Entity == null)
         {
             Debug.LogError("wtf?");
@@ -68,7 +68,7 @@ public class UIChristmasTreeIndicator : WindowBase
     /// <summary>
     /// The tree is gone, so the indicator goes back to waiting for a visible tree.
     /// </summary>
-    private void OnTreeDestroyed(bool _b)
+    private void OnTreeDestroyed(bool _isClearing)
     {
         tree.OnRequrementsUpdated -= UpdateSlider;
         tree.OnThisEntityDestroy -= OnTreeDestroyed;
