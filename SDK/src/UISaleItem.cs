@@ -77,13 +77,13 @@ public class UISaleItem : WindowBase {
 		// give (4*10)*0.75 = 30 coins each; a coin price of 20 gives 15.
 		if (price.id != coinID)
         {
-            priceItem = new Item(coinID, (int)(((int)price.Count * price.Data.BasicPrice) * 0.75f));
+            priceItem = new Item(coinID, (int)((price.Count * price.Data.BasicPrice) * 0.75f));
         } else
         {
-            priceItem = new Item(coinID, (int)((int)price.Count * 0.75f));
+            priceItem = new Item(coinID, (int)(price.Count * 0.75f));
         }
 
-        priceText.text = (tCount * (int)priceItem.Count).ToString ();
+        priceText.text = (tCount * priceItem.Count).ToString ();
 		selectedItem = null;
 		selectedEntity = entity;
 		entityCount = 1;
@@ -95,14 +95,14 @@ public class UISaleItem : WindowBase {
 			if (selectedItem.Count < Player.Current.Items.ItemCount (selectedItem.id)) {
 				selectedItem.Count++;
 				itemForLoadText.text = string.Format ("{0}/{1}", selectedItem.Count, Player.Current.Items.ItemCount (selectedItem.id));
-				priceText.text = ((int)selectedItem.Count * selectedItem.Data.BasicPrice).ToString ();
+				priceText.text = (selectedItem.Count * selectedItem.Data.BasicPrice).ToString ();
 			}
 		} else if (selectedEntity != null) {
 			int count = Player.Current.Entities.GetEntitiesInStorage(selectedEntity.id).Count;
 			if (entityCount < count) {
 				entityCount++;
 				itemForLoadText.text = string.Format ("{0}/{1}", entityCount, count);
-				priceText.text = (entityCount * (int)priceItem.Count).ToString ();
+				priceText.text = (entityCount * priceItem.Count).ToString ();
 			}
 		}
 	}
@@ -112,14 +112,14 @@ public class UISaleItem : WindowBase {
 			if (selectedItem.Count > 1) {
 				selectedItem.Count--;
 				itemForLoadText.text = string.Format ("{0}/{1}", selectedItem.Count, Player.Current.Items.ItemCount (selectedItem.id));
-				priceText.text = ((int)selectedItem.Count * selectedItem.Data.BasicPrice).ToString ();
+				priceText.text = (selectedItem.Count * selectedItem.Data.BasicPrice).ToString ();
 			}
 		} else if (selectedEntity != null) {
 			int count = Player.Current.Entities.GetEntitiesInStorage(selectedEntity.id).Count;
 			if (entityCount > 1) {
 				entityCount--;
 				itemForLoadText.text = string.Format ("{0}/{1}", entityCount, count);
-				priceText.text = (entityCount * (int)priceItem.Count).ToString ();
+				priceText.text = (entityCount * priceItem.Count).ToString ();
 			}
 		}
 	}
@@ -127,13 +127,13 @@ public class UISaleItem : WindowBase {
 	void SaleItem() {
 		if (selectedItem != null) {
 			Player.Current.Items.RemoveItem (selectedItem, gameObject, "storage sale");
-			Player.Current.Items.AddItem (Player.Current.Items.Coins.id, (int)selectedItem.Count * selectedItem.Data.BasicPrice, gameObject, ProcessMethod.Visual);
+			Player.Current.Items.AddItem (Player.Current.Items.Coins.id, selectedItem.Count * selectedItem.Data.BasicPrice, gameObject, ProcessMethod.Visual);
 		} else if (selectedEntity != null) {
 			// Entities are removed one by one, and the coins for all of them are credited once
 			// afterwards.
 			for (int i = 0; i < entityCount; i++)
 				Player.Current.Entities.RemoveEntityFromStorage (selectedEntity);
-			Player.Current.Items.AddItem (Player.Current.Items.Coins.id, entityCount * (int)priceItem.Count, gameObject, ProcessMethod.Visual);
+			Player.Current.Items.AddItem (Player.Current.Items.Coins.id, entityCount * priceItem.Count, gameObject, ProcessMethod.Visual);
 		}
 		Close ();
 	}
