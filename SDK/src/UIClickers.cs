@@ -28,7 +28,7 @@ public class UIClickers : UIProduceInterface
             {
                 var icon = component.Components.Count > 0 ? component.Components[0].Data.icon : component.Item.Data.icon;
                 var id = component.Components.Count > 0 ? component.Components[0].id : component.Item.id;
-                temp.Init(sprite ?? icon, target.EntityData.Category, (int)component.Components[0].Count, Mimenia.SDK.Player.Current.Items.ItemCount(id), id, true);
+                temp.Init(sprite ?? icon, target.EntityData.Category, component.Components[0].Count, Mimenia.SDK.Player.Current.Items.ItemCount(id), id, true);
             }
             else
             {
