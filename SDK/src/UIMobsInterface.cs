@@ -157,7 +157,7 @@ public partial class UIMobsInterface : WindowBase
     {
         // The window copy is a display-only character: world behaviour, billboarding, clicking and
         // collision are disabled.
-        var mob = GameObject.Instantiate(prefab) as GameObject;
+        var mob = GameObject.Instantiate(prefab);
 
         var ap = mob.GetComponent<UnitAppearance>();
         if (ap != null)
