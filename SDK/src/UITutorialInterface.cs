@@ -153,7 +153,7 @@ public class UITutorialInterface : WindowBase
             }
 
             GameCamera.instance.Follow(speakerMob.ViewObjectTransform);
-            GameCamera.instance.Zoom(0, false);
+            GameCamera.instance.Zoom(GameCamera.ZoomLevel.Near, false);
         }
     }
 
