@@ -330,9 +330,9 @@ public class UITutorialInterface : WindowBase
         // The copy is added to allMobs here and again below, so the list holds it twice.
         allMobs.Add(tempObj);
 
-        var pref = tempObj.GetComponent<UnitAppearance>();
-        if (pref != null)
-            pref.enabled = false;
+        var appearance = tempObj.GetComponent<UnitAppearance>();
+        if (appearance != null)
+            appearance.enabled = false;
 
         var billbord = tempObj.GetComponent<Billboard>();
         if (billbord != null)
@@ -386,10 +386,10 @@ public class UITutorialInterface : WindowBase
         // handle if both exist.
         this.StopCoroutine(ref animationRoutine);
         var idleAnimationStates = new List<StringHashed>();
-        var awakableObj = clicker.GetComponent<UnitAppearance>();
-        if (awakableObj != null)
+        var appearance = clicker.GetComponent<UnitAppearance>();
+        if (appearance != null)
         {
-            idleAnimationStates = awakableObj.IdleAnimationStates;
+            idleAnimationStates = appearance.IdleAnimationStates;
         }
 
         var animator = clicker.GetComponent<Animator>() ?? clicker.GetComponentInChildren<Animator>();
