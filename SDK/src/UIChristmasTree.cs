@@ -21,16 +21,16 @@ public class UIChristmasTree : UIFeedBase
             return false;
         }
 
-        EntityChristmasTree unit = view.Entity as EntityChristmasTree;
+        EntityChristmasTree tree = view.Entity as EntityChristmasTree;
         // Each tree takes one decoration per opening; trees already collected or not targeted are
         // refused.
-        if (unit == null || !targets.Contains(unit) || IsInCollectedItem(unit))
+        if (tree == null || !targets.Contains(tree) || IsInCollectedItem(tree))
         {
             return false;
         }
 
-        unit.UseDecoration(_reciepeId);
-        AddInCollectedItem(unit);
+        tree.UseDecoration(_reciepeId);
+        AddInCollectedItem(tree);
         return true;
     }
 
