@@ -63,10 +63,9 @@ public class UIBank : WindowBase
             // least as many entries as that page has bundles.
             var itemSprite = (page == 0 ? coinImageSprites : gemImageSprites)[i];
 
-            var index = i;
             // showBanner is used as a byte index into badges, so badges needs an entry for every
             // banner value in use.
-            bi.Init(i, bundles[index], typeSprite[page], itemSprite, badges[(byte)bundles[i].showBanner],
+            bi.Init(i, bundles[i], typeSprite[page], itemSprite, badges[(byte)bundles[i].showBanner],
                 bundles[i].price, bundles[i].amount);
 
             // Items appear one by one over AnimationTime; with 4 bundles each waits a quarter of
