@@ -23,11 +23,11 @@ public class UITraningAnimation : WindowBase
     {
         get
         {
-            foreach (var a in Animators_list)
+            foreach (var entry in Animators_list)
             {
-                if (a.State.Equals(_currentState))
+                if (entry.State.Equals(_currentState))
                 {
-                    return a.Animation;
+                    return entry.Animation;
                 }
             }
 
@@ -43,9 +43,9 @@ public class UITraningAnimation : WindowBase
 
     public override void OnClose()
     {
-        foreach (var a in Animators_list)
+        foreach (var entry in Animators_list)
         {
-            a.Animation.gameObject.SetActive(false);
+            entry.Animation.gameObject.SetActive(false);
         }
 
         // Listeners are cleared on close because OnOpen adds a new one each time; without this
