@@ -1,4 +1,4 @@
-// Namespaces the first-commit files import (UIMainInterface, UIChristmasTreeItem, ClickerSavedata)
+// Namespaces that files import (UIMainInterface, UIChristmasTreeItem, ClickerSavedata)
 // without calling anything in them: analytics go through Mimenia.SDK.Plugins (Statistics,
 // MimeniaAnalytics), notifications through Plugins.PushNotifications, Facebook through
 // Mimenia.SDK.SocialPlatforms.SocialManager.

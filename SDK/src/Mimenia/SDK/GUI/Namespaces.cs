@@ -1,4 +1,4 @@
-// Namespaces the first-commit files import but that hold none of the types they use.
+// Namespaces some files import but that hold none of the types they use.
 namespace Mimenia.SDK.GUI.Hint { }
 namespace Mimenia.SDK.GUI.Animations { }
 namespace Mimenia.SDK.Krestiki { }
