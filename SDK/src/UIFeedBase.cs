@@ -74,7 +74,7 @@ public abstract class UIFeedBase : UIProduceInterface
 		for (int i = 0; i < RecieptItems.Count; i++)
 		{
 			var tile = RecieptItems[i].GetComponent<Mimenia.SDK.DragItemPrefab>();
-			if (tile == null || !tile.isDrug)
+			if (tile == null || !tile.isDragged)
 			{
 				RecieptItems[i].SetActive(false);
 			}

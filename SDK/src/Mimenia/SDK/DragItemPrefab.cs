@@ -25,7 +25,7 @@ namespace Mimenia.SDK
 
         public bool Draggable = true;
 
-        public bool isDrug;
+        public bool isDragged;
 
         protected Canvas myCanvas;
 
@@ -63,7 +63,7 @@ namespace Mimenia.SDK
             {
                 HideHint();
                 countText.enabled = false;
-                isDrug = true;
+                isDragged = true;
 
                 // Moving the icon to the parent lets it render above sibling slots while it
                 // follows the pointer.
@@ -102,7 +102,7 @@ namespace Mimenia.SDK
                 countText.enabled = true;
             }
             RecipeDragEnd();
-            isDrug = false;
+            isDragged = false;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Mimenia.SDK
             image.transform.SetParent(myTransform);
             // Index 1 keeps the icon just above the first child of the slot.
             image.transform.SetSiblingIndex(1);
-            isDrug = false;
+            isDragged = false;
             MinIcon();
             image.transform.localPosition = Vector3.zero;
             image.transform.rotation = Quaternion.identity;
