@@ -50,11 +50,11 @@ namespace Mimenia.SDK
             Discolor(_isActive);
         }
 
-        protected virtual void Discolor(bool key)
+        protected virtual void Discolor(bool _isActive)
         {
-            image.material = key ? null : Materials.Get(MaterialType.Ice);
+            image.material = _isActive ? null : Materials.Get(MaterialType.Ice);
             // Inactive backgrounds use about 70% alpha.
-            bg.color = key ? Color.white : new Color(1f, 1f, 1f, 0.7058824f);
+            bg.color = _isActive ? Color.white : new Color(1f, 1f, 1f, 0.7058824f);
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
