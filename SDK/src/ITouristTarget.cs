@@ -12,5 +12,5 @@ public interface ITouristTarget
 	QuestInfo GetTask(ItemData _preferedItem = null);
 	UnityEngine.Vector3 GetTargetPosition();
 	UnityEngine.Vector3 GetTargetNearPosition();
-	IEnumerator TaskComplete(EntityTourist _target);
+	IEnumerator TaskComplete(EntityTourist _tourist);
 }
