@@ -388,7 +388,7 @@ public partial class UIMobsInterface : WindowBase
             return false;
         }
 
-        (entity).MoveStop();
+        entity.MoveStop();
 
         if (Open())
         {
@@ -429,7 +429,7 @@ public partial class UIMobsInterface : WindowBase
         }
 
         StartCoroutine(InitReward(entity.Quest.rewards));
-        (entity).MoveStop();
+        entity.MoveStop();
     }
 
     private IEnumerator InitReward(IList<QuestReward> rewards)
